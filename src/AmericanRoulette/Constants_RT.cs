@@ -1,0 +1,32 @@
+using UnityEngine;
+
+namespace AmericanRoulette
+{
+    /// <summary>
+    /// Status and error texts shown to the player; the bet-value exceptions map to the first two.
+    /// </summary>
+    public class Constants_RT : MonoBehaviour
+    {
+        public static string NOT_ENOUGH_POINTS = "NOT ENOUGH POINTS AND TOP UP YOUR ACCOUNT" ;
+        public static string MAX_LIMIT_REACHED = "Maximum bet limit reached";
+        public static string LAST_CHANCE = "Last Chance";
+        public static string NO_MORE_PLAY ="No More Play";
+        public static string PLACE_YOUR_CHIPS ="Place your chips";
+        internal static string BET_ACCEPTED = "Your bet have been accepted";
+        internal static string BET_NOT_ACCEPTED = "Your bet have not been accepted";
+        public static string MIN_ALLOW_BET_10 = "Minimum allowed bet is : 10";
+        /// <summary>
+        /// The ticket id is appended after this prefix.
+        /// </summary>
+        public static string TICKET_SAVED = "YOUR BET PLACED WITH ID: ";
+        public static string TICKET_SAVED_FAILED = "BET SAVE FAILED";
+        public static string TICKET_CANCEL_FAILED = "CANCEL FAILED";
+        public static string INVALID_CLAIM = "CLAIM FAILED";
+        public static string TICKET_REPRINT_FAIL = "REPRINT FAILED";
+        public static string TICKET_PRINT_FAIL = "PRINT FAILED";
+        public static string TICKET_CANCELED = "CANCELLED TICKET";
+        public static string TICKET_CLAIMED = "CLAIM SUCCESSFULL";
+        public static string AUTO_CLAIM_SUCCESS = "AUTO CLAIM SUCCESSFULL";
+        public static string ALL_TICKETS_CLAIMED = "ALL TICKETS CLAIMED";
+    }
+}

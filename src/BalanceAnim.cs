@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class BalanceAnim : MonoBehaviour {
+
+    public void OnAnimEnds()
+    {
+        gameObject.SetActive(false);
+    }
+}
