@@ -6,7 +6,7 @@ using System;
 public class BulletinController : MonoBehaviour{
 
     public string url {
-        get { return "http://203.0.113.10:8040/portal/message/index"; }
+        get { return Settings.Url("http://203.0.113.10:8040/portal/message/index"); }
     }
 
     public Text text;

@@ -18,8 +18,8 @@ public class Loader : MonoBehaviour
 
     public bool useTest;
 
-    public string versionUrl = "http://203.0.113.10:8040/portal/gameHistoryREST/getversion";
-    public string testVersionUrl = "http://203.0.113.11:8040/portal/gameHistoryREST/getversion";
+    public string versionUrl = Settings.Url("http://203.0.113.10:8040/portal/gameHistoryREST/getversion");
+    public string testVersionUrl = Settings.Url("http://203.0.113.11:8040/portal/gameHistoryREST/getversion");
 
 
     void Awake()

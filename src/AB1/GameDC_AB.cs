@@ -11,6 +11,9 @@ namespace AB1
     using UnityEngine.EventSystems;
     using UnityEngine.Events;
     using UnityEngine.UI;
+    using AudioManager_DC_AB = FC1.AudioManager_FC;
+    using InfoPanel_DC_AB = FC1.InfoPanel_FC;
+    using Windialog_DC_AB = FC1.Windialog_FC;
 
     [RequireComponent(typeof(AudioManager_DC_AB))]
     public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre

@@ -13,6 +13,8 @@ using System.Globalization;
 using LitJson;
 using Aptitude;
 using PrinterComponents;
+using Constants_AB = AB1.Constants_DC_AB;
+using Windialog_AB = RT3.Windialog_RT3;
 namespace ABC1
 {
 	[RequireComponent(typeof(AudioManager_AB))]
@@ -355,7 +357,7 @@ namespace ABC1
 				infoPanel.EnablePanel(true,gameID);
 				break;
 			case InfoPanelType.COMMON:
-				UIManager.Instance.EnableInfoPanel(gameID);
+				UIManager.Instance.EnableInfoPanel(gameID, rulesPage);
 				break;
 			}
 		}

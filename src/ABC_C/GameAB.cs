@@ -13,6 +13,9 @@ namespace ABC_C
     using LitJson;
     using System.Globalization;
     using System.Linq;
+    using AudioManager_ABC_C = ABC1.AudioManager_AB;
+    using ConstantsABC_C = STW2.Constants_STW;
+    using WinDialogAB = RT3.Windialog_RT3;
 
     public class GameAB : MonoBehaviour, GameCentre
     {

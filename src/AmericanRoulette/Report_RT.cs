@@ -7,7 +7,6 @@ using UnityEngine.UI;
 using SFSLitJson;
 using System.Drawing;
 using System.Drawing.Printing;
-using OnBarcode.Barcode.WinForms;
 using Aptitude;
 
 namespace AmericanRoulette

@@ -57,7 +57,7 @@ namespace Aptitude
         {
             get
             {
-                var email = "http://203.0.113.10:8040/gameserver/";
+                var email = Settings.Url("http://203.0.113.10:8040/gameserver/");
                 return email;
             }
         }

@@ -603,8 +603,8 @@ namespace Aptitude {
                     iGame = gameInstance.GetComponent<TC1.GameTC>();
                     break;
                 case GameType.STW1:
-                    iGame = new STW1.GameSTW();
-                    iGame = gameInstance.GetComponent<STW1.GameSTW>();
+                    iGame = new STW2.GameSTW();
+                    iGame = gameInstance.GetComponent<STW2.GameSTW>();
                     break;
                 case GameType.STW2:
                     iGame = new STW2.GameSTW();
@@ -638,6 +638,7 @@ namespace Aptitude {
                     iGame = new RT5.GameR5();
                     iGame = gameInstance.GetComponent<RT5.GameR5>();
                     break;
+                case GameType.RT7:
                 case GameType.RT6:
                     iGame = new EuropeanRoulette2.GameR();
                     iGame = gameInstance.GetComponent<EuropeanRoulette2.GameR>();
@@ -647,8 +648,8 @@ namespace Aptitude {
                     iGame = gameInstance.GetComponent<LCT.GameLCT>();
                     break;
                 case GameType.LC12_1:
-                    iGame = new LC12.GameLC12();
-                    iGame = gameInstance.GetComponent<LC12.GameLC12>();
+                    iGame = new LCT.GameLCT();
+                    iGame = gameInstance.GetComponent<LCT.GameLCT>();
                     break;
                 case GameType.LC12_2:
                     iGame = new RK1.GameRK();

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace EuropeanRoulette
+namespace EuropeanRoulette2
 {
     /// <summary>
     /// Holds a looping wheel source and a one-shot effects source, with one clip per GameUtil.Music

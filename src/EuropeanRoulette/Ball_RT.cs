@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace EuropeanRoulette
+namespace EuropeanRoulette2
 {
     /// <summary>
     /// Moves the ball on an ellipse with the given radii. speedBall is in radians per second, and

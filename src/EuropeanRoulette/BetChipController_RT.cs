@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace EuropeanRoulette
+namespace EuropeanRoulette2
 {
     /// <summary>
     /// Owns the denomination chips and the single shared highlight marker that moves between them.

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-namespace EuropeanRoulette
+namespace EuropeanRoulette2
 {
     /// <summary>
     /// Selectable chip denomination; clicking one makes its value the current bet chip and

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-namespace EuropeanRoulette
+namespace EuropeanRoulette2
 {
     /// <summary>
     /// Chip stack shown on a bet zone. Child 1 holds the highlight total, and its first child holds

@@ -5,10 +5,10 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using static EuropeanRoulette.Constants_RT;
-using static EuropeanRoulette.GameUtil;
+using static EuropeanRoulette2.Constants_RT;
+using GameUtil;
 
-namespace EuropeanRoulette
+namespace EuropeanRoulette2
 {
     /// <summary>
     /// Single-number bet zone. Tracks the running total on this seat and the increments that built

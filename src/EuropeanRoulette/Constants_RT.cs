@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace EuropeanRoulette
+namespace EuropeanRoulette2
 {
 	/// <summary>
 	/// Shared status messages. The fields are static and not readonly, so any code can reassign

@@ -6,7 +6,7 @@ using System.Linq;
 using Aptitude;
 using System.Collections.Generic;
 
-namespace EuropeanRoulette
+namespace EuropeanRoulette2
 {
     /// <summary>
     /// Grouped-bet spot on the table; registers itself in GameR.grpBetButtons for its lifetime and

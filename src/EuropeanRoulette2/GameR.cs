@@ -46,7 +46,7 @@ namespace EuropeanRoulette2
         public Sprite[] powerSpinImages;
         public Image powerspinImage;
         [Space]
-        public BonusSlot bonusSlot;
+        public AmericanRoulette.BonusSlot bonusSlot;
         [Space]
         public Sprite[] winImages;
         public Sprite[] selectChipsSprites;

@@ -15,6 +15,8 @@ using DeviceType = GameUtil.GameDeviceType;
 using JsonData = LitJson.JsonData;
 using JsonMapper = LitJson.JsonMapper;
 using Version = System.Version;
+using Constants_FC = STW2.Constants_STW;
+using InstructionPanel_FC = RT3.GameAlertPopup_RT3;
 
 namespace FC1
 {

@@ -9,6 +9,9 @@ using Aptitude;
 using System.Globalization;
 using LitJson;
 using PrinterComponents;
+using AudioManager_TZ = FC1.AudioManager_FC;
+using Constants_TZ = STW2.Constants_STW;
+using ScoreCard_TZ = STW2.ScoreCard_STW;
 
 namespace HR1
 {

@@ -7,6 +7,10 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using AudioManager_JJ = FC1.AudioManager_FC;
+using Constants_JJ = STW2.Constants_STW;
+using InfoPanel_JJ = FC1.InfoPanel_FC;
+using Windialog_JJ = STW2.Windialog_STW;
 
 namespace JJ1
 {

@@ -10,6 +10,7 @@ using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 using System.Globalization;
 using System.Threading;
+using Constants_JM = STW2.Constants_STW;
 
 
 namespace JM1
@@ -2232,7 +2233,7 @@ namespace JM1
             // Invariant culture keeps the timestamp format fixed across device locales.
             string timeStamp = System.DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture);
 
-            string URL = "http://203.0.113.10:8040/gameserver/printerGameResultREST/index?username=" + GameController.Instance.userName +
+            string URL = Settings.Url("http://203.0.113.10:8040/gameserver/printerGameResultREST/index?username=") + GameController.Instance.userName +
             "&game=" + gameID + "&gametype=" + UIManager.Instance.gameTimerIndex + "&fromDate=" + fromD + "&toDate=" + toD + "&time=" + timeStamp;
 
             UnityEngine.Debug.Log(URL);

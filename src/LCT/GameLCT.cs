@@ -7,6 +7,10 @@ using UnityEngine.UI;
 using Aptitude;
 using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
+using AudioManager_LCT = STW2.AudioManager_STW;
+using InstructionPanel_LCT = RT3.GameAlertPopup_RT3;
+using ScoreCard_LCT = STW2.ScoreCard_STW;
+using WinDialog_LCT = RT3.Windialog_RT3;
 
 namespace LCT
 {

@@ -7,6 +7,12 @@ using UnityEngine;
 using UnityEngine.UI;
 using Aptitude;
 using LitJson;
+using AudioManager_RK = STW2.AudioManager_STW;
+using Constants_RK = STW2.Constants_STW;
+using InfoPanel_STW = STW2.InfoPanel_STW;
+using RandomButton_RK = STW2.RandomButton_STW;
+using ScoreCard_RK = STW2.ScoreCard_STW;
+using Windialog_RK = STW2.Windialog_STW;
 
 namespace RK1
 {

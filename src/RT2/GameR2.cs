@@ -7,7 +7,6 @@ using GameUtil;
 
 using LitJson;
 
-using OnBarcode.Barcode;
 
 using Sfs2X.Entities.Data;
 
@@ -2593,7 +2592,7 @@ namespace RT2
 			{
 				switch (printType)
 				{
-					case PrinterComponents.PrintType.NORMAL:
+					case PrinterComponents.PrintType.ALL_CLAIM:
 						PrintAllTickets(printType);
 						break;
 					case PrinterComponents.PrintType.AUTO_CLAIM:

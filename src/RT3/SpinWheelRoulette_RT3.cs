@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using SmartFoxClientAPI;
-using GamePlay_R;
 using System;
 using Aptitude;
 using System.Linq;

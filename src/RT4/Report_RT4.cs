@@ -1,5 +1,4 @@
 using Aptitude;
-using OnBarcode.Barcode;
 using SFSLitJson;
 using System;
 using System.Collections;

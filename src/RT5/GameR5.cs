@@ -9,6 +9,8 @@ namespace RT5 {
     using UnityEngine.UI;
     using System.Linq;
 	using System.Globalization;
+    using Constants_RT5 = RT3.Constants_RT3;
+    using GameAlert_RT5 = RT3.GameAlertPopup_RT3;
 
     public class GameR5 : MonoBehaviour, GameCentre {
 	    private GameState gameState;

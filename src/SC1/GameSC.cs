@@ -14,6 +14,10 @@ namespace SC1 {
     using PrinterComponents;
 
     using LitJson;
+    using Constants_SC = STW2.Constants_STW;
+    using InstructionPanel_SC = RT3.GameAlertPopup_RT3;
+    using ScoreCard_SC = STW2.ScoreCard_STW;
+    using Windialog_SC = STW2.Windialog_STW;
 
     [RequireComponent(typeof(AudioManager_SC))]
     public class GameSC : MonoBehaviour, GameCentre {
@@ -2456,7 +2460,7 @@ namespace SC1 {
 
             JsonData data1 = JsonMapper.ToObject(data);
 
-            JsonData result = data1[data];
+            JsonData result = data1["data"];
 
             // The shared history is emptied before parsing. An exception mid-parse ends the
             // coroutine with only the entries read so far.

@@ -10,6 +10,11 @@ using UnityEngine;
 using UnityEngine.UI;
 using static Aptitude.GameController;
 using static TC1.TabsManager_TC;
+using AudioManager_TC = FC1.AudioManager_FC;
+using Constants_TC = STW2.Constants_STW;
+using RandomButton_TC = STW2.RandomButton_STW;
+using ScoreCard_TC = STW2.ScoreCard_STW;
+using Windialog_TC = FC1.Windialog_FC;
 
 namespace TC1
 {

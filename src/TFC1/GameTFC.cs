@@ -8,6 +8,10 @@ using Sfs2X.Entities.Data;
 using Aptitude;
 using LitJson;
 using System.Globalization;
+using AudioManager_TFC = FC1.AudioManager_FC;
+using Constants_TFC = STW2.Constants_STW;
+using ScoreCard_TFC = STW2.ScoreCard_STW;
+using Windialog_TFC = FC1.Windialog_FC;
 
 namespace TFC1
 {

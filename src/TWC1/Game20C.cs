@@ -3,14 +3,16 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using OnBarcode.Barcode;
-using OnBarcode.Barcode.BarcodeEnum;
 using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.Serialization;
 using UnityEngine.UI;
+using AudioManager_20C = FC1.AudioManager_FC;
+using Constants_20C = STW2.Constants_STW;
+using InstructionPanel_20C = TFC1.InstructionPanel_TFC;
+using ScoreCard_20C = STW2.ScoreCard_STW;
+using Windialog_20C = FC1.Windialog_FC;
 
 namespace TWC1
 {

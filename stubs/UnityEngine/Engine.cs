@@ -222,8 +222,6 @@ namespace UnityEngine
             foreach (var mb in updatables.ToArray())
                 if (Running(mb) && mb.started) Call(mb, "Update");
 
-            try { EngineHost.RaiseFrame(); } catch (Exception e) { LogException(e); }
-
             foreach (var c in coroutines.ToArray())
             {
                 if (!c.done && c.owner.destroyed) c.done = true;
@@ -316,7 +314,7 @@ namespace UnityEngine
             catch (Exception e) { LogException(e); }
             finally { deferring = false; loading = null; }
             if (EventSystem.current == null) EventSystem.current = new GameObject("EventSystem", false).AddComponent<EventSystem>();
-            foreach (var r in sd.roots.ToArray())
+            foreach (var r in sd.roots.Concat(DontDestroyScene.roots).ToArray())
                 if (r.self && !r.destroyed) Activate(r);
         }
 
@@ -332,10 +330,11 @@ namespace UnityEngine
 
         static bool SerializableType(Type t)
         {
-            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.Assembly == engineAsm) return true;
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t == typeof(AnimationCurve)) return true;
             if (t.IsArray) return t.GetArrayRank() == 1 && SerializableType(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return SerializableType(t.GetGenericArguments()[0]);
-            return t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly && !t.IsAbstract && !t.IsGenericType;
+            if (t.Assembly == engineAsm) return t.IsValueType;
+            return t.IsDefined(typeof(SerializableAttribute), false) && !(t.Namespace ?? "").StartsWith("System") && !t.IsAbstract && !t.IsGenericType;
         }
 
         static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();

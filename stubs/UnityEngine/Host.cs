@@ -21,12 +21,6 @@ namespace UnityEngine
         public static readonly List<string> OpenedUrls = new List<string>();
         /// <summary>Exceptions thrown by scripts (Unity logs them and goes on).</summary>
         public static readonly List<Exception> Errors = new List<Exception>();
-        /// <summary>Raised each frame right after the Update calls (LeanTween's update hooks in here).</summary>
-        public static event Action OnFrame;
-        /// <summary>Raised by Reset, so that other stand-ins drop their state.</summary>
-        public static event Action OnReset;
-
-        internal static void RaiseFrame() { OnFrame?.Invoke(); }
 
         public static string Version { set { Application.ver = value; } }
 
@@ -152,7 +146,6 @@ namespace UnityEngine
             OpenedUrls.Clear();
             Errors.Clear();
             PlayerPrefs.Forget();
-            OnReset?.Invoke();
         }
     }
 }

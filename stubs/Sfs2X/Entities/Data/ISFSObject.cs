@@ -8,10 +8,7 @@ namespace Sfs2X.Entities.Data
         void PutUtfString(string key, string val);
         void PutInt(string key, int val);
         void PutLong(string key, long val);
-        void PutBool(string key, bool val);
-        void PutFloat(string key, float val);
         void PutSFSArray(string key, ISFSArray val);
-        void PutSFSObject(string key, ISFSObject val);
         int GetInt(string key);
         long GetLong(string key);
         float GetFloat(string key);

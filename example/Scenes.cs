@@ -1,0 +1,66 @@
+// The start's scenes: there are no scene files, so each builder makes the objects its scene holds that the code
+// finds by name or on a given object, and the arrays it indexes; the engine stand-in fills the other references blank.
+using System;
+using System.Linq;
+using Aptitude;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Scenes
+{
+    // lobby tabs and the game room names whose icons each holds
+    public static readonly (string title, string[] rooms)[] Tabs =
+    {
+        ("ROULETTE", new[] { "RT1", "RT2", "RT3", "RT4", "RT5", "RT6", "RT7" }),
+        ("WHEELS", new[] { "TC1", "STW1", "TSTW2", "JJ1", "FC1", "SC1", "TFC1", "TWC1", "STW10", "STW12", "STW12_2" }),
+        ("CARDS AND MORE", new[] { "AB1", "ABC1", "ABRC1", "HR1", "JM1" }),
+    };
+
+    public static void Register()
+    {
+        EngineHost.RegisterScene("Loader", s => Canvas("Canvas").AddChild<Loader>("Loader"));
+        EngineHost.RegisterScene("Lobby", BuildLobby);
+    }
+
+    static void BuildLobby(UnityEngine.SceneManagement.Scene s)
+    {
+        new GameObject("Main Camera").AddComponent<GameController>();
+        new GameObject("SFSConnect").AddComponent<SFSConnect>();
+        var canvas = Canvas("Canvas");
+        var ui = canvas.AddComponent<UIManager>();
+        var lobby = canvas.AddChild<LobbyController>("Lobby");
+        ui.lobbyPanel = lobby;
+        var buttons = new System.Collections.Generic.List<GameObject>();
+        lobby.gameTabs = Tabs.Select(t =>
+        {
+            var tab = lobby.gameObject.AddChild<GameTab>(t.title);
+            tab.tab = new GameObject("Tab");
+            tab.tab.transform.SetParent(tab.transform, false);
+            tab.tab.AddComponent<ScrollRect>();
+            var icons = tab.tab.AddChild<RectTransform>("Viewport").gameObject.AddChild<RectTransform>("Content");
+            foreach (var room in t.rooms)
+            {
+                var icon = icons.gameObject.AddChild<GameIcon>(room);
+                icon.gameName = room;
+                icon.directGameBtn = true;
+                buttons.Add(icon.gameObject);
+            }
+            return tab;
+        }).ToArray();
+        lobby.gameButtons = buttons.ToArray();
+    }
+
+    static GameObject Canvas(string name)
+    {
+        var go = new GameObject(name);
+        go.AddComponent<Canvas>();
+        return go;
+    }
+
+    static T AddChild<T>(this GameObject parent, string name) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        return go.GetComponent<T>() ?? go.AddComponent<T>();
+    }
+}

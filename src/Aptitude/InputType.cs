@@ -1,0 +1,11 @@
+namespace Aptitude
+{
+    // how the player places chips
+    public enum InputType
+    {
+        MOUSE,
+        KEYBOARD,
+        CAMERA,
+        CHIPS
+    }
+}

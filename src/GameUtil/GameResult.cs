@@ -1,0 +1,7 @@
+namespace GameUtil
+{
+    public enum GameResult
+    {
+        WIN
+    }
+}

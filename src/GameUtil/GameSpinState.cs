@@ -1,0 +1,9 @@
+namespace GameUtil
+{
+    public enum GameSpinState
+    {
+        NONE,
+        SESSION,
+        SPINNING
+    }
+}

@@ -1,0 +1,8 @@
+namespace GameUtil
+{
+    public enum GameTimerType
+    {
+        TIMER,
+        SPIN
+    }
+}

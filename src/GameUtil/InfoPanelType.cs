@@ -1,0 +1,9 @@
+namespace GameUtil
+{
+    // UNIQUE: the game's own info panel, COMMON: the lobby's InfoPanelContainer
+    public enum InfoPanelType
+    {
+        UNIQUE,
+        COMMON
+    }
+}

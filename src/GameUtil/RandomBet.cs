@@ -1,0 +1,9 @@
+namespace GameUtil
+{
+    public enum RandomBet
+    {
+        NONE,
+        PARTIAL,
+        FULL
+    }
+}

@@ -1,0 +1,85 @@
+using System.Collections;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Aptitude;
+
+namespace RT5
+{
+    /// <summary>
+    /// The ticket panel: today's tickets as HistoryItem rows (GameController.gameHistory, which the
+    /// game's LoadHistory fills) and the retailer report (Report_RT5, a child of this panel, which
+    /// locks reportBtn while it loads).
+    /// </summary>
+    public class InfoPanel_RT5 : MonoBehaviour
+    {
+        public GameObject gameHistoryCont;
+        // one row of the ticket list, carrying a HistoryItem
+        public GameObject historyItemPrefab;
+        public Report_RT5 report;
+        public Button historyBtn;
+        public Button reportBtn;
+        public Button closeBtn;
+
+        private GameR5 gameS { get { return GetComponentInParent<GameR5>(); } }
+
+        void Awake()
+        {
+            historyBtn.onClick.AddListener(() => OnHistoryPressed(false));
+            reportBtn.onClick.AddListener(() => { Show(report.gameObject); report.OnReportPressed(); });
+            closeBtn.onClick.AddListener(OnCloseInfoDialog);
+        }
+
+        void Show(GameObject view)
+        {
+            gameObject.SetActive(true);
+            gameHistoryCont.SetActive(view == gameHistoryCont);
+            report.gameObject.SetActive(view == report.gameObject);
+        }
+
+        /// <summary>
+        /// Shows the ticket list and has the game reload today's tickets. A refresh (the tickets
+        /// changed on the server) reloads only while the panel is open.
+        /// </summary>
+        public void OnHistoryPressed(bool refresh)
+        {
+            if (refresh && !gameObject.activeInHierarchy)
+                return;
+            Show(gameHistoryCont);
+            StopAllCoroutines();
+            StartCoroutine(ShowHistory());
+        }
+
+        IEnumerator ShowHistory()
+        {
+            var tickets = GameController.Instance.gameHistory;
+            var first = tickets.FirstOrDefault();
+            ShowRows();
+            // NORMAL prints nothing; the game's LoadData replaces the list with new entries once
+            // the reply is in.
+            gameS.LoadHistory(PrinterComponents.PrintType.NORMAL);
+            while (tickets.FirstOrDefault() == first)
+                yield return null;
+            ShowRows();
+        }
+
+        void ShowRows()
+        {
+            foreach (Transform row in gameHistoryCont.transform)
+                Destroy(row.gameObject);
+            var tickets = GameController.Instance.gameHistory;
+            for (int i = 0; i < tickets.Count; i++)
+            {
+                GameObject row = Instantiate(historyItemPrefab, gameHistoryCont.transform);
+                row.SetActive(true);
+                row.GetComponent<HistoryItem>().UpdateHistory(i, tickets[i]);
+            }
+        }
+
+        public void OnCloseInfoDialog()
+        {
+            gameHistoryCont.SetActive(false);
+            gameObject.SetActive(false);
+        }
+    }
+}

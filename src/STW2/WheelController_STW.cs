@@ -1,0 +1,117 @@
+using System;
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace STW2
+{
+    /// <summary>
+    /// Turns the wheel onto the lucky number with the wheel sound, lights the result and then
+    /// hands the round back to GameSTW through SpinComplete.
+    /// </summary>
+    public class WheelController_STW : MonoBehaviour
+    {
+        public Transform wheel;
+        public WheelHighlight_STW highlight;
+        public GameObject bonusObj;
+        public Text bonusTxt;
+        /// <summary>
+        /// Lucky numbers in wheel order; number i sits at the pointer when the wheel is turned
+        /// i segments.
+        /// </summary>
+        public string[] numbers = { "0", "1", "2", "3", "4", "5", "6", "7", "8", "9" };
+        public int turns = 5;
+        public float spinTime = 6f;
+
+        GameSTW gameS { get { return GetComponentInParent<GameSTW>(); } }
+        IEnumerator spinCo;
+
+        internal void Reset()
+        {
+            RemoveListeners();
+            ResetWheelComponents();
+            SetWinPos(numbers[0]);
+        }
+
+        /// <summary>
+        /// Hides the last result and the bonus badge.
+        /// </summary>
+        public void ResetWheelComponents()
+        {
+            highlight.ResetResult();
+            bonusObj.SetActive(false);
+        }
+
+        /// <summary>
+        /// Stops a running spin, so it no longer reaches SpinComplete.
+        /// </summary>
+        public void RemoveListeners()
+        {
+            if (spinCo != null)
+                StopCoroutine(spinCo);
+        }
+
+        /// <summary>
+        /// Shows the bonus badge when the coming round is a bonus spin.
+        /// </summary>
+        public void ShowBonusOnReset()
+        {
+            ShowBonus(gameS.bonusSpin, gameS.bonusValue);
+        }
+
+        void ShowBonus(bool bonusSpin, int bonusValue)
+        {
+            bonusObj.SetActive(bonusSpin);
+            bonusTxt.text = "x" + bonusValue;
+        }
+
+        public void SetWinPos(string luckyNo)
+        {
+            wheel.eulerAngles = new Vector3(0, 0, Angle(luckyNo));
+        }
+
+        float Angle(string luckyNo)
+        {
+            return Array.IndexOf(numbers, luckyNo) * 360f / numbers.Length;
+        }
+
+        public void StartSpin(string luckyNo, bool bonusSpin, int bonusValue)
+        {
+            RemoveListeners();
+            spinCo = Spin(luckyNo, bonusSpin, bonusValue);
+            StartCoroutine(spinCo);
+        }
+
+        /// <summary>
+        /// Eases out over spinTime from the current angle through the given number of full turns
+        /// onto the lucky number. The bonus badge shows during the spin when it is a bonus spin.
+        /// </summary>
+        IEnumerator Spin(string luckyNo, bool bonusSpin, int bonusValue)
+        {
+            gameS.audioManager.StartWheelSpin();
+            ShowBonus(bonusSpin, bonusValue);
+            float start = wheel.eulerAngles.z;
+            float end = Angle(luckyNo) + 360f * turns;
+            for (float t = 0; t < spinTime; t += Time.deltaTime)
+            {
+                float k = 1 - t / spinTime;
+                wheel.eulerAngles = new Vector3(0, 0, start + (end - start) * (1 - k * k));
+                yield return null;
+            }
+            SetWinPos(luckyNo);
+            gameS.audioManager.StopWheelSpin();
+            gameS.PlayMusic(GameUtil.Music.AFTER_SPIN);
+            highlight.highlightBG.SetActive(true);
+            highlight.highlightBG.GetComponent<Animator>().enabled = true;
+            gameS.SpinComplete();
+        }
+
+        /// <summary>
+        /// Stops the result glow blinking; the glow itself stays until the next spin.
+        /// </summary>
+        public void StopHighlightAnim()
+        {
+            highlight.highlightBG.GetComponent<Animator>().enabled = false;
+        }
+    }
+}

@@ -1,0 +1,41 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace TC1
+{
+    /// <summary>
+    /// A selectable chip; selecting it clears every other chip first so only one stays selected.
+    /// </summary>
+    [RequireComponent(typeof(Button))]
+    public class BetChip_TC : MonoBehaviour
+    {
+        GameTC gameS { get { return transform.GetComponentInParent<GameTC>(); } }
+        public bool isSelected;
+        public int chipValue;
+
+        private void Awake()
+        {
+            // Clearing the listeners first stops SelectChip being added twice.
+            GetComponent<Button>().onClick.RemoveAllListeners();
+            GetComponent<Button>().onClick.AddListener(SelectChip);
+        }
+
+        public void SelectChip()
+        {
+            gameS.betChipsController.ResetChips();
+            gameS.betChipsController.curSelectedChip = chipValue;
+            gameS.PlayMusic(GameUtil.Music.CHIPS);
+            // The chip face spins for 8 seconds each turn until ResetChip cancels it.
+            LeanTween.rotateAroundLocal(transform.GetChild(0).gameObject, Vector3.back, 360, 8).setLoopType(LeanTweenType.animationCurve);
+            transform.localScale = new Vector3(1.1f, 1.1f, 1.1f);
+            isSelected = true;
+        }
+
+        internal void ResetChip()
+        {
+            LeanTween.cancel(transform.GetChild(0).gameObject);
+            isSelected = false;
+            transform.localScale = new Vector3(1, 1, 1);
+        }
+    }
+}
