@@ -16,6 +16,12 @@ public static class Scenes
         ("CARDS AND MORE", new[] { "AB1", "ABC1", "ABRC1", "HR1", "JM1" }),
     };
 
+    /// <summary>The path of a room's lobby icon, for the click command.</summary>
+    public static string IconPath(string room)
+    {
+        return "Canvas/Lobby/" + Tabs.First(t => t.rooms.Contains(room)).title + "/Tab/Viewport/Content/" + room;
+    }
+
     public static void Register()
     {
         EngineHost.RegisterScene("Loader", s => Canvas("Canvas").AddChild<Loader>("Loader"));
