@@ -6,7 +6,7 @@ using Aptitude;
 using UnityEngine;
 using UnityEngine.UI;
 
-public static class Scenes
+public static partial class Scenes
 {
     // lobby tabs and the game room names whose icons each holds
     public static readonly (string title, string[] rooms)[] Tabs =
@@ -26,6 +26,31 @@ public static class Scenes
     {
         EngineHost.RegisterScene("Loader", s => Canvas("Canvas").AddChild<Loader>("Loader"));
         EngineHost.RegisterScene("Lobby", BuildLobby);
+        RegisterRouletteA();
+        RegisterRouletteB();
+        RegisterCards();
+        RegisterHrJjJm();
+        RegisterLct();
+        RegisterTc();
+    }
+
+    // the game scenes, one file a group of games
+    static partial void RegisterRouletteA();
+    static partial void RegisterRouletteB();
+    static partial void RegisterCards();
+    static partial void RegisterHrJjJm();
+    static partial void RegisterLct();
+    static partial void RegisterTc();
+
+    /// <summary>
+    /// A game scene: a root Canvas holding, inactive, the game's object named like the scene (UIManager finds it there,
+    /// initialises the game and then shows it).
+    /// </summary>
+    static T GameScene<T>(string sceneName) where T : Component
+    {
+        var game = Canvas("Canvas").AddChild<T>(sceneName);
+        game.gameObject.SetActive(false);
+        return game;
     }
 
     static void BuildLobby(UnityEngine.SceneManagement.Scene s)

@@ -120,6 +120,9 @@ namespace UnityEngine
             return Engine.AllObjects(true).SelectMany(g => g.components.OfType<Text>()).Where(t => t.enabled).ToList();
         }
 
+        /// <summary>A blank asset (Sprite, AudioClip): the art of a scene the host builds, which can't be had here.</summary>
+        public static T Blank<T>(string name) where T : Object { var o = (T)Activator.CreateInstance(typeof(T), true); o.name = name; return o; }
+
         /// <summary>Destroys everything and clears scenes, registrations, time, input and the other host state.</summary>
         public static void Reset()
         {
