@@ -13,9 +13,10 @@ public static class Commands
         if (parts.Length == 0) return true;
         switch (parts[0])
         {
-            case "click": Find(parts[1], output, go => EngineHost.Click(go)); break;
-            case "rclick": Find(parts[1], output, go => EngineHost.Click(go, UnityEngine.EventSystems.PointerEventData.InputButton.Right)); break;
+            case "click": Find(line.Trim().Substring(6), output, go => EngineHost.Click(go)); break;
+            case "rclick": Find(line.Trim().Substring(7), output, go => EngineHost.Click(go, UnityEngine.EventSystems.PointerEventData.InputButton.Right)); break;
             case "type": Find(parts[1], output, go => EngineHost.Type(go, parts.Length > 2 ? parts[2] : string.Empty)); break;
+            case "slide": Find(parts[1], output, go => go.GetComponent<UnityEngine.UI.Slider>().value = float.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture)); break;
             case "key": EngineHost.PressKey(Enum.Parse<KeyCode>(parts[1])); EngineHost.RunFor(0.1f); break;
             case "wait": EngineHost.RunFor(float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture)); break;
             case "show":
@@ -23,7 +24,7 @@ public static class Commands
                     output.WriteLine(Path(t.transform) + ": " + t.text);
                 break;
             case "quit": return false;
-            default: output.WriteLine("commands: click PATH, rclick PATH, type PATH TEXT, key KEYCODE, wait SECONDS, show, quit"); break;
+            default: output.WriteLine("commands: click PATH, rclick PATH, type PATH TEXT, slide PATH VALUE, key KEYCODE, wait SECONDS, show, quit"); break;
         }
         return true;
     }

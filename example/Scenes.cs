@@ -24,7 +24,7 @@ public static partial class Scenes
 
     public static void Register()
     {
-        EngineHost.RegisterScene("Loader", s => Canvas("Canvas").AddChild<Loader>("Loader"));
+        EngineHost.RegisterScene("Loader", BuildLoader);
         EngineHost.RegisterScene("Lobby", BuildLobby);
         RegisterRouletteA();
         RegisterRouletteB();
@@ -53,12 +53,40 @@ public static partial class Scenes
         return game;
     }
 
+    static void BuildLoader(UnityEngine.SceneManagement.Scene s)
+    {
+        var loader = Canvas("Canvas").AddChild<Loader>("Loader");
+        // the installer the update panel downloads, on the server
+        loader.updatePanel = loader.gameObject.AddChild<UpdatePanel>("updatePanel");
+        loader.updatePanel.url = Settings.Url("http://203.0.113.10:8040/portal/download/installer");
+    }
+
     static void BuildLobby(UnityEngine.SceneManagement.Scene s)
     {
-        new GameObject("Main Camera").AddComponent<GameController>();
+        var controller = new GameObject("Main Camera").AddComponent<GameController>();
         new GameObject("SFSConnect").AddComponent<SFSConnect>();
         var canvas = Canvas("Canvas");
         var ui = canvas.AddComponent<UIManager>();
+        // the terminal's input (UIManager.inputType, a scene value): the setting INPUT_TYPE, e.g. KEYBOARD; unset, MOUSE
+        ui.inputType = Enum.TryParse<InputType>(Environment.GetEnvironmentVariable("INPUT_TYPE"), out var input) ? input : InputType.MOUSE;
+        // the retry buttons of the connection panels are bound in the scene: hide the panel, connect again
+        foreach (var name in new[] { "retryConnectionPanel", "networkErrorPanel" })
+        {
+            var panel = canvas.AddChild<RectTransform>(name).gameObject;
+            var retry = panel.AddChild<Button>("retryButton");
+            retry.onClick.AddListener(() => { panel.SetActive(false); controller.Reconnect(); });
+        }
+        ui.retryConnectionPanel = canvas.transform.Find("retryConnectionPanel").gameObject;
+        ui.networkErrorPanel = canvas.transform.Find("networkErrorPanel").gameObject;
+        // the exit button stays on screen at login, when the header is hidden
+        ui.header = canvas.AddChild<Header>("header");
+        ui.header.exitContainer = canvas.AddChild<Image>("exitContainer");
+        ui.header.exitBtn = ui.header.exitContainer.gameObject.AddChild<Button>("exitBtn");
+        // the printer info panel's ticket row is a prefab: an inactive object whose copies are the rows
+        ui.infoPanelContainer = canvas.AddChild<InfoPanelContainer>("infoPanelContainer");
+        var printerPanel = ui.infoPanelContainer.printerPanel = ui.infoPanelContainer.gameObject.AddChild<InfoPanel>("printerPanel");
+        printerPanel.historyItemPrefab = printerPanel.gameObject.AddChild<HistoryItem>("historyItem");
+        printerPanel.historyItemPrefab.gameObject.SetActive(false);
         var lobby = canvas.AddChild<LobbyController>("Lobby");
         ui.lobbyPanel = lobby;
         var buttons = new System.Collections.Generic.List<GameObject>();
@@ -74,6 +102,8 @@ public static partial class Scenes
                 var icon = icons.gameObject.AddChild<GameIcon>(room);
                 icon.gameName = room;
                 icon.directGameBtn = true;
+                // the icon is its own button: the player's click on it starts the game
+                icon.gameButton = icon.gameObject.AddComponent<Button>();
                 buttons.Add(icon.gameObject);
             }
             return tab;

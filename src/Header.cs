@@ -160,14 +160,14 @@ public class Header : MonoBehaviour {
     /// </summary>
     public void MuteBtnPressed()
     {
+        // muteB is true while the sound is on (as UIManager.Mute reads it): the flag flips first.
+        UIManager.Instance.muteB = !UIManager.Instance.muteB;
         AudioSource[] allAudios = FindObjectsOfType<AudioSource>();
         foreach (AudioSource audio in allAudios)
         {
             audio.enabled = UIManager.Instance.muteB;
         }
 
-        // The sprite below reflects the flag after it flips.
-        UIManager.Instance.muteB = !UIManager.Instance.muteB;
 
         if (UIManager.Instance.muteB)
             muteButton.GetComponent<Image>().sprite = muteOn;

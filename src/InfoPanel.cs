@@ -1,10 +1,15 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using Aptitude;
+using Sfs2X.Entities.Data;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
 /// The info panel of printer terminals: the current game's rules page, or the list of the player's
-/// tickets (GameController.gameHistory) as HistoryItem rows, and the last status message.
+/// tickets (GameController.gameHistory) as HistoryItem rows, and the last status message. The
+/// ticket of the row clicked last can be claimed or cancelled.
 /// </summary>
 public class InfoPanel : MonoBehaviour
 {
@@ -16,11 +21,18 @@ public class InfoPanel : MonoBehaviour
     public HistoryItem historyItemPrefab;
     public Button historyBtn;
     public Button rulesBtn;
+    public Button claimBtn;
+    public Button cancelBtn;
+
+    string selectedTicket = string.Empty;
+    List<GameUtil.GameHistory> shownHistory = new List<GameUtil.GameHistory>();
 
     void Awake()
     {
         historyBtn.onClick.AddListener(() => { OnHistoryPressed(true); });
         rulesBtn.onClick.AddListener(OnInfoPressed);
+        claimBtn.onClick.AddListener(() => { UIManager.Instance.ClaimTicket(selectedTicket); });
+        cancelBtn.onClick.AddListener(CancelTicket);
     }
 
     public void EnablePanel(bool v, string currentID = "", Sprite rulesSprite = null)
@@ -45,22 +57,56 @@ public class InfoPanel : MonoBehaviour
         RefreshInfoPanel(v);
     }
 
-    // rebuilds the ticket rows from the tickets GameController holds now
+    // has the game played now load today's tickets again; NORMAL prints nothing
     public void RefreshInfoPanel(bool v)
     {
-        foreach (Transform row in gameHistoryCont.transform)
-        {
-            Destroy(row.gameObject);
-        }
         if (!v)
         {
             return;
         }
-        for (int i = 0; i < GameController.Instance.gameHistory.Count; i++)
+        foreach (MonoBehaviour game in FindObjectsOfType<MonoBehaviour>())
+        {
+            if (game is GameUtil.GameCentre)
+            {
+                game.gameObject.SendMessage("LoadHistory", PrinterComponents.PrintType.NORMAL);
+            }
+        }
+    }
+
+    // the game's loader replaces the list once its download is done: the rows follow the list
+    void Update()
+    {
+        List<GameUtil.GameHistory> tickets = GameController.Instance.gameHistory;
+        if (!gameHistoryCont.activeSelf || shownHistory.SequenceEqual(tickets))
+        {
+            return;
+        }
+        shownHistory = new List<GameUtil.GameHistory>(tickets);
+        foreach (Transform row in gameHistoryCont.transform)
+        {
+            Destroy(row.gameObject);
+        }
+        for (int i = 0; i < tickets.Count; i++)
         {
             GameObject row = Instantiate(historyItemPrefab.gameObject, gameHistoryCont.transform);
+            // HistoryItem hands on its name minus the last character: the ticket id
+            row.name = tickets[i].ticketId + "R";
             row.SetActive(true);
-            row.GetComponent<HistoryItem>().UpdateHistory(i, GameController.Instance.gameHistory[i]);
+            HistoryItem item = row.GetComponent<HistoryItem>();
+            item.UpdateHistory(i, tickets[i]);
+            item.historyClicked = (id) => { selectedTicket = id; };
+        }
+    }
+
+    // the server answers with delete
+    void CancelTicket()
+    {
+        if (selectedTicket != string.Empty)
+        {
+            SFSObject obj = new SFSObject();
+            obj.PutLong("ticket_id", Convert.ToInt64(selectedTicket));
+            obj.PutUtfString("cmd", "delete");
+            SFSConnect.Instance.SendExtensionRequest("PRINTER_CANCEL_TICKET", obj);
         }
     }
 

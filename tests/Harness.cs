@@ -18,19 +18,29 @@ public sealed class Harness : IDisposable
     readonly Process server;
     public readonly string Tickets = Path.Combine(Path.GetTempPath(), "tickets-" + Guid.NewGuid().ToString("N"));
 
-    public Harness(int roundSecs = 6, string version = "1.0")
+    /// <param name="serverArgs">more options for the server, e.g. "--idle", "2"</param>
+    public Harness(int roundSecs = 6, string version = "1.0", params string[] serverArgs)
     {
         int socketPort = FreePort(), httpPort = FreePort();
-        server = Process.Start(new ProcessStartInfo("dotnet")
+        var start = new ProcessStartInfo("dotnet")
         {
             ArgumentList = { Path.Combine(AppContext.BaseDirectory, "GameServer.dll"), socketPort.ToString(), httpPort.ToString(), "--round", roundSecs.ToString(), "--version", version },
             RedirectStandardOutput = true,
-        });
+        };
+        foreach (var a in serverArgs) start.ArgumentList.Add(a);
+        server = Process.Start(start);
         server.StandardOutput.ReadLine();
         Settings.server = "127.0.0.1:" + httpPort + ":" + socketPort;
         Environment.SetEnvironmentVariable("TICKET_PRINTER_DIR", Tickets);
+        Restart(false);
+    }
+
+    /// <summary>Ends the program and starts it again, with its PlayerPrefs kept or fresh.</summary>
+    public void Restart(bool keepPrefs)
+    {
+        var prefs = EngineHost.PrefsFolder;
         EngineHost.Reset();
-        EngineHost.PrefsFolder = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N"));
+        EngineHost.PrefsFolder = keepPrefs ? prefs : Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N"));
         Scenes.Register();
         EngineHost.Version = "1.0";
         EngineHost.Start("Loader");
@@ -56,12 +66,13 @@ public sealed class Harness : IDisposable
         Assert.True(Until(() => Find("Canvas/loginPanel/loginButton") is GameObject b && b.activeInHierarchy && b.GetComponent<UnityEngine.UI.Button>().interactable));
         Run("type Canvas/loginPanel/userNameField " + user + "\ntype Canvas/loginPanel/passwordField " + password + "\nclick Canvas/loginPanel/loginButton");
         Assert.True(Until(() => Aptitude.UIManager.Instance.lobbyState == Aptitude.LobbyState.LOBBY));
+        EngineHost.Frame(); // the lobby is drawn: its Start binds the tab buttons
     }
 
-    /// <summary>Clicks the room's lobby icon and waits until the game is in play.</summary>
+    /// <summary>Opens the room's lobby tab, clicks its icon and waits until the game is in play.</summary>
     public void Open(string room)
     {
-        Run("click " + Scenes.IconPath(room));
+        Run("click Canvas/Lobby/" + Scenes.Tabs.First(t => t.rooms.Contains(room)).title + "/tabBtn\nclick " + Scenes.IconPath(room));
         Assert.True(Until(() => Aptitude.UIManager.Instance.lobbyState == Aptitude.LobbyState.IN_GAME));
     }
 

@@ -8,7 +8,8 @@ namespace PrinterComponents
 {
     /// <summary>
     /// Makes the ticket of a saved, claimed or cancelled bet from its GameHistory and hands it to
-    /// the ticket printer. index numbers the tickets of one batch (auto claim, claim all).
+    /// the ticket printer. A saved bet has no result yet; a claim shows the result and the win, a
+    /// cancel the points given back. index numbers the tickets of one batch (auto claim, claim all).
     /// </summary>
     public class PrintJob : MonoBehaviour
     {
@@ -16,7 +17,11 @@ namespace PrinterComponents
         {
             StringBuilder data = new StringBuilder();
             data.AppendLine(UIManager.Instance.gameName);
-            data.AppendLine(Heading(type) + " #" + (index + 1));
+            data.AppendLine(Heading(type));
+            if (type == PrintType.AUTO_CLAIM || type == PrintType.ALL_CLAIM)
+            {
+                data.AppendLine("Ticket " + (index + 1));
+            }
             data.AppendLine("Retailer : " + GameController.Instance.userName);
             data.AppendLine("Ticket No : " + ticket.ticketId);
             data.AppendLine("Game ID : " + ticket.gameId);
@@ -30,10 +35,17 @@ namespace PrinterComponents
                 data.AppendLine(bet.groupNo + " " + bet.seatNo + " x " + bet.chips);
             }
             data.AppendLine("Total Points : " + ticket.playedChips);
-            if (type != PrintType.BETSAVED)
+            switch (type)
             {
-                data.AppendLine("Result : " + ticket.luckyNo);
-                data.AppendLine("Win Points : " + ticket.winChips);
+                case PrintType.CLAIM:
+                case PrintType.AUTO_CLAIM:
+                case PrintType.ALL_CLAIM:
+                    data.AppendLine("Result : " + ticket.luckyNo);
+                    data.AppendLine("Win Points : " + ticket.winChips);
+                    break;
+                case PrintType.CANCEL:
+                    data.AppendLine("Returned Points : " + ticket.playedChips);
+                    break;
             }
             Printer.TicketPrinter.Print(data.ToString());
         }

@@ -22,6 +22,10 @@ namespace RT4
         public Button historyBtn;
         public Button reportBtn;
         public Button closeBtn;
+        // the ticket of the row clicked last
+        public Button claimBtn;
+        public Button cancelBtn;
+        string selectedTicket = string.Empty;
 
         private GameR4 gameS { get { return GetComponentInParent<GameR4>(); } }
 
@@ -31,6 +35,8 @@ namespace RT4
             historyBtn.onClick.AddListener(() => OnHistoryPressed(false));
             reportBtn.onClick.AddListener(() => { Show(report.gameObject); report.OnReportPressed(); });
             closeBtn.onClick.AddListener(OnCloseInfoDialog);
+            claimBtn.onClick.AddListener(() => UIManager.Instance.ClaimTicket(selectedTicket));
+            cancelBtn.onClick.AddListener(CancelTicket);
         }
 
         void Show(GameObject view)
@@ -75,9 +81,23 @@ namespace RT4
             for (int i = 0; i < tickets.Count; i++)
             {
                 GameObject row = Instantiate(historyItemPrefab, gameHistoryContants.transform);
+                // HistoryItem hands on its name minus the last character: the ticket id
+                row.name = tickets[i].ticketId + "R";
                 row.SetActive(true);
                 row.GetComponent<HistoryItem>().UpdateHistory(i, tickets[i]);
+                row.GetComponent<HistoryItem>().historyClicked = id => selectedTicket = id;
             }
+        }
+
+        // the server answers with delete
+        void CancelTicket()
+        {
+            if (selectedTicket == string.Empty)
+                return;
+            var obj = new Sfs2X.Entities.Data.SFSObject();
+            obj.PutLong("ticket_id", System.Convert.ToInt64(selectedTicket));
+            obj.PutUtfString("cmd", "delete");
+            SFSConnect.Instance.SendExtensionRequest("PRINTER_CANCEL_TICKET", obj);
         }
 
         public void OnCloseInfoDialog()

@@ -20,6 +20,10 @@ namespace RT5
         public Button historyBtn;
         public Button reportBtn;
         public Button closeBtn;
+        // the ticket of the row clicked last
+        public Button claimBtn;
+        public Button cancelBtn;
+        string selectedTicket = string.Empty;
 
         private GameR5 gameS { get { return GetComponentInParent<GameR5>(); } }
 
@@ -28,6 +32,8 @@ namespace RT5
             historyBtn.onClick.AddListener(() => OnHistoryPressed(false));
             reportBtn.onClick.AddListener(() => { Show(report.gameObject); report.OnReportPressed(); });
             closeBtn.onClick.AddListener(OnCloseInfoDialog);
+            claimBtn.onClick.AddListener(() => UIManager.Instance.ClaimTicket(selectedTicket));
+            cancelBtn.onClick.AddListener(CancelTicket);
         }
 
         void Show(GameObject view)
@@ -71,9 +77,23 @@ namespace RT5
             for (int i = 0; i < tickets.Count; i++)
             {
                 GameObject row = Instantiate(historyItemPrefab, gameHistoryCont.transform);
+                // HistoryItem hands on its name minus the last character: the ticket id
+                row.name = tickets[i].ticketId + "R";
                 row.SetActive(true);
                 row.GetComponent<HistoryItem>().UpdateHistory(i, tickets[i]);
+                row.GetComponent<HistoryItem>().historyClicked = id => selectedTicket = id;
             }
+        }
+
+        // the server answers with delete
+        void CancelTicket()
+        {
+            if (selectedTicket == string.Empty)
+                return;
+            var obj = new Sfs2X.Entities.Data.SFSObject();
+            obj.PutLong("ticket_id", System.Convert.ToInt64(selectedTicket));
+            obj.PutUtfString("cmd", "delete");
+            SFSConnect.Instance.SendExtensionRequest("PRINTER_CANCEL_TICKET", obj);
         }
 
         public void OnCloseInfoDialog()

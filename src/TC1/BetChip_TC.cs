@@ -9,7 +9,20 @@ namespace TC1
     [RequireComponent(typeof(Button))]
     public class BetChip_TC : MonoBehaviour
     {
-        GameTC gameS { get { return transform.GetComponentInParent<GameTC>(); } }
+        /// <summary>
+        /// Found through the parents by hand: the first chip is selected while the game is still
+        /// hidden, and GetComponentInParent skips inactive objects.
+        /// </summary>
+        GameTC gameS
+        {
+            get
+            {
+                Transform t = transform;
+                while (t.GetComponent<GameTC>() == null)
+                    t = t.parent;
+                return t.GetComponent<GameTC>();
+            }
+        }
         public bool isSelected;
         public int chipValue;
 

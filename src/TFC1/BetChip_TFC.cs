@@ -9,7 +9,20 @@ namespace TFC1
     [RequireComponent(typeof(Button))]
     public class BetChip_TFC : MonoBehaviour
     {
-        GameTFC gameS { get { return transform.GetComponentInParent<GameTFC>(); } }
+        /// <summary>
+        /// Found through the parents by hand: the first chip is selected while the game is still
+        /// hidden, and GetComponentInParent skips inactive objects.
+        /// </summary>
+        GameTFC gameS
+        {
+            get
+            {
+                Transform t = transform;
+                while (t.GetComponent<GameTFC>() == null)
+                    t = t.parent;
+                return t.GetComponent<GameTFC>();
+            }
+        }
         public bool isSelected;
         public int chipValue;
 

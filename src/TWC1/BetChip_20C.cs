@@ -9,7 +9,20 @@ namespace TWC1
     [RequireComponent(typeof(Button))]
     public class BetChip_20C : MonoBehaviour
     {
-        Game20C gameS { get { return transform.GetComponentInParent<Game20C>(); } }
+        /// <summary>
+        /// Found through the parents by hand: the first chip is selected while the game is still
+        /// hidden, and GetComponentInParent skips inactive objects.
+        /// </summary>
+        Game20C gameS
+        {
+            get
+            {
+                Transform t = transform;
+                while (t.GetComponent<Game20C>() == null)
+                    t = t.parent;
+                return t.GetComponent<Game20C>();
+            }
+        }
         public bool isSelected;
         public int chipValue;
 

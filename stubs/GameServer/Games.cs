@@ -39,7 +39,8 @@ namespace GameServer
         static string[] Grid(int rows, int cols, int colFrom = 0) =>
             Enumerable.Range(0, rows).SelectMany(r => Enumerable.Range(colFrom, cols).Select(c => r + "" + c)).ToArray();
 
-        static Game Roulette(string name, bool doubleZero) => Pick(name, doubleZero ? Numbers(0, 36).Append("00").ToArray() : Numbers(0, 36), 36);
+        // doubleZero: the seat name of double zero, or null for a single-zero wheel
+        static Game Roulette(string name, string doubleZero) => Pick(name, doubleZero != null ? Numbers(0, 36).Append(doubleZero).ToArray() : Numbers(0, 36), 36);
 
         // three digits "472": seats "2" (single), "72" (double) and "472" (triple) win
         static Game ThreeDigits(string name) => new Game
@@ -74,12 +75,13 @@ namespace GameServer
             Prizes = new Dictionary<int, int> { [1] = 12, [2] = 12 }
         };
 
-        // the winning horse "1".."n" (GameTez reads horselist[lucky - 1]); horse k runs for seat k-1 ("0".."9")
+        // the winning horse "1".."n" (GameTez reads horselist[lucky - 1]); horse k runs for seat k % 10, as GameTez's
+        // Even button (seats 0, 2, 4, 6, 8) takes the even horses
         static Game Horses(string name, int n) => new Game
         {
             Name = name,
             Draw = r => (r.Next(n) + 1).ToString(),
-            Winners = l => new[] { (int.Parse(l) - 1).ToString() },
+            Winners = l => new[] { (int.Parse(l) % 10).ToString() },
             Pay = s => n - 1,
             Category = s => "single",
             Prizes = new Dictionary<int, int> { [1] = n - 1 }
@@ -88,13 +90,13 @@ namespace GameServer
         /// <summary>Room name -> game, as GameController.OnRoomJoined routes the rooms.</summary>
         public static readonly Dictionary<string, Game> Table = new Dictionary<string, Game>
         {
-            ["RT1"] = Roulette("RT1", false),           // RT3.GameR3
-            ["RT2"] = Roulette("RT2", true),            // RT5.GameR5 reads "00"
-            ["RT3"] = Roulette("RT3", true),            // RT4.GameR4 reads "00"
-            ["RT4"] = Roulette("RT4", false),           // RT2.GameR2
-            ["RT5"] = Roulette("RT5", true),            // AmericanRoulette.GameR reads "00"
-            ["RT6"] = Roulette("RT6", false),           // EuropeanRoulette2.GameR
-            ["RT7"] = Roulette("RT7", false),
+            ["RT1"] = Roulette("RT1", null),           // RT3.GameR3
+            ["RT2"] = Roulette("RT2", "37"),            // RT5.GameR5: double zero is seat "37" (shown "00")
+            ["RT3"] = Roulette("RT3", "37"),            // RT4.GameR4: double zero is seat "37" (shown "00")
+            ["RT4"] = Roulette("RT4", null),           // RT2.GameR2
+            ["RT5"] = Roulette("RT5", "37"),            // AmericanRoulette.GameR: double zero is seat "37" (its wheel takes pocket int.Parse(lucky))
+            ["RT6"] = Roulette("RT6", null),           // EuropeanRoulette2.GameR
+            ["RT7"] = Roulette("RT7", null),
             ["TC1"] = ThreeDigits("Play Jeeto"),        // TC1.GameTC
             ["AB1"] = TwoDigits("Double Chance"),       // AB1.GameDC_AB
             ["STW1"] = Pick("Spin2win", Numbers(0, 9), 9),
@@ -105,7 +107,7 @@ namespace GameServer
             ["TFC1"] = Pick("TFC1", Grid(6, 4), 22),           // TFC1.GameTFC
             ["TWC1"] = Pick("TWC1", Grid(5, 4), 18),           // TWC1.Game20C
             ["STW10"] = Pick("STW10", Numbers(1, 10), 9),      // LCT.GameLCT
-            ["STW12"] = Pick("STW12", Numbers(1, 12), 11),
+            ["STW12"] = Pick("STW12", Numbers(1, 10), 9),      // LCT.GameLCT too
             ["STW12_2"] = Pick("STW12_2", Numbers(0, 9), 9),   // RK1.GameRK: seats "0".."9"
             ["HR1"] = Horses("HR1", 10),                       // HR1.GameTez
             ["JM1"] = Pick("JM1", Numbers(0, 9), 9),           // JM1.GameJM: the die shows the lucky "0".."9"

@@ -38,13 +38,38 @@ namespace GameServer
                     case "/portal/gameHistoryREST/getversion":
                         body = Obj(("P", Program.Version), ("D", Program.Version), ("M", Program.Version)).ToJson();
                         break;
+                    case "/portal/download/installer":
+                        body = "installer of client version " + Program.Version;
+                        break;
+                    // an admin's action: moves points from (adjust_points) or to (transfer_points) a user's balance and tells his terminals
+                    case "/admin/points":
+                    {
+                        var cmd = q["cmd"] == "adjust_points" ? "adjust_points" : "transfer_points";
+                        if (!Program.Accounts.TryGetValue(q["user"] ?? string.Empty, out var a) || !float.TryParse(q["points"], out var points))
+                        {
+                            status = 400;
+                            body = "user and points wanted";
+                            break;
+                        }
+                        a.Balance += cmd == "adjust_points" ? -points : points;
+                        var d = new Sfs2X.Entities.Data.SFSObject();
+                        d.PutFloat(cmd, points);
+                        d.PutFloat("balance", a.Balance);
+                        foreach (var s in Lobby.Sessions.Where(s => s.Account == a)) s.Reply(cmd, d);
+                        body = Obj(("balance", (double)a.Balance)).ToJson();
+                        break;
+                    }
                     case "/portal/message/index":
                         body = Obj(("message", Program.Bulletin), ("active", Program.BulletinActive)).ToJson();
                         break;
                     case "/gameserver/printerGameResultREST/index":
-                        body = Obj(("data", List(Tickets(q["username"], q["fromDate"], q["toDate"])
-                            .Where(t => t.Printed && t.Room.Name == q["game"] && (q["gametype"] == null || t.Room.Timer.ToString() == q["gametype"]))))).ToJson();
+                    {
+                        var list = List(Tickets(q["username"], q["fromDate"], q["toDate"])
+                            .Where(t => t.Printed && t.Room.Name == q["game"] && (q["gametype"] == null || t.Room.Timer.ToString() == q["gametype"])));
+                        // asked without a gametype (RT4.GameR4) it answers the bare list
+                        body = (q["gametype"] == null ? list : Obj(("data", list))).ToJson();
                         break;
+                    }
                     case "/gameserver/index":
                         body = List(Tickets(q["username"], null, null).Where(t => t.Room.Name == q["gameName"])).ToJson();
                         break;

@@ -34,7 +34,7 @@ namespace GameServer
                     s.Send(SFSEvent.LOGOUT, new SFSObject());
                     break;
                 case "join": Join(s, p.GetText("room"), p.GetSFSObject("params")); break;
-                case "ping": s.Send(SFSEvent.PING_PONG, p); break;
+                case "ping": System.Threading.Tasks.Task.Delay(Program.LagMs).ContinueWith(_ => s.Send(SFSEvent.PING_PONG, p)); break;
                 case "extension":
                     if (s.Account != null) Extension(s, p.GetText("cmd"), p.GetSFSObject("params"));
                     break;
@@ -250,7 +250,7 @@ namespace GameServer
             }
             int total = items.Sum(b => b.Amount);
             // a printer saves tickets while betting is open; a normal terminal sends its bets when it stops
-            bool ok = room != null && data.GetLong("game_id") == room.GameId && room.Sec > (printed ? Room.StopBettingSecs : 0) && items.Count > 0
+            bool ok = room != null && data.GetLong("game_id") == room.GameId && room.Sec > (printed ? Room.StopBettingSecs : 0) && (items.Count > 0 || !printed)
                 && items.All(b => b.Amount > 0) && total <= a.Balance;
             var d = new SFSObject();
             if (!ok)
@@ -261,6 +261,14 @@ namespace GameServer
                     s.Reply("bet_not_saved", d);
                 }
                 else s.Reply("bet_error", d);
+                return;
+            }
+            // a normal terminal sends its board even when empty: nothing is taken (the games read inplay 0)
+            if (items.Count == 0)
+            {
+                d.PutFloat("balance", a.Balance);
+                d.PutInt("inplay", 0);
+                s.Reply("bet", d);
                 return;
             }
             var t = printed ? null : room.Tickets.FirstOrDefault(x => x.Account == a && !x.Printed);

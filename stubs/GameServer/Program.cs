@@ -17,7 +17,7 @@ namespace GameServer
     }
 
     /// <summary>
-    /// GameServer SOCKET_PORT HTTP_PORT [--round SECONDS] [--version VERSION] [--data FILE] [--idle SECONDS] [--seed N]
+    /// GameServer SOCKET_PORT HTTP_PORT [--round SECONDS] [--version VERSION] [--data FILE] [--idle SECONDS] [--seed N] [--lag MS]
     /// Everything runs under one lock (Sync): the socket sessions, the round clock and the HTTP answers.
     /// </summary>
     static class Program
@@ -26,6 +26,7 @@ namespace GameServer
         public static int RoundSecs = 30;       // a short-timer round; the long timer doubles it
         public static string Version = "1.0";   // the client version getversion reports
         public static int IdleSecs;             // a session idle this long is closed (0: never)
+        public static int LagMs;                // pings are answered this late (a slow network)
         public static Random Rng = new Random();
         public static readonly Dictionary<string, Account> Accounts = new Dictionary<string, Account>();
         public static string Bulletin = string.Empty;
@@ -36,7 +37,7 @@ namespace GameServer
         {
             if (args.Length < 2)
             {
-                Console.Error.WriteLine("usage: GameServer SOCKET_PORT HTTP_PORT [--round SECONDS] [--version VERSION] [--data FILE] [--idle SECONDS] [--seed N]");
+                Console.Error.WriteLine("usage: GameServer SOCKET_PORT HTTP_PORT [--round SECONDS] [--version VERSION] [--data FILE] [--idle SECONDS] [--seed N] [--lag MS]");
                 return 2;
             }
             int socketPort = int.Parse(args[0]), httpPort = int.Parse(args[1]);
@@ -50,6 +51,7 @@ namespace GameServer
                     case "--data": data = args[i + 1]; break;
                     case "--idle": IdleSecs = int.Parse(args[i + 1]); break;
                     case "--seed": Rng = new Random(int.Parse(args[i + 1])); break;
+                    case "--lag": LagMs = int.Parse(args[i + 1]); break;
                 }
             }
             Load(data);

@@ -22,6 +22,8 @@ namespace GameServer
         public int SpinNo, Sec, Round;
         public DateTime DrawTime;
         public string LastLucky = string.Empty;
+        // a two-round game's house card: suit digit then card number, e.g. "312"
+        public string HouseCard;
 
         public Room(string name, int timer)
         {
@@ -40,6 +42,7 @@ namespace GameServer
             SpinNo++;
             Sec = Length;
             Round = 1;
+            if (Game.TwoRounds) HouseCard = Program.Rng.Next(4) + "" + (Program.Rng.Next(13) + 1);
             DrawTime = DateTime.Now.AddSeconds(Length);
             Tickets.Clear();
         }
@@ -52,34 +55,40 @@ namespace GameServer
             if (Game.TwoRounds && Sec == Length / 2)
             {
                 Round = 2;
-                foreach (var p in Players) p.Reply("R_2", RoundTwo(p));
+                // round one closes (sec 0: its cards are dealt), then round two opens for the seconds left
+                foreach (var p in Players)
+                {
+                    p.Reply("R_2", RoundTwo(p, 0));
+                    p.Reply("R_2", RoundTwo(p, Sec));
+                }
             }
             if (Sec == StopBettingSecs)
             {
                 foreach (var p in Players) p.Reply("stop_betting", new SFSObject());
             }
-            if (Sec <= 0)
+            // the result at 0, the next round a second later: the clients spin once their own countdowns reach 0
+            if (Sec == 0) Draw();
+            if (Sec < 0)
             {
-                Draw();
                 NewRound();
                 foreach (var p in Players) p.Reply("reset", Reset());
             }
         }
 
-        SFSObject RoundTwo(Session p)
+        SFSObject RoundTwo(Session p, int sec)
         {
             var bets = new SFSArray();
-            foreach (var t in Tickets.Where(t => t.Account == p.Account && !t.Cancelled))
-                foreach (var b in t.Bets)
-                {
-                    var o = new SFSObject();
-                    o.PutText("seat", string.Join(",", b.Seats));
-                    o.PutLong("chip", b.Amount);
-                    bets.AddSFSObject(o);
-                }
+            // one entry a seat (the client keys them by seat)
+            foreach (var b in Tickets.Where(t => t.Account == p.Account && !t.Cancelled).SelectMany(t => t.Bets).GroupBy(b => string.Join(",", b.Seats)))
+            {
+                var o = new SFSObject();
+                o.PutText("seat", b.Key);
+                o.PutLong("chip", b.Sum(x => x.Amount));
+                bets.AddSFSObject(o);
+            }
             var d = new SFSObject();
             d.PutSFSArray("bet", bets);
-            d.PutInt("sec", Sec);
+            d.PutInt("sec", sec);
             return d;
         }
 
@@ -106,7 +115,15 @@ namespace GameServer
                 }
                 t.EndChips = t.Account.Balance;
             }
-            foreach (var p in Players) p.Reply("lucky", Lucky(p, lucky));
+            foreach (var p in Players)
+            {
+                p.Reply("lucky", Lucky(p, lucky));
+                // a printer's won tickets wait for their claim (the roulettes light their Take button)
+                if (Tickets.Any(t => t.Account == p.Account && t.Printed && t.Win > 0 && !t.Claimed && !t.Cancelled)) p.Reply("not_claimed", new SFSObject());
+            }
+            // a printer whose tickets won and wait to be claimed is offered to take them
+            foreach (var p in Players.Where(p => Tickets.Any(t => t.Account == p.Account && t.Printed && !t.Claimed && !t.Cancelled && t.Win > 0)))
+                p.Reply("not_claimed", new SFSObject());
         }
 
         SFSObject Lucky(Session p, string lucky)
@@ -168,7 +185,7 @@ namespace GameServer
             d.PutInt("sec", Sec);
             d.PutLong("game_id", GameId);
             d.PutText("next_spin", NextSpin);
-            d.PutText("lucky_no", LastLucky);
+            d.PutText("lucky_no", Game.TwoRounds ? HouseCard : LastLucky);
             return d;
         }
 
@@ -217,7 +234,7 @@ namespace GameServer
             d.PutLong("last_game_id", LastGameId);
             d.PutText("next_spin", NextSpin);
             d.PutBool("auto_claim", p.Account.AutoClaim);
-            d.PutText("lucky_no", LastLucky);
+            d.PutText("lucky_no", Game.TwoRounds ? HouseCard : LastLucky);
             d.PutInt("round", Round);
             return d;
         }

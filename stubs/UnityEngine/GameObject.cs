@@ -72,6 +72,13 @@ namespace UnityEngine
             return c;
         }
 
+        // calls the method of that name taking the value on each component of the object that has one
+        public void SendMessage(string methodName, object value)
+        {
+            foreach (var c in components.ToArray())
+                c.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { value.GetType() }, null)?.Invoke(c, new[] { value });
+        }
+
         public static GameObject Find(string name)
         {
             if (name.Contains("/"))

@@ -1,0 +1,162 @@
+using System.IO;
+using System.Linq;
+using Aptitude;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>AB1 (Double Chance), ABC1 and ABRC1 (Andar Bahar cards) and FC1 (card wheel), from the lobby icon.</summary>
+public class CardsTests
+{
+    static string Text(Harness h, string path) => h.Find(path).GetComponent<Text>().text;
+
+    // a round with the seats covering every result: the one winning seat pays, as the server computed
+    static void PlayRound(Harness h, string room, string game, string[] seats, int win, string history, string roomId, int child = 0, string chips = "/betChipsController")
+    {
+        h.Login("player1");
+        h.Open(room);
+        // init: the round number, the timer and the balance
+        Assert.True(h.Until(() => Text(h, game + "/" + roomId) != string.Empty));
+        Assert.Equal("10000", Text(h, game + "/balanceTxt"));
+        h.Run("click " + game + chips + "/Chip50");
+        h.Run(string.Join("\n", seats.Select(s => "click " + game + "/" + s)));
+        int played = 50 * seats.Length;
+        System.Console.Error.WriteLine("DBG " + System.DateTime.Now);
+        Assert.Equal((10000 - played).ToString(), Text(h, game + "/balanceTxt"));
+        Assert.True(h.Until(() => h.Find(history).transform.GetChild(child).GetComponent<Text>().text != string.Empty, 30));
+        Assert.True(h.Until(() => Text(h, game + "/balanceTxt") == (10000 - played + win).ToString(), 10));
+        Assert.Contains(win.ToString(), h.Screen);
+        System.Console.Error.WriteLine("DBG " + System.DateTime.Now);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void AB1_AndarSeatsBetAndTheDrawnOnePays()
+    {
+        using var h = new Harness(roundSecs: 10);
+        PlayRound(h, "AB1", "Canvas/GameDC_AB", Enumerable.Range(0, 10).Select(i => "andarBetContainer/A" + i).ToArray(), 450, "Canvas/GameDC_AB/scoreCard/His0", "roomIDTxt");
+    }
+
+    [Fact]
+    public void ABC1_CardSpotsBetAndTheDealtCardPays()
+    {
+        using var h = new Harness(roundSecs: 10);
+        PlayRound(h, "ABC1", "Canvas/GameABC", Enumerable.Range(1, 13).Select(i => "Cards/" + i).ToArray(), 600, "Canvas/GameABC/His0", "txtRoomID", 2);
+    }
+
+    [Fact]
+    public void ABRC1_HouseCardThenRoundTwoThenTheDealtCardPays()
+    {
+        using var h = new Harness(roundSecs: 16);
+        var game = h.Find("Canvas/GameABC_C");
+        h.Login("player1");
+        h.Open("ABRC1");
+        Assert.True(h.Until(() => h.Find("Canvas/GameABC_C/txtRoomID").GetComponent<Text>().text != string.Empty));
+        // the server's house card is dealt and heads the house card history
+        var ab = h.Find("Canvas/GameABC_C").GetComponent<ABC_C.GameAB>();
+        Assert.Matches("^[0-3](1[0-3]|[1-9])$", ab.houseCard);
+        Assert.True(ab.cardDealer.houseCard.gameObject.activeInHierarchy);
+        Assert.NotNull(h.Find("Canvas/GameABC_C/scoreCard/House0").GetComponent<Image>().sprite);
+        h.Run("click Canvas/GameABC_C/Chips/Chip50\n" + string.Join("\n", Enumerable.Range(1, 13).Select(i => "click Canvas/GameABC_C/Cards/" + i)));
+        Assert.Equal("9350", h.Find("Canvas/GameABC_C/balanceTxt").GetComponent<Text>().text);
+        // half time: round one's cards are dealt and round two opens with the bets kept
+        Assert.True(h.Until(() => ab.roundState == ABC_C.RoundState.ROUND2, 12));
+        Assert.True(ab.cardDealer.andarCard.gameObject.activeSelf);
+        Assert.True(h.Until(() => ab.round2.gameObject.activeSelf, 3));
+        Assert.Equal("650", h.Find("Canvas/GameABC_C/txtInPlay").GetComponent<Text>().text);
+        Assert.True(h.Until(() => h.Find("Canvas/GameABC_C/balanceTxt").GetComponent<Text>().text == "9950", 25));
+        Assert.Contains("600", h.Screen);
+        Assert.Matches("^[AB]$", h.Find("Canvas/GameABC_C/scoreCard/His0").transform.GetChild(1).GetComponent<Text>().text);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void FC1_ChipsSeatsDoubleOverBalanceClearMuteAndExit()
+    {
+        using var h = new Harness(roundSecs: 30);
+        h.Login("player1");
+        h.Open("FC1");
+        const string g = "Canvas/GameFC/";
+        Assert.True(h.Until(() => Text(h, g + "roomIDTxt") != string.Empty));
+        Assert.Equal("10000", Text(h, g + "balanceTxt"));
+        Assert.NotEqual(string.Empty, Text(h, g + "timerTxt"));
+        h.Run("click " + g + "betChipsController/Chip1000\n" + string.Join("\n", Enumerable.Repeat("click " + g + "betBtnContainer/05", 5)));
+        Assert.Equal("5000", Text(h, g + "inplayTxt"));
+        h.Run("click " + g + "doubleBtn");
+        Assert.Equal("10000", Text(h, g + "inplayTxt"));
+        Assert.Equal("0", Text(h, g + "balanceTxt"));
+        h.Run("click " + g + "betBtnContainer/212");
+        Assert.Equal(STW2.Constants_STW.NOT_ENOUGH_POINTS, Text(h, g + "instructionPanel/msgTxt"));
+        h.Run("click " + g + "clearBtn");
+        Assert.Equal("0", Text(h, g + "inplayTxt"));
+        Assert.Equal("10000", Text(h, g + "balanceTxt"));
+        // mute silences the game's sounds; the close button leaves the room for the lobby
+        var audio = h.Find("Canvas/GameFC").GetComponent<FC1.AudioManager_FC>();
+        h.Run("click Canvas/header/muteButton");
+        Assert.False(audio.effectsAudioSource.enabled);
+        h.Run("click Canvas/header/closeGameBtn");
+        Assert.True(h.Until(() => UIManager.Instance.lobbyState == LobbyState.LOBBY));
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void FC1_PrinterSavesTicketListsItFromServerAndCancelsIt()
+    {
+        using var h = new Harness(roundSecs: 30);
+        h.Login("printer1");
+        h.Open("FC1");
+        const string g = "Canvas/GameFC/";
+        Assert.True(h.Until(() => Text(h, g + "roomIDTxt") != string.Empty));
+        h.Run("click " + g + "betChipsController/Chip100\nclick " + g + "betBtnContainer/05\nclick " + g + "betBtn");
+        Assert.True(h.Until(() => Text(h, g + "instructionPanel/msgTxt").StartsWith(STW2.Constants_STW.TICKET_SAVED), 5));
+        string ticket = Text(h, g + "instructionPanel/msgTxt").Substring(STW2.Constants_STW.TICKET_SAVED.Length);
+        Assert.Equal("9900", Text(h, g + "balanceTxt"));
+        // the info panel lists the ticket from the server; the player picks it and cancels it
+        h.Run("click " + g + "infoBtn\nclick Canvas/infoPanelContainer/printerPanel/historyBtn");
+        string row = "Canvas/infoPanelContainer/printerPanel/gameHistoryCont/" + ticket + "R";
+        Assert.True(h.Until(() => h.Find(row) != null, 5));
+        h.Run("click " + row + "\nclick Canvas/infoPanelContainer/printerPanel/cancelBtn");
+        Assert.True(h.Until(() => Text(h, g + "balanceTxt") == "10000", 5));
+        Assert.Equal(STW2.Constants_STW.TICKET_CANCELED, Text(h, g + "instructionPanel/msgTxt"));
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void FC1_RandomSeatsBetAndTheWheelPaysWhatTheServerRecorded()
+    {
+        using var h = new Harness(roundSecs: 10);
+        h.Login("player1");
+        h.Open("FC1");
+        const string g = "Canvas/GameFC/";
+        Assert.True(h.Until(() => Text(h, g + "roomIDTxt") != string.Empty));
+        h.Run("click " + g + "Random20");
+        Assert.Equal("200", Text(h, g + "inplayTxt"));
+        Assert.Equal(20, h.Find("Canvas/GameFC").GetComponent<FC1.GameFC>().seatBetDict.Count);
+        Assert.True(h.Until(() => h.Find(g + "scoreCard/His0").activeSelf, 25));
+        var record = LitJson.JsonMapper.ToObject(new System.Net.Http.HttpClient().GetStringAsync(GameController.baseURL + "index?username=player1&gameName=FC1").Result)[0];
+        string lucky = (string)record["luckyNo"];
+        int win = (int)record["winChips"];
+        Assert.Equal((int)record["playedChips"], 200);
+        Assert.Equal(h.Find("Canvas/GameFC").GetComponent<FC1.GameFC>().CardValueI[int.Parse(lucky.Substring(1))], h.Find(g + "scoreCard/His0").transform.GetChild(1).GetComponent<Text>().text);
+        Assert.True(h.Until(() => Text(h, g + "balanceTxt") == (9800 + win).ToString(), 5));
+        if (win > 0) Assert.Equal(win.ToString(), Text(h, g + "winDialog/winTxt"));
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Theory]
+    [InlineData("AB1", "Canvas/GameDC_AB/", "doubleBetContainer/47", "roomIDTxt", "betChipsController/Chip100", "YOUR BET PLACED WITH ID: [1-9]")]
+    [InlineData("ABC1", "Canvas/GameABC/", "Cards/7", "txtRoomID", "betChipsController/Chip100", "YOUR BET PLACED WITH ID: [1-9]")]
+    // ABC_C's own message names no ticket
+    [InlineData("ABRC1", "Canvas/GameABC_C/", "Cards/7", "txtRoomID", "Chips/Chip100", "Your bet have been accepted")]
+    public void PrinterBetButtonSavesTicket(string room, string g, string seat, string roomId, string chip, string saved)
+    {
+        using var h = new Harness(roundSecs: 30);
+        h.Login("printer1");
+        h.Open(room);
+        Assert.True(h.Until(() => Text(h, g + roomId) != string.Empty));
+        h.Run("click " + g + chip + "\nclick " + g + seat + "\nclick " + g + "betBtn");
+        Assert.True(h.Until(() => System.Text.RegularExpressions.Regex.IsMatch(h.Screen, saved), 5));
+        Assert.Equal("9900", Text(h, g + "balanceTxt"));
+        Assert.Empty(EngineHost.Errors);
+    }
+}

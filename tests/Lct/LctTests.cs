@@ -1,0 +1,198 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Xunit.Abstractions;
+
+public class LctTests
+{
+    readonly ITestOutputHelper o;
+    public LctTests(ITestOutputHelper o) { this.o = o; }
+
+    static string Text(Harness h, string path) => h.Find(path).GetComponent<Text>().text;
+
+    // the lucky the server draws first with --seed 7, as the room's game draws it
+    static string FirstLucky(string room)
+    {
+        var r = new System.Random(7);
+        return room switch
+        {
+            "STW10" => (r.Next(10) + 1).ToString(),
+            "SC1" => new Func<int, string>(i => i / 4 + "" + i % 4)(r.Next(16)),
+            _ => r.Next(10).ToString(),
+        };
+    }
+
+    /// <summary>Opens the room from the lobby and waits for the server's init: the round number shows.</summary>
+    static void Enter(Harness h, string room, string scene)
+    {
+        h.Open(room);
+        var id = h.Find("Canvas/" + scene + (scene.StartsWith("GameLC") ? "/txtRoomID" : "/roomIDTxt")).GetComponent<Text>();
+        Assert.True(h.Until(() => id.text != string.Empty, 5));
+    }
+
+    [Theory]
+    [InlineData("STW10", "GameLC10", "evenButton", "oddButton", "Balance", 100, 90)]
+    [InlineData("STW12_2", "RK1", "evenBtn", "oddBtn", "balanceTxt", 100, 90)]
+    [InlineData("TSTW2", "GameSTW2", "evenBtn", "oddBtn", "balanceTxt", 100, 90)]
+    [InlineData("SC1", "GameSC", "Row0\nclick Canvas/GameSC/Row1\nclick Canvas/GameSC/Row2", "Row3", "balanceTxt", 160, 150)]
+    public void RoundSendsTheBetsSpinsAndShowsTheServersWin(string room, string scene, string first, string second, string balance, int stake, int win)
+    {
+        var t0 = DateTime.Now;
+        using var h = new Harness(9, "1.0", "--seed", "7");
+        h.Login("player1");
+        Enter(h, room, scene);
+        o.WriteLine("open " + (DateTime.Now - t0));
+        string g = "Canvas/" + scene + "/";
+        h.Run("click " + g + first + "\nclick " + g + second);
+        o.WriteLine(h.Screen);
+        foreach (var e in EngineHost.Errors) o.WriteLine("ERR " + e);
+        Assert.Equal((10000 - stake).ToString(), Text(h, g + balance));
+        var winTxt = h.Find(g + "winDialog/winTxt").GetComponent<Text>();
+        Assert.True(h.Until(() => winTxt.text != string.Empty, 25));
+        o.WriteLine("win " + (DateTime.Now - t0));
+        o.WriteLine(h.Screen);
+        Assert.Equal(win.ToString(), winTxt.text);
+        Assert.Equal((10000 - stake + win).ToString(), Text(h, "Canvas/header/balChipTxt0"));
+        Assert.Equal(FirstLucky(room), h.Find(g + "scoreCard/His0").transform.GetChild(0).GetComponent<Text>().text);
+        foreach (var e in EngineHost.Errors) o.WriteLine("ERR " + e);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    // the stake a seat shows: LCT's in child 1's child 0, RK1's and STW2's in child 0's child 1, SC1's on its chip label
+    static string Stake(Harness h, string seat)
+    {
+        var t = h.Find(seat).transform;
+        return (seat.Contains("GameLC") ? t.GetChild(1).GetChild(0) : seat.Contains("GameSC") ? t.GetChild(t.childCount - 1).GetChild(0) : t.GetChild(0).GetChild(1)).GetComponent<Text>().text;
+    }
+
+    [Fact]
+    public void LctBetsSeatsRowsColoursRandomUndoDoubleClearAndRefusesOverBalance()
+    {
+        using var h = new Harness(20);
+        h.Login("player1");
+        Enter(h, "STW10", "GameLC10");
+        string g = "Canvas/GameLC10/", seat = g + "betButtonContainer/3";
+        h.Run($"click {g}betChipsController/Chip50\nclick {seat}\nclick {seat}");
+        Assert.Equal("100", Stake(h, seat));
+        h.Run($"rclick {seat}");
+        Assert.Equal("50", Stake(h, seat));
+        Assert.Equal("50", Text(h, g + "txtInPlay"));
+        h.Run($"click {g}redButton\nclick {g}R1");  // red 1,2,5,6,9; row 1,4,7,10
+        Assert.Equal("500", Text(h, g + "txtInPlay"));
+        Assert.Equal("100", Stake(h, g + "betButtonContainer/1"));
+        h.Run($"click {g}doubleUpBtn");
+        Assert.Equal("1000", Text(h, g + "txtInPlay"));
+        Assert.Equal("9000", Text(h, g + "Balance"));
+        h.Run($"click {g}clearBtn");
+        Assert.Equal("0", Text(h, g + "txtInPlay"));
+        Assert.Equal("10000", Text(h, g + "Balance"));
+        h.Run($"click {g}Random4");
+        Assert.Equal("200", Text(h, g + "txtInPlay"));
+        h.Run($"click {g}betChipsController/Chip1000" + string.Concat(Enumerable.Repeat($"\nclick {seat}", 10)));
+        Assert.Equal("9200", Text(h, g + "txtInPlay"));
+        Assert.Contains("NOT ENOUGH POINTS", h.Screen);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Theory]
+    [InlineData("TSTW2", "GameSTW2")]
+    [InlineData("STW12_2", "RK1")]
+    public void WheelBetsSeatsEvenOddRandomUndoDoubleClearAndRefusesOverBalance(string room, string scene)
+    {
+        using var h = new Harness(20);
+        h.Login("player1");
+        Enter(h, room, scene);
+        string g = "Canvas/" + scene + "/", seat = g + "singleBtnContainer/3";
+        h.Run($"click {g}betChipsController/Chip50\nclick {seat}\nclick {seat}");
+        Assert.Equal("100", Stake(h, seat));
+        h.Run($"rclick {seat}");
+        Assert.Equal("50", Stake(h, seat));
+        h.Run($"click {g}evenBtn");
+        Assert.Equal("300", Text(h, g + "inplayTxt"));
+        if (room == "TSTW2")
+        {
+            // STW2 takes back the seat touched last
+            h.Run($"click {g}CancelSpecificBet");
+            Assert.Equal("250", Text(h, g + "inplayTxt"));
+            h.Run($"click {seat}");
+        }
+        h.Run($"click {g}doubleBtn");
+        Assert.Equal("600", Text(h, g + "inplayTxt"));
+        Assert.Equal("9400", Text(h, g + "balanceTxt"));
+        h.Run($"click {g}clearBtn");
+        Assert.Equal("0", Text(h, g + "inplayTxt"));
+        Assert.Equal("10000", Text(h, g + "balanceTxt"));
+        h.Run($"click {g}Random4");
+        Assert.Equal("200", Text(h, g + "inplayTxt"));
+        h.Run($"click {g}betChipsController/Chip1000" + string.Concat(Enumerable.Repeat($"\nclick {seat}", 10)));
+        Assert.Equal("9200", Text(h, g + "inplayTxt"));
+        Assert.Contains("NOT ENOUGH POINTS", h.Screen);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void ScBetsSeatsRowsColumnsRandomUndoDoubleClearAndRefusesOverBalance()
+    {
+        using var h = new Harness(20);
+        h.Login("player1");
+        Enter(h, "SC1", "GameSC");
+        string g = "Canvas/GameSC/", seat = g + "betBtnContainer/13";
+        h.Run($"click {g}betChipsController/Chip50\nclick {seat}\nclick {seat}");
+        Assert.Equal("100", Stake(h, seat));
+        h.Run($"rclick {seat}");
+        Assert.Equal("50", Stake(h, seat));
+        h.Run($"click {g}Row1\nclick {g}Col2");  // 01 11 21 31, 20 21 22 23
+        Assert.Equal("450", Text(h, g + "inplayTxt"));
+        Assert.Equal("100", Stake(h, g + "betBtnContainer/21"));
+        h.Run($"click {g}doubleBtn");
+        Assert.Equal("900", Text(h, g + "inplayTxt"));
+        Assert.Equal("9100", Text(h, g + "balanceTxt"));
+        h.Run($"click {g}clearBtn");
+        Assert.Equal("0", Text(h, g + "inplayTxt"));
+        Assert.Equal("10000", Text(h, g + "balanceTxt"));
+        h.Run($"click {g}Random4");
+        Assert.Equal("200", Text(h, g + "inplayTxt"));
+        h.Run($"click {g}betChipsController/Chip1000" + string.Concat(Enumerable.Repeat($"\nclick {seat}", 10)));
+        Assert.Equal("9200", Text(h, g + "inplayTxt"));
+        Assert.Contains("NOT ENOUGH POINTS", h.Screen);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    /// <summary>
+    /// Printer terminal: the Bet button saves a ticket (printed, its number shown), the game's info panel lists it
+    /// from the server's history, and the header's claim is answered by the server (not drawn yet).
+    /// </summary>
+    [Theory]
+    [InlineData("STW10", "GameLC10", "betButtonContainer/3", "betButton")]
+    [InlineData("STW12_2", "RK1", "singleBtnContainer/3", "betBtn")]
+    [InlineData("TSTW2", "GameSTW2", "singleBtnContainer/3", "betBtn")]
+    [InlineData("SC1", "GameSC", "betBtnContainer/13", "betBtn")]
+    public void PrinterSavesAPrintedTicketListsItAndHasItsClaimAnswered(string room, string scene, string seat, string bet)
+    {
+        using var h = new Harness(20);
+        h.Login("printer1");
+        Enter(h, room, scene);
+        // the header's print toggle turns printing on
+        h.Run("click Canvas/header/printToggle");
+        string g = "Canvas/" + scene + "/", saved = STW2.Constants_STW.TICKET_SAVED;
+        h.Run($"click {g}betChipsController/Chip500\nclick {g}{seat}\nclick {g}{bet}");
+        Assert.True(h.Until(() => h.Screen.Contains(saved), 5));
+        string ticket = h.Screen.Split('\n').First(l => l.StartsWith(saved)).Substring(saved.Length);
+        Assert.Equal("9500", Text(h, "Canvas/header/balChipTxt0"));
+        Assert.True(h.Until(() => Directory.Exists(h.Tickets) && Directory.GetFiles(h.Tickets).Length == 1, 5));
+        Assert.Contains("Ticket No : " + ticket, File.ReadAllText(Directory.GetFiles(h.Tickets)[0]));
+
+        h.Run($"click {g}infoBtn");
+        Assert.True(h.Find(g + "infoPanel/rulesCont").activeInHierarchy);
+        h.Run($"click {g}infoPanel/historyBtn");
+        var rows = h.Find(g + "infoPanel/historyContent").transform;
+        Assert.True(h.Until(() => rows.Cast<Transform>().Any(r => r.GetComponent<Text>().text.Contains("  " + ticket + "  ")), 5));
+
+        h.Run($"click Canvas/header/claimPopUp/openBtn\ntype Canvas/header/claimPopUp/ticketID {ticket}\nclick Canvas/header/claimPopUp/claimBtn");
+        Assert.True(h.Until(() => h.Screen.Contains(STW2.Constants_STW.INVALID_CLAIM), 5));
+        Assert.Empty(EngineHost.Errors);
+    }
+}
