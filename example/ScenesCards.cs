@@ -15,6 +15,33 @@ public static partial class Scenes
         EngineHost.RegisterScene("GameABC_C", s => BuildABC_C());
     }
 
+    static readonly int[] CardChips = { 10, 50, 100, 500, 1000 };
+
+    static T[] ChipsCards<T>(GameObject parent, System.Action<T, int> value) where T : Component
+    {
+        return CardChips.Select(v =>
+        {
+            var c = parent.AddChild<T>("Chip" + v);
+            value(c, v);
+            return c;
+        }).ToArray();
+    }
+
+    // the scene being built's inactive "Prefabs" root: a prefab is an active object under it, so only its copies show
+    static GameObject prefabsCards;
+
+    static GameObject PrefabCards(string name)
+    {
+        if (prefabsCards == null)
+        {
+            prefabsCards = new GameObject("Prefabs");
+            prefabsCards.SetActive(false);
+        }
+        var go = new GameObject(name);
+        go.transform.SetParent(prefabsCards.transform, false);
+        return go;
+    }
+
     // the game object is active in its scene, as in a scene file: its chips and seats find it while it initialises
     static Sprite[] Art(string name, int n) => Enumerable.Range(0, n).Select(i => EngineHost.Blank<Sprite>(name + i)).ToArray();
 
@@ -22,11 +49,11 @@ public static partial class Scenes
 
     static void BuildFC()
     {
-        prefabs = null;
+        prefabsCards = null;
         var g = GameScene<FC1.GameFC>("GameFC");
         g.gameObject.SetActive(true);
         // the 52 card seats "<suit><rank>" are spawned from it into betBtnContainer
-        var seat = Prefab("button").AddComponent<FC1.Button_FC>();
+        var seat = PrefabCards("button").AddComponent<FC1.Button_FC>();
         seat.gameObject.AddComponent<Image>();
         seat.valueChipG = seat.gameObject.AddChild<RectTransform>("valueChipG").gameObject;
         seat.valueChipG.AddChild<Text>("value");
@@ -34,22 +61,22 @@ public static partial class Scenes
         // the info button opens the lobby's panel: rules, and the tickets loaded from the server to claim or cancel
         g.infoPanelType = GameUtil.InfoPanelType.COMMON;
         g.CardSuiteI = Art("suit", 4);
-        g.randButton = RandomButtons(g.gameObject, new[] { 5, 10, 15, 20 }, null);
+        g.randButton = new[] { 5, 10, 15, 20 }.Select(n => g.gameObject.AddChild<Button>("Random" + n)).ToArray();
         g.betChipsController = g.gameObject.AddChild<FC1.BetChipController_FC>("betChipsController");
-        g.betChipsController.betChips = Chips<FC1.BetChip_FC>(g.betChipsController.gameObject, (c, v) => c.chipValue = v);
+        g.betChipsController.betChips = ChipsCards<FC1.BetChip_FC>(g.betChipsController.gameObject, (c, v) => c.chipValue = v);
         g.scoreCard = g.gameObject.AddChild<FC1.ScoreCard_FC>("scoreCard");
         g.scoreCard.slots = Slots(g.scoreCard.gameObject, 10);
     }
 
     static void BuildDC_AB()
     {
-        prefabs = null;
+        prefabsCards = null;
         var g = GameScene<AB1.GameDC_AB>("GameDC_AB");
         g.gameObject.SetActive(true);
         // a seat: child 0 the bet marker (its child 0 the win overlay), child 1 the number, child 2 the stake
-        GameObject SeatPrefab(string name)
+        GameObject SeatPrefabCards(string name)
         {
-            var p = Prefab(name);
+            var p = PrefabCards(name);
             p.AddComponent<AB1.Button_DC_AB>();
             p.AddComponent<Image>();
             p.AddComponent<Animator>();
@@ -58,14 +85,14 @@ public static partial class Scenes
             p.AddChild<Text>("stake");
             return p;
         }
-        g.andarBetSlotPrefab = SeatPrefab("andarSlot");
-        g.baharBetSlotPrefab = SeatPrefab("baharSlot");
-        g.doubleBetSlotPrefabR = SeatPrefab("doubleSlotR");
-        g.doubleBetSlotPrefabG = SeatPrefab("doubleSlotG");
-        g.betSlotInfoPrefab = Prefab("betSlotInfo");
-        g.betSlotInfoRPrefab = Prefab("betSlotInfoR");
-        g.totalPlayInfoPrefab = Prefab("totalPlayInfo");
-        g.totalPlayInfoRPrefab = Prefab("totalPlayInfoR");
+        g.andarBetSlotPrefab = SeatPrefabCards("andarSlot");
+        g.baharBetSlotPrefab = SeatPrefabCards("baharSlot");
+        g.doubleBetSlotPrefabR = SeatPrefabCards("doubleSlotR");
+        g.doubleBetSlotPrefabG = SeatPrefabCards("doubleSlotG");
+        g.betSlotInfoPrefab = PrefabCards("betSlotInfo");
+        g.betSlotInfoRPrefab = PrefabCards("betSlotInfoR");
+        g.totalPlayInfoPrefab = PrefabCards("totalPlayInfo");
+        g.totalPlayInfoRPrefab = PrefabCards("totalPlayInfoR");
         g.infoPanelType = GameUtil.InfoPanelType.COMMON;
         // row "3" bets on seats 30-39, column "3" on 03-93
         foreach (var row in new[] { true, false })
@@ -80,7 +107,7 @@ public static partial class Scenes
             return b;
         }).ToArray();
         g.betChipsController = g.gameObject.AddChild<AB1.BetChipController_DC_AB>("betChipsController");
-        g.betChipsController.betChips = Chips<AB1.BetChip_DC_AB>(g.betChipsController.gameObject, (c, v) => c.chipValue = v);
+        g.betChipsController.betChips = ChipsCards<AB1.BetChip_DC_AB>(g.betChipsController.gameObject, (c, v) => c.chipValue = v);
         g.scoreCard = g.gameObject.AddChild<AB1.ScoreCard_DC_AB>("scoreCard");
         g.scoreCard.slots = Slots(g.scoreCard.gameObject, 10);
     }
@@ -93,13 +120,14 @@ public static partial class Scenes
         var cards = g.gameObject.AddChild<RectTransform>("Cards").gameObject;
         for (int n = 1; n <= 13; n++) cards.AddChild<ABC1.GroupButtonAB>(n.ToString()).connectButtons = new[] { n.ToString() };
         g.betChipsController = g.gameObject.AddChild<ABC1.BetChipContainer_AB>("betChipsController");
-        g.betChipsController.betChips = Chips<ABC1.BetChipAB>(g.betChipsController.gameObject, (c, v) => c.chips = v);
+        g.betChipsController.betChips = ChipsCards<ABC1.BetChipAB>(g.betChipsController.gameObject, (c, v) => c.chips = v);
         g.gamePlayHis = Slots(g.gameObject, 10);
         g.spadeSprites = Art("spade", 13);
         g.heartSprites = Art("heart", 13);
         g.clubSprites = Art("club", 13);
         g.diamondSprites = Art("diamond", 13);
         g.powerSpinImg = Art("bonus", 10);
+        g.infoPanelType = GameUtil.InfoPanelType.COMMON;
     }
 
     static void BuildABC_C()
@@ -110,7 +138,7 @@ public static partial class Scenes
         var seats = g.gameObject.AddChild<RectTransform>("Cards").gameObject;
         g.betButtons = Enumerable.Range(1, 13).Select(n => seats.AddChild<ABC_C.BetButtonAB>(n.ToString())).ToList();
         var chips = g.gameObject.AddChild<RectTransform>("Chips").gameObject;
-        g.selectedChip = ChipValues.Select(v =>
+        g.selectedChip = CardChips.Select(v =>
         {
             var c = chips.AddChild<ABC_C.BetChipAB>("Chip" + v);
             c.chips = v;

@@ -34,7 +34,6 @@ public static partial class Scenes
                 r.reportViewBtn = r.gameObject.AddChild<Button>("reportViewBtn");
                 r.reportViewBtn.onClick.AddListener(r.OnViewReultPresed);
             });
-            g.infoPanelType = GameUtil.InfoPanelType.UNIQUE;
         });
         EngineHost.RegisterScene("GameR4", s =>
         {
@@ -60,7 +59,6 @@ public static partial class Scenes
                 r.reportViewBtn = r.gameObject.AddChild<Button>("reportViewBtn");
                 r.reportViewBtn.onClick.AddListener(r.OnViewReultPresed);
             });
-            g.infoPanelType = GameUtil.InfoPanelType.UNIQUE;
         });
         EngineHost.RegisterScene("GameR5", s =>
         {
@@ -103,7 +101,6 @@ public static partial class Scenes
                 r.reportViewBtn = r.gameObject.AddChild<Button>("reportViewBtn");
                 r.reportViewBtn.onClick.AddListener(r.OnViewReultPresed);
             });
-            g.infoPanelType = GameUtil.InfoPanelType.UNIQUE;
         });
     }
 

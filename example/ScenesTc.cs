@@ -101,6 +101,7 @@ public static partial class Scenes
         return seats.Select(s => container.AddChild<TSeat>(s)).ToArray();
     }
 
+    // a random-bet button per count of seats it picks; with a side ("L" double, "R" triple on TC1) it says so on a RandomButton_STW
     static Button[] RandomButtons(GameObject game, int[] counts, string side)
     {
         return counts.Select(n =>
@@ -111,6 +112,7 @@ public static partial class Scenes
         }).ToArray();
     }
 
+    // the chips, one per value, named "Chip<value>"
     static T[] Chips<T>(GameObject parent, Action<T, int> value) where T : Component
     {
         return ChipValues.Select(v =>
@@ -121,6 +123,7 @@ public static partial class Scenes
         }).ToArray();
     }
 
+    // the last ten results, newest first
     static T ScoreCard<T>(GameObject game) where T : STW2.ScoreCard_STW
     {
         var card = game.AddChild<T>("scoreCard");

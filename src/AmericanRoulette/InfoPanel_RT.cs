@@ -23,6 +23,9 @@ namespace AmericanRoulette
 		public Button historyBtn;
 		public Button reportBtn;
 		public Button closeBtn;
+		// cancels the ticket of the row clicked last
+		public Button cancelBtn;
+		string selectedTicket = string.Empty;
 
 		private GameR gameS { get { return GetComponentInParent<GameR>(); } }
 
@@ -32,6 +35,7 @@ namespace AmericanRoulette
 			historyBtn.onClick.AddListener(() => OnHistoryPressed(false));
 			reportBtn.onClick.AddListener(() => { Show(report.gameObject); report.OnReportPressed(); });
 			closeBtn.onClick.AddListener(OnCloseInfoDialog);
+			cancelBtn.onClick.AddListener(CancelTicket);
 		}
 
 		void Show(GameObject view)
@@ -94,10 +98,22 @@ namespace AmericanRoulette
 
 		public void GHClicked(string ticketId)
 		{
+			selectedTicket = ticketId;
 			var t = Aptitude.GameController.Instance.gameHistory.Find(h => h.ticketId.ToString() == ticketId);
 			if (t != null)
 				ticketTxt.text = string.Join("  ", t.singleBets.Concat(t.doubleBets).Concat(t.tripleBets)
 					.Select(b => b.seatNo + ":" + b.chips).Concat(t.groupBets.Select(b => b.seatNo + ":" + b.chips)));
+		}
+
+		// the server answers with delete
+		void CancelTicket()
+		{
+			if (selectedTicket == string.Empty)
+				return;
+			var obj = new Sfs2X.Entities.Data.SFSObject();
+			obj.PutLong("ticket_id", long.Parse(selectedTicket));
+			obj.PutUtfString("cmd", "delete");
+			Aptitude.SFSConnect.Instance.SendExtensionRequest("PRINTER_CANCEL_TICKET", obj);
 		}
 
 		public void OnCloseInfoDialog()

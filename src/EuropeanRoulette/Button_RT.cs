@@ -346,12 +346,13 @@ namespace EuropeanRoulette2
                 updateChip();
             }
 
-            // Double and Clear are disabled only once no single or group bets remain anywhere on
+            // Double, Clear and Bet are disabled only once no single or group bets remain anywhere on
             // the table.
             if (gameS.seatBetDict.Count <= 0 && gameS.groupBetDict.Count <= 0)
             {
                 gameS.EnablePlayButton(ButtonType.DOUBLE, false);
                 gameS.EnablePlayButton(ButtonType.CLEAR, false);
+                gameS.EnablePlayButton(ButtonType.BET, false);
             }
             betHistory.Clear();
             lastBet = 0;
@@ -423,6 +424,7 @@ namespace EuropeanRoulette2
                 {
                     gameS.EnablePlayButton(ButtonType.DOUBLE, true);
                     gameS.EnablePlayButton(ButtonType.CLEAR, true);
+                    gameS.EnablePlayButton(ButtonType.BET, true);
                     gameS.EnablePlayButton(ButtonType.REPEAT, false);
                 }
                 chipV.gameObject.SetActive(true);

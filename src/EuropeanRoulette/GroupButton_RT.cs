@@ -239,6 +239,7 @@ namespace EuropeanRoulette2
             {
                 gameS.EnablePlayButton(GameUtil.ButtonType.DOUBLE, false);
                 gameS.EnablePlayButton(GameUtil.ButtonType.CLEAR, false);
+                gameS.EnablePlayButton(GameUtil.ButtonType.BET, false);
             }
             betHistory.Clear();
             lastBet=0;
@@ -339,6 +340,7 @@ namespace EuropeanRoulette2
                 {
                     gameS.EnablePlayButton(GameUtil.ButtonType.DOUBLE, true);
                     gameS.EnablePlayButton(GameUtil.ButtonType.CLEAR, true);
+                    gameS.EnablePlayButton(GameUtil.ButtonType.BET, true);
                     gameS.EnablePlayButton(GameUtil.ButtonType.REPEAT, false);
                 }
             }

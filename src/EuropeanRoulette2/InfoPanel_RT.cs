@@ -24,6 +24,9 @@ namespace EuropeanRoulette2
         public Button historyBtn;
         public Button reportBtn;
         public Button closeBtn;
+        // cancels the ticket of the row clicked last
+        public Button cancelBtn;
+        string selectedTicket = string.Empty;
 
         private GameR gameS { get { return GetComponentInParent<GameR>(); } }
 
@@ -33,6 +36,7 @@ namespace EuropeanRoulette2
             historyBtn.onClick.AddListener(() => OnHistoryPressed(false));
             reportBtn.onClick.AddListener(() => { Show(report.gameObject); report.OnReportPressed(); });
             closeBtn.onClick.AddListener(OnCloseInfoDialog);
+            cancelBtn.onClick.AddListener(CancelTicket);
         }
 
         void Show(GameObject view)
@@ -95,10 +99,22 @@ namespace EuropeanRoulette2
 
         public void GHClicked(string ticketId)
         {
+            selectedTicket = ticketId;
             var t = GameController.Instance.gameHistory.Find(h => h.ticketId.ToString() == ticketId);
             if (t != null)
                 ticketTxt.text = string.Join("  ", t.singleBets.Concat(t.doubleBets).Concat(t.tripleBets)
                     .Select(b => b.seatNo + ":" + b.chips).Concat(t.groupBets.Select(b => b.seatNo + ":" + b.chips)));
+        }
+
+        // the server answers with delete
+        void CancelTicket()
+        {
+            if (selectedTicket == string.Empty)
+                return;
+            var obj = new Sfs2X.Entities.Data.SFSObject();
+            obj.PutLong("ticket_id", long.Parse(selectedTicket));
+            obj.PutUtfString("cmd", "delete");
+            Aptitude.SFSConnect.Instance.SendExtensionRequest("PRINTER_CANCEL_TICKET", obj);
         }
 
         public void OnCloseInfoDialog()

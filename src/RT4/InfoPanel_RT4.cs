@@ -1,4 +1,4 @@
-using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -26,6 +26,7 @@ namespace RT4
         public Button claimBtn;
         public Button cancelBtn;
         string selectedTicket = string.Empty;
+        List<GameUtil.GameHistory> shown = new List<GameUtil.GameHistory>();
 
         private GameR4 gameS { get { return GetComponentInParent<GameR4>(); } }
 
@@ -56,25 +57,20 @@ namespace RT4
             if (refresh && !gameObject.activeInHierarchy)
                 return;
             Show(gameHistoryContants);
-            StopAllCoroutines();
-            StartCoroutine(ShowHistory());
+            // NORMAL prints nothing; the game's LoadData replaces the list once the reply is in
+            gameS.LoadHistory(PrinterComponents.PrintType.NORMAL);
         }
 
-        IEnumerator ShowHistory()
+        // the rows follow the list while it is shown
+        void Update()
         {
-            var tickets = GameController.Instance.gameHistory;
-            var first = tickets.FirstOrDefault();
-            ShowRows();
-            // NORMAL prints nothing; the game's LoadData replaces the list with new entries once
-            // the reply is in.
-            gameS.LoadHistory(PrinterComponents.PrintType.NORMAL);
-            while (tickets.FirstOrDefault() == first)
-                yield return null;
-            ShowRows();
+            if (gameHistoryContants.activeSelf && !shown.SequenceEqual(GameController.Instance.gameHistory))
+                ShowRows();
         }
 
         void ShowRows()
         {
+            shown = new List<GameUtil.GameHistory>(GameController.Instance.gameHistory);
             foreach (Transform row in gameHistoryContants.transform)
                 Destroy(row.gameObject);
             var tickets = GameController.Instance.gameHistory;

@@ -285,7 +285,9 @@ namespace GameServer
             {
                 d.PutFloat("balance", a.Balance);
                 d.PutInt("inplay", t.Played);
-                s.Reply("bet", d);
+                // confirmed once the terminal has closed its own betting (at 5 it gives back what it still holds in play)
+                if (room.Sec > Room.BetConfirmSecs) room.BetReplies.Add(() => s.Reply("bet", d));
+                else s.Reply("bet", d);
                 return;
             }
             var seatsArr = new SFSArray();

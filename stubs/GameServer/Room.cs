@@ -10,6 +10,9 @@ namespace GameServer
     {
         // betting stops this many seconds before the draw; the clients close their own betting at 5
         public const int StopBettingSecs = 7;
+        // the normal terminals' bets are confirmed at this second, after the clients' own close at 5
+        public const int BetConfirmSecs = 4;
+        public readonly List<Action> BetReplies = new List<Action>();
         static long lastGameId = 100000;
 
         public readonly string Name;
@@ -66,6 +69,11 @@ namespace GameServer
             {
                 foreach (var p in Players) p.Reply("stop_betting", new SFSObject());
             }
+            if (Sec == BetConfirmSecs)
+            {
+                BetReplies.ForEach(r => r());
+                BetReplies.Clear();
+            }
             // the result at 0, the next round a second later: the clients spin once their own countdowns reach 0
             if (Sec == 0) Draw();
             if (Sec < 0)
@@ -115,12 +123,7 @@ namespace GameServer
                 }
                 t.EndChips = t.Account.Balance;
             }
-            foreach (var p in Players)
-            {
-                p.Reply("lucky", Lucky(p, lucky));
-                // a printer's won tickets wait for their claim (the roulettes light their Take button)
-                if (Tickets.Any(t => t.Account == p.Account && t.Printed && t.Win > 0 && !t.Claimed && !t.Cancelled)) p.Reply("not_claimed", new SFSObject());
-            }
+            foreach (var p in Players) p.Reply("lucky", Lucky(p, lucky));
             // a printer whose tickets won and wait to be claimed is offered to take them
             foreach (var p in Players.Where(p => Tickets.Any(t => t.Account == p.Account && t.Printed && !t.Claimed && !t.Cancelled && t.Win > 0)))
                 p.Reply("not_claimed", new SFSObject());

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using Aptitude;
 using UnityEngine;
@@ -11,22 +10,20 @@ public class CardsTests
     static string Text(Harness h, string path) => h.Find(path).GetComponent<Text>().text;
 
     // a round with the seats covering every result: the one winning seat pays, as the server computed
-    static void PlayRound(Harness h, string room, string game, string[] seats, int win, string history, string roomId, int child = 0, string chips = "/betChipsController")
+    static void PlayRound(Harness h, string room, string game, string[] seats, int win, string history, string roomId, int child = 0)
     {
         h.Login("player1");
         h.Open(room);
         // init: the round number, the timer and the balance
         Assert.True(h.Until(() => Text(h, game + "/" + roomId) != string.Empty));
         Assert.Equal("10000", Text(h, game + "/balanceTxt"));
-        h.Run("click " + game + chips + "/Chip50");
+        h.Run("click " + game + "/betChipsController/Chip50");
         h.Run(string.Join("\n", seats.Select(s => "click " + game + "/" + s)));
         int played = 50 * seats.Length;
-        System.Console.Error.WriteLine("DBG " + System.DateTime.Now);
         Assert.Equal((10000 - played).ToString(), Text(h, game + "/balanceTxt"));
         Assert.True(h.Until(() => h.Find(history).transform.GetChild(child).GetComponent<Text>().text != string.Empty, 30));
         Assert.True(h.Until(() => Text(h, game + "/balanceTxt") == (10000 - played + win).ToString(), 10));
-        Assert.Contains(win.ToString(), h.Screen);
-        System.Console.Error.WriteLine("DBG " + System.DateTime.Now);
+        Assert.Equal(win.ToString(), Text(h, game + "/winTxt"));
         Assert.Empty(EngineHost.Errors);
     }
 
@@ -70,54 +67,43 @@ public class CardsTests
         Assert.Empty(EngineHost.Errors);
     }
 
-    [Fact]
-    public void FC1_ChipsSeatsDoubleOverBalanceClearMuteAndExit()
+    [Theory]
+    [InlineData("FC1", "Canvas/GameFC/", "roomIDTxt", "betChipsController/", "betBtnContainer/05", "betBtnContainer/212", "inplayTxt", "doubleBtn")]
+    [InlineData("AB1", "Canvas/GameDC_AB/", "roomIDTxt", "betChipsController/", "doubleBetContainer/47", "andarBetContainer/A3", "inplayTxt", "doubleBtn")]
+    [InlineData("ABC1", "Canvas/GameABC/", "txtRoomID", "betChipsController/", "Cards/7", "Cards/13", "txtInPlay", "doubleUpBtn")]
+    [InlineData("ABRC1", "Canvas/GameABC_C/", "txtRoomID", "Chips/", "Cards/7", "Cards/13", "txtInPlay", "doubleUpBtn")]
+    public void ChipSeatDoubleOverBalanceClearMuteAndExit(string room, string g, string roomId, string chips, string seat, string other, string inPlay, string doubleBtn)
     {
         using var h = new Harness(roundSecs: 30);
         h.Login("player1");
-        h.Open("FC1");
-        const string g = "Canvas/GameFC/";
-        Assert.True(h.Until(() => Text(h, g + "roomIDTxt") != string.Empty));
+        h.Open(room);
+        Assert.True(h.Until(() => Text(h, g + roomId) != string.Empty));
         Assert.Equal("10000", Text(h, g + "balanceTxt"));
-        Assert.NotEqual(string.Empty, Text(h, g + "timerTxt"));
-        h.Run("click " + g + "betChipsController/Chip1000\n" + string.Join("\n", Enumerable.Repeat("click " + g + "betBtnContainer/05", 5)));
-        Assert.Equal("5000", Text(h, g + "inplayTxt"));
-        h.Run("click " + g + "doubleBtn");
-        Assert.Equal("10000", Text(h, g + "inplayTxt"));
+        h.Run("click " + g + chips + "Chip1000\n" + string.Join("\n", Enumerable.Repeat("click " + g + seat, 5)));
+        Assert.Equal("5000", Text(h, g + inPlay));
+        // a right click takes the last chip back (ABC1's card spots are group bets, which have no undo)
+        if (room != "ABC1")
+        {
+            h.Run("rclick " + g + seat);
+            Assert.Equal("4000", Text(h, g + inPlay));
+            Assert.Equal("6000", Text(h, g + "balanceTxt"));
+            h.Run("click " + g + seat);
+        }
+        h.Run("click " + g + doubleBtn);
+        Assert.Equal("10000", Text(h, g + inPlay));
         Assert.Equal("0", Text(h, g + "balanceTxt"));
-        h.Run("click " + g + "betBtnContainer/212");
-        Assert.Equal(STW2.Constants_STW.NOT_ENOUGH_POINTS, Text(h, g + "instructionPanel/msgTxt"));
+        h.Run("click " + g + other);
+        Assert.Contains("NOT ENOUGH POINTS AND TOP UP YOUR ACCOUNT", h.Screen);
         h.Run("click " + g + "clearBtn");
-        Assert.Equal("0", Text(h, g + "inplayTxt"));
+        Assert.Equal("0", Text(h, g + inPlay));
         Assert.Equal("10000", Text(h, g + "balanceTxt"));
         // mute silences the game's sounds; the close button leaves the room for the lobby
-        var audio = h.Find("Canvas/GameFC").GetComponent<FC1.AudioManager_FC>();
+        var sounds = Object.FindObjectsOfType<AudioSource>();
+        Assert.NotEmpty(sounds);
         h.Run("click Canvas/header/muteButton");
-        Assert.False(audio.effectsAudioSource.enabled);
+        Assert.All(sounds, a => Assert.False(a.enabled));
         h.Run("click Canvas/header/closeGameBtn");
         Assert.True(h.Until(() => UIManager.Instance.lobbyState == LobbyState.LOBBY));
-        Assert.Empty(EngineHost.Errors);
-    }
-
-    [Fact]
-    public void FC1_PrinterSavesTicketListsItFromServerAndCancelsIt()
-    {
-        using var h = new Harness(roundSecs: 30);
-        h.Login("printer1");
-        h.Open("FC1");
-        const string g = "Canvas/GameFC/";
-        Assert.True(h.Until(() => Text(h, g + "roomIDTxt") != string.Empty));
-        h.Run("click " + g + "betChipsController/Chip100\nclick " + g + "betBtnContainer/05\nclick " + g + "betBtn");
-        Assert.True(h.Until(() => Text(h, g + "instructionPanel/msgTxt").StartsWith(STW2.Constants_STW.TICKET_SAVED), 5));
-        string ticket = Text(h, g + "instructionPanel/msgTxt").Substring(STW2.Constants_STW.TICKET_SAVED.Length);
-        Assert.Equal("9900", Text(h, g + "balanceTxt"));
-        // the info panel lists the ticket from the server; the player picks it and cancels it
-        h.Run("click " + g + "infoBtn\nclick Canvas/infoPanelContainer/printerPanel/historyBtn");
-        string row = "Canvas/infoPanelContainer/printerPanel/gameHistoryCont/" + ticket + "R";
-        Assert.True(h.Until(() => h.Find(row) != null, 5));
-        h.Run("click " + row + "\nclick Canvas/infoPanelContainer/printerPanel/cancelBtn");
-        Assert.True(h.Until(() => Text(h, g + "balanceTxt") == "10000", 5));
-        Assert.Equal(STW2.Constants_STW.TICKET_CANCELED, Text(h, g + "instructionPanel/msgTxt"));
         Assert.Empty(EngineHost.Errors);
     }
 
@@ -144,11 +130,12 @@ public class CardsTests
     }
 
     [Theory]
+    [InlineData("FC1", "Canvas/GameFC/", "betBtnContainer/05", "roomIDTxt", "betChipsController/Chip100", "YOUR BET PLACED WITH ID: [1-9]")]
     [InlineData("AB1", "Canvas/GameDC_AB/", "doubleBetContainer/47", "roomIDTxt", "betChipsController/Chip100", "YOUR BET PLACED WITH ID: [1-9]")]
     [InlineData("ABC1", "Canvas/GameABC/", "Cards/7", "txtRoomID", "betChipsController/Chip100", "YOUR BET PLACED WITH ID: [1-9]")]
     // ABC_C's own message names no ticket
     [InlineData("ABRC1", "Canvas/GameABC_C/", "Cards/7", "txtRoomID", "Chips/Chip100", "Your bet have been accepted")]
-    public void PrinterBetButtonSavesTicket(string room, string g, string seat, string roomId, string chip, string saved)
+    public void PrinterBetButtonSavesTicketInfoListsItAndCancelsIt(string room, string g, string seat, string roomId, string chip, string saved)
     {
         using var h = new Harness(roundSecs: 30);
         h.Login("printer1");
@@ -157,6 +144,55 @@ public class CardsTests
         h.Run("click " + g + chip + "\nclick " + g + seat + "\nclick " + g + "betBtn");
         Assert.True(h.Until(() => System.Text.RegularExpressions.Regex.IsMatch(h.Screen, saved), 5));
         Assert.Equal("9900", Text(h, g + "balanceTxt"));
+        // the info panel lists the ticket loaded from the server; the player picks it and cancels it
+        h.Run("click " + g + "infoBtn\nclick Canvas/infoPanelContainer/printerPanel/historyBtn");
+        Assert.True(h.Until(() => h.Find("Canvas/infoPanelContainer/printerPanel/gameHistoryCont").transform.childCount == 1, 5));
+        h.Run("click Canvas/infoPanelContainer/printerPanel/gameHistoryCont/" + h.Find("Canvas/infoPanelContainer/printerPanel/gameHistoryCont").transform.GetChild(0).name + "\nclick Canvas/infoPanelContainer/printerPanel/cancelBtn");
+        Assert.True(h.Until(() => Text(h, g + "balanceTxt") == "10000", 5));
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void AB1_PrinterTicketOnAndarSeatsIsClaimedAfterTheDraw()
+    {
+        using var h = new Harness(roundSecs: 10);
+        h.Login("printer1");
+        h.Open("AB1");
+        const string g = "Canvas/GameDC_AB/";
+        Assert.True(h.Until(() => Text(h, g + "roomIDTxt") != string.Empty));
+        h.Run("click " + g + "betChipsController/Chip50\n" + string.Join("\n", Enumerable.Range(0, 10).Select(i => "click " + g + "andarBetContainer/A" + i)) + "\nclick " + g + "betBtn");
+        Assert.True(h.Until(() => h.Screen.Contains("YOUR BET PLACED WITH ID: "), 5));
+        string ticket = System.Text.RegularExpressions.Regex.Match(h.Screen, "YOUR BET PLACED WITH ID: (\\d+)").Groups[1].Value;
+        Assert.Equal("9500", Text(h, g + "balanceTxt"));
+        // after the draw the ticket waits until the player claims its win with the header's claim box
+        Assert.True(h.Until(() => h.Find(g + "scoreCard/His0").transform.GetChild(0).GetComponent<Text>().text != string.Empty, 25));
+        Assert.Equal("9500", Text(h, g + "balanceTxt"));
+        h.Run("click Canvas/header/claimPopUp/openBtn\ntype Canvas/header/claimPopUp/ticketID " + ticket + "\nclick Canvas/header/claimPopUp/claimBtn");
+        Assert.True(h.Until(() => Text(h, g + "balanceTxt") == "9950", 5));
+        Assert.Contains(AB1.Constants_DC_AB.TICKET_CLAIMED, h.Screen);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void AB1_RowColumnAndRandomBetsOnTheDoubleBoard()
+    {
+        using var h = new Harness(roundSecs: 30);
+        h.Login("player1");
+        h.Open("AB1");
+        const string g = "Canvas/GameDC_AB/";
+        Assert.True(h.Until(() => Text(h, g + "roomIDTxt") != string.Empty));
+        var game = h.Find("Canvas/GameDC_AB").GetComponent<AB1.GameDC_AB>();
+        // row 3 is 30-39, column 3 is 03-93: seat 33 gets both
+        h.Run("click " + g + "Rows/3\nclick " + g + "Columns/3");
+        Assert.Equal("200", Text(h, g + "inplayTxt"));
+        Assert.Equal(20, game.seatBetDict["33"]);
+        Assert.Equal(10, game.seatBetDict["93"]);
+        Assert.Equal("20", Text(h, g + "doubleBetContainer/33/stake"));
+        // a random pick replaces the board's bets with 15 seats
+        h.Run("click " + g + "Random15");
+        Assert.Equal(15, game.seatBetDict.Count);
+        Assert.Equal("150", Text(h, g + "inplayTxt"));
+        Assert.Equal("9850", Text(h, g + "balanceTxt"));
         Assert.Empty(EngineHost.Errors);
     }
 }

@@ -24,9 +24,9 @@ public class HrJjJmTests
         return t.GetComponent<Text>().text;
     }
 
-    static Harness Open(string user, string room, int roundSecs)
+    static Harness Open(string user, string room, int roundSecs, params string[] serverArgs)
     {
-        var h = new Harness(roundSecs: roundSecs);
+        var h = new Harness(roundSecs, "1.0", serverArgs);
         h.Login(user);
         h.Open(room);
         Assert.True(h.Until(() => Status(h, room) == STW2.Constants_STW.PLACE_YOUR_CHIPS, 5));
@@ -93,21 +93,25 @@ public class HrJjJmTests
     }
 
     /// <summary>
-    /// A chip of 10 on every seat: the bets go out when betting stops, the draw plays through the game's race, wheel
-    /// or dice, and the one winning seat pays what the server computed: HR1 and JM1 9 x 10, JJ1 11 x 10. The next round
-    /// starts; reopening the game shows the result in the history.
+    /// A chip of 10 on seats: the bets go out when betting stops, the draw plays through the game's race, wheel or
+    /// dice, and the winning seat pays what the server computed: HR1 and JM1 9 x 10, JJ1 11 x 10. HR1's draw is seeded
+    /// to horse 10, which runs for seat "0"; JJ1 and JM1 have every seat covered. The next round starts; reopening the
+    /// game shows the result in the history.
     /// </summary>
     [Theory]
-    [InlineData("HR1", "90", "9990")]
-    [InlineData("JJ1", "110", "9990")]
-    [InlineData("JM1", "90", "9990")]
-    public void RoundPaysTheServersWinAndScoresTheResult(string room, string win, string balance)
+    [InlineData("HR1", "0", "90", "10080")]
+    [InlineData("JJ1", null, "110", "9990")]
+    [InlineData("JM1", null, "90", "9990")]
+    public void RoundPaysTheServersWinAndScoresTheResult(string room, string seat, string win, string balance)
     {
-        using var h = Open("player1", room, 12);
+        // the server's first draw of HR1 is Next(10) + 1 of its seeded Random
+        string[] seed = room == "HR1" ? new[] { "--seed", Enumerable.Range(1, 1000).First(n => new System.Random(n).Next(10) + 1 == 10) + "" } : new string[0];
+        using var h = Open("player1", room, 12, seed);
         string g = Game(room);
         string round = Text(h, g + "/roomIDTxt");
-        h.Run($"click {g}/betChipsController/chip10\n" + string.Join("\n", Seats(room).Select(s => "click " + Seat(room, s))));
-        Assert.Equal(Seats(room).Length * 10 + "", InPlay(h, room));
+        var seats = seat == null ? Seats(room) : new[] { seat };
+        h.Run($"click {g}/betChipsController/chip10\n" + string.Join("\n", seats.Select(s => "click " + Seat(room, s))));
+        Assert.Equal(seats.Length * 10 + "", InPlay(h, room));
         var dialog = h.Find(g + "/winDialog");
         Assert.True(h.Until(() => dialog.activeSelf && Text(h, g + "/winDialog/winTxt") == win, 25));
         Assert.Equal(balance, Balance(h));
@@ -123,6 +127,20 @@ public class HrJjJmTests
         Assert.True(h.Until(() => h.Find(g + "/scoreCard/slot0").transform.GetChild(0).GetComponent<Text>().text == lucky, 5));
         Assert.Empty(EngineHost.Errors);
     }
+    /// <summary>
+    /// On a normal terminal the game gives back at its own close (5 s) what it still holds in play; the server's bet
+    /// confirmation comes after it, so the balance is the server's whether the round is lost or won.
+    /// </summary>
+    [Fact]
+    public void BalanceAfterTheRoundIsTheServers()
+    {
+        using var h = Open("player1", "JM1", 12);
+        h.Run("click Canvas/GameJM/betChipsController/chip100\nclick " + Seat("JM1", "3"));
+        var face = h.Find("Canvas/GameJM/diceController/faceTxt").GetComponent<Text>();
+        Assert.True(h.Until(() => face.text != "" && h.Find("Canvas/GameJM/winTxt").GetComponent<Text>().enabled, 20));
+        Assert.Equal(face.text == "3" ? "10800" : "9900", Balance(h));
+    }
+
     /// <summary>
     /// A printer terminal: the Bet button saves a ticket (its number shown, the stake taken); Repeat places its bets
     /// again; a claim of it before the

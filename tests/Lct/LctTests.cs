@@ -4,13 +4,9 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
 
 public class LctTests
 {
-    readonly ITestOutputHelper o;
-    public LctTests(ITestOutputHelper o) { this.o = o; }
-
     static string Text(Harness h, string path) => h.Find(path).GetComponent<Text>().text;
 
     // the lucky the server draws first with --seed 7, as the room's game draws it
@@ -40,24 +36,27 @@ public class LctTests
     [InlineData("SC1", "GameSC", "Row0\nclick Canvas/GameSC/Row1\nclick Canvas/GameSC/Row2", "Row3", "balanceTxt", 160, 150)]
     public void RoundSendsTheBetsSpinsAndShowsTheServersWin(string room, string scene, string first, string second, string balance, int stake, int win)
     {
-        var t0 = DateTime.Now;
-        using var h = new Harness(9, "1.0", "--seed", "7");
+        // 12 s: the client's first lag check (4 s after joining) takes its second off well before its own close at 5
+        using var h = new Harness(12, "1.0", "--seed", "7");
         h.Login("player1");
         Enter(h, room, scene);
-        o.WriteLine("open " + (DateTime.Now - t0));
         string g = "Canvas/" + scene + "/";
         h.Run("click " + g + first + "\nclick " + g + second);
-        o.WriteLine(h.Screen);
-        foreach (var e in EngineHost.Errors) o.WriteLine("ERR " + e);
         Assert.Equal((10000 - stake).ToString(), Text(h, g + balance));
         var winTxt = h.Find(g + "winDialog/winTxt").GetComponent<Text>();
         Assert.True(h.Until(() => winTxt.text != string.Empty, 25));
-        o.WriteLine("win " + (DateTime.Now - t0));
-        o.WriteLine(h.Screen);
         Assert.Equal(win.ToString(), winTxt.text);
         Assert.Equal((10000 - stake + win).ToString(), Text(h, "Canvas/header/balChipTxt0"));
-        Assert.Equal(FirstLucky(room), h.Find(g + "scoreCard/His0").transform.GetChild(0).GetComponent<Text>().text);
-        foreach (var e in EngineHost.Errors) o.WriteLine("ERR " + e);
+        string His(int i) => h.Find(g + "scoreCard/His" + i).transform.GetChild(0).GetComponent<Text>().text;
+        Assert.Equal(FirstLucky(room), His(0));
+        // back in the lobby and in again: init brings the result history
+        // (the header's close button is off from the last seconds of a round until the next round starts)
+        var exit = h.Find(room == "TSTW2" ? g + "exitBtn" : "Canvas/header/closeGameBtn").GetComponent<Button>();
+        Assert.True(h.Until(() => exit.interactable, 10));
+        EngineHost.Click(exit.gameObject);
+        Assert.True(h.Until(() => Aptitude.UIManager.Instance.lobbyState == Aptitude.LobbyState.LOBBY, 5));
+        Enter(h, room, scene);
+        Assert.Equal(FirstLucky(room), His(1) == string.Empty ? His(0) : His(1));
         Assert.Empty(EngineHost.Errors);
     }
 
@@ -193,6 +192,41 @@ public class LctTests
 
         h.Run($"click Canvas/header/claimPopUp/openBtn\ntype Canvas/header/claimPopUp/ticketID {ticket}\nclick Canvas/header/claimPopUp/claimBtn");
         Assert.True(h.Until(() => h.Screen.Contains(STW2.Constants_STW.INVALID_CLAIM), 5));
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    static AudioSource Sound(Harness h, string scene)
+    {
+        var g = h.Find("Canvas/" + scene);
+        return (g.GetComponent<STW2.AudioManager_STW>()?.wheelSpinSound) ?? g.GetComponent<SC1.AudioManager_SC>().wheelSpinSound;
+    }
+
+    /// <summary>
+    /// Init shows the balance, the round's timer and number; the game's sound follows the lobby's mute setting; the
+    /// header's close button (STW2: its own exit button) returns to the lobby.
+    /// </summary>
+    [Theory]
+    [InlineData("STW10", "GameLC10", "Balance", "txtTimer", "txtRoomID")]
+    [InlineData("STW12", "GameLC12_1", "Balance", "txtTimer", "txtRoomID")]
+    [InlineData("STW12_2", "RK1", "balanceTxt", "timerTxt", "roomIDTxt")]
+    [InlineData("SC1", "GameSC", "balanceTxt", "timerTxt", "roomIDTxt")]
+    [InlineData("TSTW2", "GameSTW2", "balanceTxt", "timerTxt", "roomIDTxt")]
+    [InlineData("STW1", "GameSTW", "balanceTxt", "timerTxt", "roomIDTxt")]
+    public void OpensWithBalanceTimerAndRoundFollowsMuteAndExits(string room, string scene, string balance, string timer, string round)
+    {
+        using var h = new Harness(20);
+        h.Login("player1");
+        Enter(h, room, scene);
+        string g = "Canvas/" + scene + "/";
+        Assert.Equal("10000", Text(h, g + balance));
+        Assert.InRange(int.Parse(Text(h, g + timer).Replace(":", "")), 10, 20);
+        Assert.Equal(Aptitude.GameController.Instance.spinID, Text(h, g + round));
+        bool muted = Sound(h, scene).mute;
+        h.Run("click " + (room == "TSTW2" ? g + "exitBtn" : "Canvas/header/closeGameBtn"));
+        Assert.True(h.Until(() => Aptitude.UIManager.Instance.lobbyState == Aptitude.LobbyState.LOBBY, 5));
+        h.Run("click Canvas/settingsBtn\nclick Canvas/settingsPanel/muteBtn\nclick Canvas/settingsPanel/closeBtn");
+        Enter(h, room, scene);
+        Assert.Equal(!muted, Sound(h, scene).mute);
         Assert.Empty(EngineHost.Errors);
     }
 }

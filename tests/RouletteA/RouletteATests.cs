@@ -8,9 +8,9 @@ using Xunit;
 using C = AmericanRoulette.Constants_RT;
 
 /// <summary>
-/// AmericanRoulette (room RT5, scene GameR1) and EuropeanRoulette2 (room RT6, scene GameR6), from their lobby icons. A
-/// seat click bets the chosen chip when the terminal's input is CHIPS (American) or CAMERA (European), the setting
-/// INPUT_TYPE; else it opens the seat's amount field, which takes the typed amount only under KEYBOARD.
+/// AmericanRoulette (room RT5, scene GameR1) and EuropeanRoulette2 (rooms RT6 and RT7, scene GameR6), from their
+/// lobby icons. A seat click bets the chosen chip when the terminal's input is CHIPS (American) or CAMERA (European),
+/// the setting INPUT_TYPE; else it opens the seat's amount field, which takes the typed amount only under KEYBOARD.
 /// </summary>
 public class RouletteATests
 {
@@ -29,12 +29,12 @@ public class RouletteATests
 
     static string Game(string room, string path) => "Canvas/" + Scene(room) + "/" + path;
     static string Seat(string room, string n) => Game(room, "Table/Cell" + n + "/" + n);
-    static string Text(Harness h, string room, string field) =>
-        ((Text)UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().First(m => m is GameUtil.GameCentre).GetType().GetField(field).GetValue(UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().First(m => m is GameUtil.GameCentre))).text;
+    static string Text(Harness h, string room, string field) => h.Find(Game(room, field)).GetComponent<Text>().text;
 
     [Theory]
     [InlineData("RT5")]
     [InlineData("RT6")]
+    [InlineData("RT7")]
     public void OpenShowsBalanceTimerAndRound(string room)
     {
         using var h = Start(Input(room), 30, "player1", room);
@@ -64,6 +64,105 @@ public class RouletteATests
         h.Run($"click {Seat(room, "2")}\nclick {Seat(room, "3")}");
         Assert.Equal(C.NOT_ENOUGH_POINTS, Text(h, room, "txtMsg"));
         Assert.Equal(("10000", "0.00"), (Text(h, room, "txtInPlay"), Text(h, room, "balanceTxt")));
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    /// <summary>Under KEYBOARD a seat click opens its amount field, and the typed amount is the seat's bet.</summary>
+    [Theory]
+    [InlineData("RT5")]
+    [InlineData("RT6")]
+    public void KeyboardTerminalBetsTheTypedAmount(string room)
+    {
+        using var h = Start("KEYBOARD", 60, "player1", room);
+        h.Run($"click {Seat(room, "5")}");
+        Assert.True(h.Find(Game(room, "Table/Cell5/Field")).activeInHierarchy);
+        h.Run($"type {Game(room, "Table/Cell5/Field")} 300");
+        Assert.Equal(("300", "9700.00"), (Text(h, room, "txtInPlay"), Text(h, room, "balanceTxt")));
+        h.Run($"type {Game(room, "Table/Cell5/Field")} 250");
+        Assert.Equal(("250", "9750.00"), (Text(h, room, "txtInPlay"), Text(h, room, "balanceTxt")));
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    /// <summary>
+    /// The info panel's rules page and history; its report totals today's sales from playerGames, then the range the
+    /// two calendars choose: from yesterday still holds today's bet, to yesterday holds nothing.
+    /// </summary>
+    [Theory]
+    [InlineData("RT5")]
+    [InlineData("RT6")]
+    public void InfoPanelShowsRulesHistoryAndTheReportOfTheChosenDates(string room)
+    {
+        using var h = Start(Input(room), 10, "player1", room);
+        h.Run($"click {Game(room, "Chips/Chip100")}\nclick {Seat(room, "5")}\nclick {Seat(room, "7")}");
+        Assert.True(h.Until(() => Text(h, room, "txtMsg") == "Your bet have been accepted"));
+        string panel = Game(room, "InfoPanel/");
+        h.Run($"click {Game(room, "infoBtn")}");
+        Assert.True(h.Find(panel + "gameHistoryCont").activeInHierarchy);
+        h.Run($"click {panel}rulesBtn");
+        Assert.True(h.Find(panel + "rulesImg").activeInHierarchy);
+        Assert.Equal("rulesPage", h.Find(panel + "rulesImg").GetComponent<Image>().sprite.name);
+        h.Run($"click {panel}reportBtn");
+        Text Bet() => h.Find(panel + "Report/bet").GetComponent<Text>();
+        Assert.True(h.Until(() => Bet().text == "200.00"));
+        Assert.Equal("PLAYER1", h.Find(panel + "Report/userName").GetComponent<Text>().text.ToUpper());
+        Bet().text = "";
+        h.Run($"click {panel}Report/From/prevBtn\nclick {panel}Report/View");
+        Assert.True(h.Until(() => Bet().text == "200.00"));
+        h.Run($"click {panel}Report/To/prevBtn\nclick {panel}Report/View");
+        Assert.True(h.Until(() => Bet().text == "0.00"));
+        h.Run($"click {panel}closeBtn");
+        Assert.False(h.Find(Game(room, "InfoPanel")).activeSelf);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    /// <summary>The game's sound follows the lobby's mute setting and its mute button's label; the header's close
+    /// button returns to the lobby and leaves the room.</summary>
+    [Theory]
+    [InlineData("RT5")]
+    [InlineData("RT6")]
+    public void MuteAndExitToTheLobby(string room)
+    {
+        using var h = Start(Input(room), 30, "player1", room);
+        bool muted = h.Find("Canvas/" + Scene(room) + "/effectsAudioSource").GetComponent<AudioSource>().mute;
+        h.Run($"click {Game(room, "muteBtn")}");
+        Assert.Equal("Sound Off", h.Find(Game(room, "muteBtn")).transform.GetChild(0).GetComponent<Text>().text);
+        h.Run("click Canvas/header/closeGameBtn");
+        Assert.True(h.Until(() => UIManager.Instance.lobbyState == LobbyState.LOBBY, 5));
+        Assert.Null(h.Find("Canvas/" + Scene(room)));
+        h.Run("click Canvas/settingsBtn\nclick Canvas/settingsPanel/muteBtn\nclick Canvas/settingsPanel/closeBtn");
+        h.Open(room);
+        Assert.Equal(!muted, h.Find("Canvas/" + Scene(room) + "/effectsAudioSource").GetComponent<AudioSource>().mute);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    /// <summary>
+    /// On the printer terminal (printer1, RT6) Bet saves the bets as a ticket and clears the table; Repeat lays them
+    /// again, saved as a second ticket, which the info panel's ticket list cancels; after the draw the header's claim
+    /// field claims the first.
+    /// </summary>
+    [Fact]
+    public void PrinterBetSavesTicketsRepeatsCancelsAndClaims()
+    {
+        string room = "RT6", panel = Game(room, "InfoPanel/");
+        using var h = Start(Input(room), 16, "printer1", room);
+        h.Run($"click {Game(room, "Chips/Chip100")}\nclick {Seat(room, "5")}\nclick {Game(room, "betButton")}");
+        Assert.True(h.Until(() => Text(h, room, "txtMsg").StartsWith(C.TICKET_SAVED)));
+        string ticket = Text(h, room, "txtMsg").Substring(C.TICKET_SAVED.Length);
+        Assert.Equal(("0", "9900.00"), (Text(h, room, "txtInPlay"), Text(h, room, "balanceTxt")));
+        h.Run($"click {Game(room, "repeatBtn")}");
+        Assert.Equal(("100", "9800.00"), (Text(h, room, "txtInPlay"), Text(h, room, "balanceTxt")));
+        h.Run($"click {Game(room, "betButton")}");
+        Assert.True(h.Until(() => Text(h, room, "txtMsg") != C.TICKET_SAVED + ticket && Text(h, room, "txtMsg").StartsWith(C.TICKET_SAVED)));
+        string second = Text(h, room, "txtMsg").Substring(C.TICKET_SAVED.Length);
+        h.Run($"click {Game(room, "infoBtn")}");
+        Assert.True(h.Until(() => h.Find(panel + "gameHistoryCont/" + second + "R") != null));
+        h.Run($"click {panel}gameHistoryCont/{second}R\nclick {panel}cancelBtn");
+        Assert.True(h.Until(() => Text(h, room, "txtMsg") == C.TICKET_CANCELED));
+        Assert.Equal("9900.00", Text(h, room, "balanceTxt"));
+        string round = GameController.Instance.spinID;
+        Assert.True(h.Until(() => GameController.Instance.spinID != round, 20));
+        h.Run($"type Canvas/header/claimPopUp/ticketID {ticket}\nclick Canvas/header/claimPopUp/claimBtn");
+        Assert.True(h.Until(() => Text(h, room, "txtMsg") == C.TICKET_CLAIMED));
         Assert.Empty(EngineHost.Errors);
     }
 }

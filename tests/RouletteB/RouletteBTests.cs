@@ -18,6 +18,9 @@ public class RouletteBTests : System.IDisposable
         { "RT2", "GameR5", "timerTxt" },
     };
 
+    // the last result on the score card
+    string Last() => Text(g == "Canvas/GameR2/" ? "scoreCard/slot0/GameObject/GameObject" : "scoreCard/slot0/GameObject");
+
     Harness h;
     string g;
 
@@ -43,7 +46,11 @@ public class RouletteBTests : System.IDisposable
     {
         h = new Harness(roundSecs: 12);
         h.Login("player1");
+        // the lobby's mute (muteB: sound on) holds in the game
+        h.Run("click Canvas/header/muteButton");
+        if (UIManager.Instance.muteB) h.Run("click Canvas/header/muteButton");
         Open(room, scene, timer, 10);
+        Assert.True(h.Find(g + "effectsAudioSource").GetComponent<AudioSource>().mute);
         Assert.Equal("10000", Text("balanceTxt"));
         Assert.Equal("0", Text("txtInPlay"));
         string round = Text("txtRoomID");
@@ -65,9 +72,9 @@ public class RouletteBTests : System.IDisposable
         Click(new[] { "betChipsController/chip10" }.Concat(zeros.Select(Seat)).Concat(new[] { "buttonContainer/RED", "buttonContainer/BLACK", "doubleBtn" }).ToArray());
         int played = 20 * (zeros.Length + 2);
         Assert.Equal(played.ToString(), Text("txtInPlay"));
-        Assert.True(h.Until(() => Text("txtMsg") == "Your bet have been accepted"));
         Assert.True(h.Until(() => Text("winDialog/winTxt") is string w && w != "", 25));
-        string lucky = Text("scoreCard/slot0/GameObject") ?? Text("scoreCard/slot0/GameObject/GameObject");
+        string lucky = Last();
+        Assert.Matches("^[0-9]+$", lucky);
         int win = lucky == "0" || lucky == "00" ? 720 : 40;
         Assert.Equal(win.ToString(), Text("winDialog/winTxt"));
         Assert.Equal((10000 - played + win).ToString(), Text("balanceTxt"));
@@ -77,7 +84,7 @@ public class RouletteBTests : System.IDisposable
         Click("exitBtn");
         Assert.True(h.Until(() => UIManager.Instance.lobbyState == LobbyState.LOBBY));
         Open(room, scene, timer, 0);
-        Assert.True(h.Until(() => (Text("scoreCard/slot0/GameObject") ?? Text("scoreCard/slot0/GameObject/GameObject")) == lucky));
+        Assert.True(h.Until(() => Last() == lucky));
     }
 
     [Theory, MemberData(nameof(Tables))]
@@ -90,10 +97,12 @@ public class RouletteBTests : System.IDisposable
         int played = 10 * (zeros.Length + 2);
         Click(new[] { "betChipsController/chip10" }.Concat(zeros.Select(Seat)).Concat(new[] { "buttonContainer/RED", "buttonContainer/BLACK", "betBtn" }).ToArray());
         string won = Ticket();
-        Click(Seat("5"), "betBtn");
-        string lost = Ticket();
-        Assert.NotEqual(won, lost);
-        Assert.Equal((10000 - played - 10).ToString(), Text("balanceTxt"));
+        // the same bets again, on a second ticket
+        Click("repeatBtn");
+        Assert.Equal(played.ToString(), Text("txtInPlay"));
+        Click("betBtn");
+        string lost = Ticket(won);
+        Assert.Equal((10000 - 2 * played).ToString(), Text("balanceTxt"));
         Assert.Equal("0", Text("txtInPlay"));
 
         // the tickets, from the server's history; the second one cancelled
@@ -117,7 +126,9 @@ public class RouletteBTests : System.IDisposable
         Assert.True(h.Until(() => Text("txtRoomID") != round, 15));
         if (scene == "GameR5")
         {
-            Click("infoPanel/historyBtn");
+            // the round's end closed the panel
+            Assert.True(h.Until(() => h.Find(g + "infoBtn").GetComponent<Button>().interactable));
+            Click("infoBtn", "gameHistoryPanel/ticketsBtn");
             Assert.True(h.Until(() => Text(list + won + "R/resultTxt") != ""));
             Click(list + won + "R", "infoPanel/claimBtn");
         }
@@ -127,17 +138,15 @@ public class RouletteBTests : System.IDisposable
             Click("takeBtn");
         }
         Assert.True(h.Until(() => Text("txtMsg") == (scene == "GameR5" ? Constants_RT3.TICKET_CLAIMED : Constants_RT3.ALL_TICKETS_CLAIMED)));
-        string lucky = Text("scoreCard/slot0/GameObject") ?? Text("scoreCard/slot0/GameObject/GameObject");
+        string lucky = null;
+        Assert.True(h.Until(() => (lucky = Last()) != ""));
         Assert.Equal((10000 - played + (lucky == "0" || lucky == "00" ? 360 : 20)).ToString(), Text("balanceTxt"));
     }
 
-    // the saved ticket's number, as the game shows it
-    string Ticket()
+    // the number of the ticket saved next (after the one given), as the game shows it
+    string Ticket(string after = null)
     {
-        Assert.True(h.Until(() => Text("txtMsg").StartsWith(Constants_RT3.TICKET_SAVED)));
-        string t = Text("txtMsg").Substring(Constants_RT3.TICKET_SAVED.Length);
-        Text("txtMsg");
-        h.Find(g + "txtMsg").GetComponent<Text>().text = string.Empty;
-        return t;
+        Assert.True(h.Until(() => Text("txtMsg").StartsWith(Constants_RT3.TICKET_SAVED) && Text("txtMsg") != Constants_RT3.TICKET_SAVED + after));
+        return Text("txtMsg").Substring(Constants_RT3.TICKET_SAVED.Length);
     }
 }

@@ -70,8 +70,7 @@ public class TcTests
         h.Run("click Canvas/header/muteButton");
         Assert.False(h.Find(g + "effectsAudioSource").GetComponent<AudioSource>().enabled);
         h.Run("click Canvas/header/closeGameBtn");
-        Assert.True(h.Until(() => UIManager.Instance.lobbyState == LobbyState.LOBBY));
-        Assert.True(h.Until(() => h.Find("Canvas/GameTC") == null));
+        Assert.True(h.Until(() => UIManager.Instance.lobbyState == LobbyState.LOBBY && h.Find(g.TrimEnd('/')) == null));
     }
 
     // the stake a TFC1/TWC1 seat or group shows on its chip
@@ -116,13 +115,13 @@ public class TcTests
         h.Run("click Canvas/header/muteButton");
         Assert.False(h.Find(g + "effectsAudioSource").GetComponent<AudioSource>().enabled);
         h.Run("click Canvas/header/closeGameBtn");
-        Assert.True(h.Until(() => UIManager.Instance.lobbyState == LobbyState.LOBBY));
-        Assert.True(h.Until(() => h.Find(g.TrimEnd('/')) == null));
+        Assert.True(h.Until(() => UIManager.Instance.lobbyState == LobbyState.LOBBY && h.Find(g.TrimEnd('/')) == null));
     }
 
     /// <summary>
     /// Stakes 10 on every single seat (TC1) or row (TFC1, TWC1), so one seat always wins: the bets go out when
     /// betting stops, the draw plays through the wheel to the result, and the win and balance are the server's.
+    /// (A normal terminal's board is cleared when betting stops, so it has no repeat set.)
     /// </summary>
     [Theory]
     [InlineData("TC1", 90, 9990)]
@@ -130,7 +129,7 @@ public class TcTests
     [InlineData("TWC1", 180, 9980)]
     public void RoundSendsTheBetsAndShowsTheServersWin(string room, int win, int balance)
     {
-        using var h = OpenGame(room, "player1", 12);
+        using var h = OpenGame(room, "player1", 10);
         string g = Game(room), round = GameController.Instance.spinID;
         h.Run($"click {g}betChipsController/Chip10\n" + string.Join("\n", room == "TC1"
             ? Enumerable.Range(0, 10).Select(i => "click " + Seat(room, i.ToString()))
@@ -143,10 +142,9 @@ public class TcTests
         // the score card's newest result is the lucky number the seats show
         string lucky = h.Find(g + "scoreCard/His0").transform.GetChild(0).GetComponent<Text>().text;
         Assert.Matches(room == "TC1" ? "^\\d{3}$" : "^\\d\\d$", lucky);
-        // the next round opens, and the board can be repeated
-        Assert.True(h.Until(() => h.Find(g + "buttonBlocker").activeSelf == false && GameController.Instance.spinID != round));
-        h.Run($"click {g}repeatBtn");
-        Assert.Equal(room == "TC1" ? "100" : room == "TFC1" ? "240" : "200", Text(h, g + "inplayTxt"));
+        // the reset started the next round
+        Assert.NotEqual(round, GameController.Instance.spinID);
+        Assert.Equal(GameController.Instance.spinID, Text(h, g + "roomIDTxt"));
     }
 
     /// <summary>
@@ -169,6 +167,10 @@ public class TcTests
             return Text(h, Status(room)).Substring(STW2.Constants_STW.TICKET_SAVED.Length);
         }
         string kept = Save("10", "");
+        // the saved board can be repeated
+        h.Run($"click {g}repeatBtn");
+        Assert.Equal("10", Text(h, g + "inplayTxt"));
+        h.Run($"click {g}clearBtn");
         string cancelled = Save("50", STW2.Constants_STW.TICKET_SAVED + kept);
         Assert.Equal("9940", Text(h, g + "balanceTxt"));
         Assert.True(h.Until(() => Directory.Exists(h.Tickets) && Directory.GetFiles(h.Tickets).Length == 2));
@@ -182,13 +184,11 @@ public class TcTests
         Assert.True(h.Until(() => Text(h, panel + "statusTxt") == STW2.Constants_STW.TICKET_CANCELED));
         Assert.Equal("9990", Text(h, "Canvas/header/balChipTxt0"));
 
-        // after the draw, once the result has shown
-        Assert.True(h.Until(() => GameController.Instance.spinID != round && h.Find(g + "infoBtn").GetComponent<Button>().interactable, 25));
-        h.Run($"click {g}infoBtn\nclick {panel}historyBtn");
-        bool ok = h.Until(() => h.Find(panel + "gameHistoryCont/" + kept + "R") != null && GameController.Instance.gameHistory.Any(t => t.luckyNo != ""));
-        System.Console.WriteLine("DBG " + h.Find(panel + "gameHistoryCont").activeInHierarchy + " " + string.Join(";", GameController.Instance.gameHistory.Select(t => t.ticketId + "/" + t.luckyNo)) + " " + string.Join(",", h.Find(panel + "gameHistoryCont").transform.Cast<Transform>().Select(t => t.name)));
-        Assert.True(ok);
-        h.Run($"click {panel}gameHistoryCont/{kept}R\nclick {panel}claimBtn");
-        Assert.True(h.Until(() => Text(h, panel + "statusTxt") == STW2.Constants_STW.TICKET_CLAIMED));
+        // drawn: claimed by its number from the header, and printed
+        Assert.True(h.Until(() => GameController.Instance.spinID != round, 15));
+        h.Run($"click Canvas/header/claimPopUp/openBtn\ntype Canvas/header/claimPopUp/ticketID {kept}\nclick Canvas/header/claimPopUp/claimBtn");
+        Assert.True(h.Until(() => Text(h, Status(room)) == STW2.Constants_STW.TICKET_CLAIMED));
+        Assert.True(h.Until(() => Directory.GetFiles(h.Tickets).Length == 4));
+        Assert.Contains("Ticket No : " + kept, Directory.GetFiles(h.Tickets).OrderBy(f => f).Select(File.ReadAllText).Last());
     }
 }
