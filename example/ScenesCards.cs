@@ -15,33 +15,6 @@ public static partial class Scenes
         EngineHost.RegisterScene("GameABC_C", s => BuildABC_C());
     }
 
-    static readonly int[] CardChips = { 10, 50, 100, 500, 1000 };
-
-    static T[] ChipsCards<T>(GameObject parent, System.Action<T, int> value) where T : Component
-    {
-        return CardChips.Select(v =>
-        {
-            var c = parent.AddChild<T>("Chip" + v);
-            value(c, v);
-            return c;
-        }).ToArray();
-    }
-
-    // the scene being built's inactive "Prefabs" root: a prefab is an active object under it, so only its copies show
-    static GameObject prefabsCards;
-
-    static GameObject PrefabCards(string name)
-    {
-        if (prefabsCards == null)
-        {
-            prefabsCards = new GameObject("Prefabs");
-            prefabsCards.SetActive(false);
-        }
-        var go = new GameObject(name);
-        go.transform.SetParent(prefabsCards.transform, false);
-        return go;
-    }
-
     // the game object is active in its scene, as in a scene file: its chips and seats find it while it initialises
     static Sprite[] Art(string name, int n) => Enumerable.Range(0, n).Select(i => EngineHost.Blank<Sprite>(name + i)).ToArray();
 
@@ -49,11 +22,11 @@ public static partial class Scenes
 
     static void BuildFC()
     {
-        prefabsCards = null;
+        prefabs = null;
         var g = GameScene<FC1.GameFC>("GameFC");
         g.gameObject.SetActive(true);
         // the 52 card seats "<suit><rank>" are spawned from it into betBtnContainer
-        var seat = PrefabCards("button").AddComponent<FC1.Button_FC>();
+        var seat = Prefab("button").AddComponent<FC1.Button_FC>();
         seat.gameObject.AddComponent<Image>();
         seat.valueChipG = seat.gameObject.AddChild<RectTransform>("valueChipG").gameObject;
         seat.valueChipG.AddChild<Text>("value");
@@ -63,20 +36,20 @@ public static partial class Scenes
         g.CardSuiteI = Art("suit", 4);
         g.randButton = new[] { 5, 10, 15, 20 }.Select(n => g.gameObject.AddChild<Button>("Random" + n)).ToArray();
         g.betChipsController = g.gameObject.AddChild<FC1.BetChipController_FC>("betChipsController");
-        g.betChipsController.betChips = ChipsCards<FC1.BetChip_FC>(g.betChipsController.gameObject, (c, v) => c.chipValue = v);
+        g.betChipsController.betChips = Chips<FC1.BetChip_FC>(g.betChipsController.gameObject, (c, v) => c.chipValue = v);
         g.scoreCard = g.gameObject.AddChild<FC1.ScoreCard_FC>("scoreCard");
         g.scoreCard.slots = Slots(g.scoreCard.gameObject, 10);
     }
 
     static void BuildDC_AB()
     {
-        prefabsCards = null;
+        prefabs = null;
         var g = GameScene<AB1.GameDC_AB>("GameDC_AB");
         g.gameObject.SetActive(true);
         // a seat: child 0 the bet marker (its child 0 the win overlay), child 1 the number, child 2 the stake
-        GameObject SeatPrefabCards(string name)
+        GameObject SeatPrefab(string name)
         {
-            var p = PrefabCards(name);
+            var p = Prefab(name);
             p.AddComponent<AB1.Button_DC_AB>();
             p.AddComponent<Image>();
             p.AddComponent<Animator>();
@@ -85,14 +58,14 @@ public static partial class Scenes
             p.AddChild<Text>("stake");
             return p;
         }
-        g.andarBetSlotPrefab = SeatPrefabCards("andarSlot");
-        g.baharBetSlotPrefab = SeatPrefabCards("baharSlot");
-        g.doubleBetSlotPrefabR = SeatPrefabCards("doubleSlotR");
-        g.doubleBetSlotPrefabG = SeatPrefabCards("doubleSlotG");
-        g.betSlotInfoPrefab = PrefabCards("betSlotInfo");
-        g.betSlotInfoRPrefab = PrefabCards("betSlotInfoR");
-        g.totalPlayInfoPrefab = PrefabCards("totalPlayInfo");
-        g.totalPlayInfoRPrefab = PrefabCards("totalPlayInfoR");
+        g.andarBetSlotPrefab = SeatPrefab("andarSlot");
+        g.baharBetSlotPrefab = SeatPrefab("baharSlot");
+        g.doubleBetSlotPrefabR = SeatPrefab("doubleSlotR");
+        g.doubleBetSlotPrefabG = SeatPrefab("doubleSlotG");
+        g.betSlotInfoPrefab = Prefab("betSlotInfo");
+        g.betSlotInfoRPrefab = Prefab("betSlotInfoR");
+        g.totalPlayInfoPrefab = Prefab("totalPlayInfo");
+        g.totalPlayInfoRPrefab = Prefab("totalPlayInfoR");
         g.infoPanelType = GameUtil.InfoPanelType.COMMON;
         // row "3" bets on seats 30-39, column "3" on 03-93
         foreach (var row in new[] { true, false })
@@ -107,7 +80,7 @@ public static partial class Scenes
             return b;
         }).ToArray();
         g.betChipsController = g.gameObject.AddChild<AB1.BetChipController_DC_AB>("betChipsController");
-        g.betChipsController.betChips = ChipsCards<AB1.BetChip_DC_AB>(g.betChipsController.gameObject, (c, v) => c.chipValue = v);
+        g.betChipsController.betChips = Chips<AB1.BetChip_DC_AB>(g.betChipsController.gameObject, (c, v) => c.chipValue = v);
         g.scoreCard = g.gameObject.AddChild<AB1.ScoreCard_DC_AB>("scoreCard");
         g.scoreCard.slots = Slots(g.scoreCard.gameObject, 10);
     }
@@ -120,7 +93,7 @@ public static partial class Scenes
         var cards = g.gameObject.AddChild<RectTransform>("Cards").gameObject;
         for (int n = 1; n <= 13; n++) cards.AddChild<ABC1.GroupButtonAB>(n.ToString()).connectButtons = new[] { n.ToString() };
         g.betChipsController = g.gameObject.AddChild<ABC1.BetChipContainer_AB>("betChipsController");
-        g.betChipsController.betChips = ChipsCards<ABC1.BetChipAB>(g.betChipsController.gameObject, (c, v) => c.chips = v);
+        g.betChipsController.betChips = Chips<ABC1.BetChipAB>(g.betChipsController.gameObject, (c, v) => c.chips = v);
         g.gamePlayHis = Slots(g.gameObject, 10);
         g.spadeSprites = Art("spade", 13);
         g.heartSprites = Art("heart", 13);
@@ -138,7 +111,7 @@ public static partial class Scenes
         var seats = g.gameObject.AddChild<RectTransform>("Cards").gameObject;
         g.betButtons = Enumerable.Range(1, 13).Select(n => seats.AddChild<ABC_C.BetButtonAB>(n.ToString())).ToList();
         var chips = g.gameObject.AddChild<RectTransform>("Chips").gameObject;
-        g.selectedChip = CardChips.Select(v =>
+        g.selectedChip = ChipValues.Select(v =>
         {
             var c = chips.AddChild<ABC_C.BetChipAB>("Chip" + v);
             c.chips = v;

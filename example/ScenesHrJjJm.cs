@@ -6,8 +6,6 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-    static readonly int[] chipValuesHJ = { 10, 50, 100, 500, 1000 };
-
     static partial void RegisterHrJjJm()
     {
         EngineHost.RegisterScene("GameTez", s => BuildTez());
@@ -28,12 +26,6 @@ public static partial class Scenes
         return b;
     }
 
-    static T[] ChipsHJ<T>(GameObject parent, System.Action<T, int> value) where T : Component =>
-        chipValuesHJ.Select(v => { var c = parent.AddChild<T>("chip" + v); value(c, v); return c; }).ToArray();
-
-    static Transform[] SlotsHJ(GameObject parent) =>
-        Enumerable.Range(0, 10).Select(i => parent.AddChild<RectTransform>("slot" + i).transform).ToArray();
-
     static void BuildTez()
     {
         var game = GameScene<HR1.GameTez>("GameTez");
@@ -45,9 +37,8 @@ public static partial class Scenes
         game.trackSection = go.AddChild<HR1.TrackController>("trackSection");
         game.trackSection.horses = Enumerable.Range(1, 10).Select(i => game.trackSection.gameObject.AddChild<HR1.Horse>("horse" + i)).ToArray();
         game.betChipsController = go.AddChild<HR1.BetChipController_TZ>("betChipsController");
-        game.betChipsController.betChips = ChipsHJ<HR1.BetChip_TZ>(game.betChipsController.gameObject, (c, v) => c.chipValue = v);
-        game.scoreCard = go.AddChild<STW2.ScoreCard_STW>("scoreCard");
-        game.scoreCard.gamePlayHis = SlotsHJ(game.scoreCard.gameObject);
+        game.betChipsController.betChips = Chips<HR1.BetChip_TZ>(game.betChipsController.gameObject, (c, v) => c.chipValue = v);
+        game.scoreCard = ScoreCard<STW2.ScoreCard_STW>(go);
     }
 
     static void BuildJJ()
@@ -74,9 +65,9 @@ public static partial class Scenes
         game.columnButton = Enumerable.Range(0, 3).Select(t => Group("column" + t, false, t, Enumerable.Range(0, 4).Select(i => t + "" + i).ToArray())).ToArray();
         game.randButton = new[] { 2, 4, 6, 8 }.Select(n => go.AddChild<Button>("random" + n)).ToArray();
         game.betChipsController = go.AddChild<JJ1.BetChipController_JJ>("betChipsController");
-        game.betChipsController.betChips = ChipsHJ<JJ1.BetChip_JJ>(game.betChipsController.gameObject, (c, v) => c.chipValue = v);
+        game.betChipsController.betChips = Chips<JJ1.BetChip_JJ>(game.betChipsController.gameObject, (c, v) => c.chipValue = v);
         game.scoreCard = go.AddChild<JJ1.ScoreCard_JJ>("scoreCard");
-        game.scoreCard.gamePlayHis = SlotsHJ(game.scoreCard.gameObject);
+        game.scoreCard.gamePlayHis = Slots(game.scoreCard.gameObject, 10);
     }
 
     static void BuildJM()
@@ -89,8 +80,8 @@ public static partial class Scenes
         var board = go.AddChild<RectTransform>("board").gameObject;
         game.betButton = DigitsHJ.Select(s => SeatHJ<JM1.Button_JM>(board, s)).ToArray();
         game.betChipsController = go.AddChild<JM1.BetChipController_JM>("betChipsController");
-        game.betChipsController.betChips = ChipsHJ<JM1.BetChip_JM>(game.betChipsController.gameObject, (c, v) => c.chipValue = v);
+        game.betChipsController.betChips = Chips<JM1.BetChip_JM>(game.betChipsController.gameObject, (c, v) => c.chipValue = v);
         game.scoreCard = go.AddChild<JM1.ScoreCard_JM>("scoreCard");
-        game.scoreCard.gamePlayHis = SlotsHJ(game.scoreCard.gameObject);
+        game.scoreCard.gamePlayHis = Slots(game.scoreCard.gameObject, 10);
     }
 }

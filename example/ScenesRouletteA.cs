@@ -155,6 +155,8 @@ public static partial class Scenes
         history.gameHistoryPrefab = history.gameObject.AddChild<RectTransform>("gameHistoryPrefab").gameObject;
         foreach (var n in new[] { "SNOTxt", "GameIdTxt", "ResultTxt", "BetTxt", "WonTxt" }) history.gameHistoryPrefab.AddChild<Text>(n);
         history.gameHistoryPrefab.SetActive(false);
+        // the printer's ticket list opens from the history panel
+        history.gameObject.AddChild<Button>("ticketsBtn").onClick.AddListener(() => g.infoPanel.OnHistoryPressed(false));
         g.infoPanel = go.AddChild<RT3.InfoPanel_RT3>("InfoPanel");
         g.infoPanel.historyItemPrefab = HistoryRow(g.infoPanel.gameObject);
         // the report and the button that opens it

@@ -8,7 +8,8 @@ namespace RT3
 {
 	/// <summary>
 	/// The game's ticket panel: today's tickets as HistoryItem rows (GameController.gameHistory,
-	/// which the game's LoadHistory fills).
+	/// which the game's LoadHistory fills). The ticket of the row clicked last can be claimed or
+	/// cancelled.
 	/// </summary>
 	public class InfoPanel_RT3 : MonoBehaviour
 	{
@@ -16,12 +17,17 @@ namespace RT3
 		// one row of the ticket list, carrying a HistoryItem
 		public GameObject historyItemPrefab;
 		public Button closeBtn;
+		public Button claimBtn;
+		public Button cancelBtn;
+		string selectedTicket = string.Empty;
 
 		private GameR3 gameS { get { return GetComponentInParent<GameR3>(); } }
 
 		void Awake()
 		{
 			closeBtn.onClick.AddListener(() => gameObject.SetActive(false));
+			claimBtn.onClick.AddListener(() => UIManager.Instance.ClaimTicket(selectedTicket));
+			cancelBtn.onClick.AddListener(CancelTicket);
 		}
 
 		/// <summary>
@@ -59,9 +65,23 @@ namespace RT3
 			for (int i = 0; i < tickets.Count; i++)
 			{
 				GameObject row = Instantiate(historyItemPrefab, gameHistoryContants.transform);
+				// HistoryItem hands on its name minus the last character: the ticket id
+				row.name = tickets[i].ticketId + "R";
 				row.SetActive(true);
 				row.GetComponent<HistoryItem>().UpdateHistory(i, tickets[i]);
+				row.GetComponent<HistoryItem>().historyClicked = id => selectedTicket = id;
 			}
+		}
+
+		// the server answers with delete
+		void CancelTicket()
+		{
+			if (selectedTicket == string.Empty)
+				return;
+			var obj = new Sfs2X.Entities.Data.SFSObject();
+			obj.PutLong("ticket_id", System.Convert.ToInt64(selectedTicket));
+			obj.PutUtfString("cmd", "delete");
+			SFSConnect.Instance.SendExtensionRequest("PRINTER_CANCEL_TICKET", obj);
 		}
 	}
 }

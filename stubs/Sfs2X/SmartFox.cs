@@ -28,7 +28,7 @@ namespace Sfs2X
         StreamWriter writer;
         volatile bool connected;
 
-        public readonly Logger Logger = new Logger();
+        internal readonly Logger Logger = new Logger();
         public bool IsConnected => connected;
         public User MySelf { get; private set; }
 

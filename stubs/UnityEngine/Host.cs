@@ -17,8 +17,6 @@ namespace UnityEngine
 
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested { get; internal set; }
-        /// <summary>URLs passed to Application.OpenURL.</summary>
-        public static readonly List<string> OpenedUrls = new List<string>();
         /// <summary>Exceptions thrown by scripts (Unity logs them and goes on).</summary>
         public static readonly List<Exception> Errors = new List<Exception>();
 
@@ -26,8 +24,6 @@ namespace UnityEngine
 
         /// <summary>Folder of the PlayerPrefs file.</summary>
         public static string PrefsFolder { get { return prefs; } set { prefs = value; PlayerPrefs.Forget(); } }
-
-        public static int FrameCount { get { return Engine.frame; } }
 
         /// <summary>The builder creates the scene's root objects (new GameObject, AddComponent) while the scene loads.</summary>
         public static void RegisterScene(string name, Action<Scene> build) { builders[name] = build; }
@@ -146,7 +142,6 @@ namespace UnityEngine
             Input.NextFrame();
             Input.NextFrame();
             QuitRequested = false;
-            OpenedUrls.Clear();
             Errors.Clear();
             PlayerPrefs.Forget();
         }

@@ -33,7 +33,6 @@ namespace UnityEngine
 
         public static void OpenURL(string url)
         {
-            EngineHost.OpenedUrls.Add(url);
             Console.WriteLine("OpenURL: " + url);
         }
 

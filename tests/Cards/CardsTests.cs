@@ -9,6 +9,36 @@ public class CardsTests
 {
     static string Text(Harness h, string path) => h.Find(path).GetComponent<Text>().text;
 
+    // ABC1 and ABRC1 name their texts and buttons their own way
+    static string F(string g, string name) => !g.Contains("GameABC") ? name : name switch
+    {
+        "roomIDTxt" => "txtRoomID", "timerTxt" => "txtTimer", "inplayTxt" => "txtInPlay", "repeatBtn" => "rebetBtn", "doubleBtn" => "doubleUpBtn", _ => name
+    };
+
+    static Sprite Rules(GameObject g) => g.GetComponent<FC1.GameFC>()?.rulesPage ?? g.GetComponent<AB1.GameDC_AB>()?.rulesPage
+        ?? g.GetComponent<ABC1.GameAB>()?.rulesPage ?? g.GetComponent<ABC_C.GameAB>().rulesPage;
+
+    // seats covering every result the game draws, one winning seat a round
+    static string[] Covering(string room) => room == "AB1" ? Enumerable.Range(0, 10).Select(i => "andarBetContainer/A" + i).ToArray()
+        : room == "FC1" ? Enumerable.Range(0, 4).SelectMany(s => Enumerable.Range(0, 13).Select(r => "betBtnContainer/" + s + r)).ToArray()
+        : Enumerable.Range(1, 13).Select(i => "Cards/" + i).ToArray();
+
+    // an operator's action on the server: points added to a user's balance, told to his terminal
+    static void Transfer(string user, int points) => new System.Net.Http.HttpClient().GetStringAsync(
+        new System.Uri(new System.Uri(GameController.baseURL), "/admin/points?cmd=transfer_points&user=" + user + "&points=" + points)).Wait();
+
+    // the reset opens the next round; back in the lobby and in again, init brings the result to the history
+    static void NextRoundAndBackIn(Harness h, string room, string round, string firstRound, string history, int child)
+    {
+        string Result() => h.Find(history).transform.GetChild(child).GetComponent<Text>().text;
+        Assert.True(h.Until(() => Text(h, round) != firstRound && Result() != string.Empty && h.Find("Canvas/header/closeGameBtn").GetComponent<Button>().interactable, 15));
+        string result = Result();
+        h.Run("click Canvas/header/closeGameBtn");
+        Assert.True(h.Until(() => UIManager.Instance.lobbyState == LobbyState.LOBBY, 10));
+        h.Open(room);
+        Assert.True(h.Until(() => Result() == result, 5));
+    }
+
     // a round with the seats covering every result: the one winning seat pays, as the server computed
     static void PlayRound(Harness h, string room, string game, string[] seats, int win, string history, string roomId, int child = 0)
     {
@@ -16,6 +46,7 @@ public class CardsTests
         h.Open(room);
         // init: the round number, the timer and the balance
         Assert.True(h.Until(() => Text(h, game + "/" + roomId) != string.Empty));
+        string round = Text(h, game + "/" + roomId);
         Assert.Equal("10000", Text(h, game + "/balanceTxt"));
         h.Run("click " + game + "/betChipsController/Chip50");
         h.Run(string.Join("\n", seats.Select(s => "click " + game + "/" + s)));
@@ -24,31 +55,33 @@ public class CardsTests
         Assert.True(h.Until(() => h.Find(history).transform.GetChild(child).GetComponent<Text>().text != string.Empty, 30));
         Assert.True(h.Until(() => Text(h, game + "/balanceTxt") == (10000 - played + win).ToString(), 10));
         Assert.Equal(win.ToString(), Text(h, game + "/winTxt"));
+        NextRoundAndBackIn(h, room, game + "/" + roomId, round, history, child);
         Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]
     public void AB1_AndarSeatsBetAndTheDrawnOnePays()
     {
-        using var h = new Harness(roundSecs: 10);
-        PlayRound(h, "AB1", "Canvas/GameDC_AB", Enumerable.Range(0, 10).Select(i => "andarBetContainer/A" + i).ToArray(), 450, "Canvas/GameDC_AB/scoreCard/His0", "roomIDTxt");
+        using var h = new Harness(roundSecs: 20);
+        PlayRound(h, "AB1", "Canvas/GameDC_AB", Covering("AB1"), 450, "Canvas/GameDC_AB/scoreCard/His0", "roomIDTxt");
     }
 
     [Fact]
     public void ABC1_CardSpotsBetAndTheDealtCardPays()
     {
-        using var h = new Harness(roundSecs: 10);
-        PlayRound(h, "ABC1", "Canvas/GameABC", Enumerable.Range(1, 13).Select(i => "Cards/" + i).ToArray(), 600, "Canvas/GameABC/His0", "txtRoomID", 2);
+        using var h = new Harness(roundSecs: 20);
+        PlayRound(h, "ABC1", "Canvas/GameABC", Covering("ABC1"), 600, "Canvas/GameABC/His0", "txtRoomID", 2);
     }
 
     [Fact]
     public void ABRC1_HouseCardThenRoundTwoThenTheDealtCardPays()
     {
-        using var h = new Harness(roundSecs: 16);
+        using var h = new Harness(roundSecs: 20);
         var game = h.Find("Canvas/GameABC_C");
         h.Login("player1");
         h.Open("ABRC1");
         Assert.True(h.Until(() => h.Find("Canvas/GameABC_C/txtRoomID").GetComponent<Text>().text != string.Empty));
+        string round = Text(h, "Canvas/GameABC_C/txtRoomID");
         // the server's house card is dealt and heads the house card history
         var ab = h.Find("Canvas/GameABC_C").GetComponent<ABC_C.GameAB>();
         Assert.Matches("^[0-3](1[0-3]|[1-9])$", ab.houseCard);
@@ -64,39 +97,56 @@ public class CardsTests
         Assert.True(h.Until(() => h.Find("Canvas/GameABC_C/balanceTxt").GetComponent<Text>().text == "9950", 25));
         Assert.Contains("600", h.Screen);
         Assert.Matches("^[AB]$", h.Find("Canvas/GameABC_C/scoreCard/His0").transform.GetChild(1).GetComponent<Text>().text);
+        NextRoundAndBackIn(h, "ABRC1", "Canvas/GameABC_C/txtRoomID", round, "Canvas/GameABC_C/scoreCard/His0", 2);
         Assert.Empty(EngineHost.Errors);
     }
 
     [Theory]
-    [InlineData("FC1", "Canvas/GameFC/", "roomIDTxt", "betChipsController/", "betBtnContainer/05", "betBtnContainer/212", "inplayTxt", "doubleBtn")]
-    [InlineData("AB1", "Canvas/GameDC_AB/", "roomIDTxt", "betChipsController/", "doubleBetContainer/47", "andarBetContainer/A3", "inplayTxt", "doubleBtn")]
-    [InlineData("ABC1", "Canvas/GameABC/", "txtRoomID", "betChipsController/", "Cards/7", "Cards/13", "txtInPlay", "doubleUpBtn")]
-    [InlineData("ABRC1", "Canvas/GameABC_C/", "txtRoomID", "Chips/", "Cards/7", "Cards/13", "txtInPlay", "doubleUpBtn")]
-    public void ChipSeatDoubleOverBalanceClearMuteAndExit(string room, string g, string roomId, string chips, string seat, string other, string inPlay, string doubleBtn)
+    [InlineData("FC1", "Canvas/GameFC/", "betChipsController/", "betBtnContainer/05", "betBtnContainer/212")]
+    [InlineData("AB1", "Canvas/GameDC_AB/", "betChipsController/", "doubleBetContainer/47", "andarBetContainer/A3")]
+    [InlineData("ABC1", "Canvas/GameABC/", "betChipsController/", "Cards/7", "Cards/13")]
+    [InlineData("ABRC1", "Canvas/GameABC_C/", "Chips/", "Cards/7", "Cards/13")]
+    public void ChipSeatDoubleOverBalanceOverLimitClearInfoMuteAndExit(string room, string g, string chips, string seat, string other)
     {
         using var h = new Harness(roundSecs: 30);
         h.Login("player1");
         h.Open(room);
-        Assert.True(h.Until(() => Text(h, g + roomId) != string.Empty));
+        Assert.True(h.Until(() => Text(h, g + F(g, "roomIDTxt")) != string.Empty));
         Assert.Equal("10000", Text(h, g + "balanceTxt"));
+        Assert.InRange(int.Parse(Text(h, g + F(g, "timerTxt"))), 20, 30);
+        string inPlay = g + F(g, "inplayTxt");
         h.Run("click " + g + chips + "Chip1000\n" + string.Join("\n", Enumerable.Repeat("click " + g + seat, 5)));
-        Assert.Equal("5000", Text(h, g + inPlay));
+        Assert.Equal("5000", Text(h, inPlay));
         // a right click takes the last chip back (ABC1's card spots are group bets, which have no undo)
         if (room != "ABC1")
         {
             h.Run("rclick " + g + seat);
-            Assert.Equal("4000", Text(h, g + inPlay));
+            Assert.Equal("4000", Text(h, inPlay));
             Assert.Equal("6000", Text(h, g + "balanceTxt"));
             h.Run("click " + g + seat);
         }
-        h.Run("click " + g + doubleBtn);
-        Assert.Equal("10000", Text(h, g + inPlay));
+        h.Run("click " + g + F(g, "doubleBtn"));
+        Assert.Equal("10000", Text(h, inPlay));
         Assert.Equal("0", Text(h, g + "balanceTxt"));
         h.Run("click " + g + other);
         Assert.Contains("NOT ENOUGH POINTS AND TOP UP YOUR ACCOUNT", h.Screen);
+        // the operator adds points: the seat holding 10000 takes no more (ABC1's card spots check no limit)
+        Transfer("player1", 1000);
+        Assert.True(h.Until(() => Text(h, g + "balanceTxt") == "1000", 5));
+        if (room != "ABC1")
+        {
+            h.Run("click " + g + seat);
+            Assert.Contains("Maximum bet limit reached", h.Screen);
+            Assert.Equal("10000", Text(h, inPlay));
+        }
         h.Run("click " + g + "clearBtn");
-        Assert.Equal("0", Text(h, g + inPlay));
-        Assert.Equal("10000", Text(h, g + "balanceTxt"));
+        Assert.Equal("0", Text(h, inPlay));
+        Assert.Equal("11000", Text(h, g + "balanceTxt"));
+        // info shows the game's rules page
+        h.Run("click " + g + "infoBtn");
+        Assert.True(h.Find("Canvas/infoPanelContainer/normalPanel").activeInHierarchy);
+        Assert.Equal(room, Text(h, "Canvas/infoPanelContainer/normalPanel/gameIDTxt"));
+        Assert.Same(Rules(h.Find(g.TrimEnd('/'))), h.Find("Canvas/infoPanelContainer/normalPanel/rulesImg").GetComponent<Image>().sprite);
         // mute silences the game's sounds; the close button leaves the room for the lobby
         var sounds = Object.FindObjectsOfType<AudioSource>();
         Assert.NotEmpty(sounds);
@@ -110,65 +160,83 @@ public class CardsTests
     [Fact]
     public void FC1_RandomSeatsBetAndTheWheelPaysWhatTheServerRecorded()
     {
-        using var h = new Harness(roundSecs: 10);
+        using var h = new Harness(roundSecs: 20);
         h.Login("player1");
         h.Open("FC1");
         const string g = "Canvas/GameFC/";
         Assert.True(h.Until(() => Text(h, g + "roomIDTxt") != string.Empty));
+        string round = Text(h, g + "roomIDTxt");
         h.Run("click " + g + "Random20");
         Assert.Equal("200", Text(h, g + "inplayTxt"));
         Assert.Equal(20, h.Find("Canvas/GameFC").GetComponent<FC1.GameFC>().seatBetDict.Count);
-        Assert.True(h.Until(() => h.Find(g + "scoreCard/His0").activeSelf, 25));
+        Assert.True(h.Until(() => h.Find(g + "scoreCard/His0").activeSelf, 35));
         var record = LitJson.JsonMapper.ToObject(new System.Net.Http.HttpClient().GetStringAsync(GameController.baseURL + "index?username=player1&gameName=FC1").Result)[0];
         string lucky = (string)record["luckyNo"];
         int win = (int)record["winChips"];
-        Assert.Equal((int)record["playedChips"], 200);
+        Assert.Equal(200, (int)record["playedChips"]);
         Assert.Equal(h.Find("Canvas/GameFC").GetComponent<FC1.GameFC>().CardValueI[int.Parse(lucky.Substring(1))], h.Find(g + "scoreCard/His0").transform.GetChild(1).GetComponent<Text>().text);
         Assert.True(h.Until(() => Text(h, g + "balanceTxt") == (9800 + win).ToString(), 5));
         if (win > 0) Assert.Equal(win.ToString(), Text(h, g + "winDialog/winTxt"));
+        NextRoundAndBackIn(h, "FC1", g + "roomIDTxt", round, g + "scoreCard/His0", 1);
         Assert.Empty(EngineHost.Errors);
     }
 
     [Theory]
-    [InlineData("FC1", "Canvas/GameFC/", "betBtnContainer/05", "roomIDTxt", "betChipsController/Chip100", "YOUR BET PLACED WITH ID: [1-9]")]
-    [InlineData("AB1", "Canvas/GameDC_AB/", "doubleBetContainer/47", "roomIDTxt", "betChipsController/Chip100", "YOUR BET PLACED WITH ID: [1-9]")]
-    [InlineData("ABC1", "Canvas/GameABC/", "Cards/7", "txtRoomID", "betChipsController/Chip100", "YOUR BET PLACED WITH ID: [1-9]")]
+    [InlineData("FC1", "Canvas/GameFC/", "betBtnContainer/05", "betChipsController/Chip100", "YOUR BET PLACED WITH ID: [1-9]")]
+    [InlineData("AB1", "Canvas/GameDC_AB/", "doubleBetContainer/47", "betChipsController/Chip100", "YOUR BET PLACED WITH ID: [1-9]")]
+    [InlineData("ABC1", "Canvas/GameABC/", "Cards/7", "betChipsController/Chip100", "YOUR BET PLACED WITH ID: [1-9]")]
     // ABC_C's own message names no ticket
-    [InlineData("ABRC1", "Canvas/GameABC_C/", "Cards/7", "txtRoomID", "Chips/Chip100", "Your bet have been accepted")]
-    public void PrinterBetButtonSavesTicketInfoListsItAndCancelsIt(string room, string g, string seat, string roomId, string chip, string saved)
+    [InlineData("ABRC1", "Canvas/GameABC_C/", "Cards/7", "Chips/Chip100", "Your bet have been accepted")]
+    public void PrinterBetButtonSavesTicketInfoShowsRulesAndListsItCancelAndRepeat(string room, string g, string seat, string chip, string saved)
     {
+        const string panel = "Canvas/infoPanelContainer/printerPanel/";
         using var h = new Harness(roundSecs: 30);
         h.Login("printer1");
         h.Open(room);
-        Assert.True(h.Until(() => Text(h, g + roomId) != string.Empty));
+        Assert.True(h.Until(() => Text(h, g + F(g, "roomIDTxt")) != string.Empty));
         h.Run("click " + g + chip + "\nclick " + g + seat + "\nclick " + g + "betBtn");
         Assert.True(h.Until(() => System.Text.RegularExpressions.Regex.IsMatch(h.Screen, saved), 5));
         Assert.Equal("9900", Text(h, g + "balanceTxt"));
-        // the info panel lists the ticket loaded from the server; the player picks it and cancels it
-        h.Run("click " + g + "infoBtn\nclick Canvas/infoPanelContainer/printerPanel/historyBtn");
-        Assert.True(h.Until(() => h.Find("Canvas/infoPanelContainer/printerPanel/gameHistoryCont").transform.childCount == 1, 5));
-        h.Run("click Canvas/infoPanelContainer/printerPanel/gameHistoryCont/" + h.Find("Canvas/infoPanelContainer/printerPanel/gameHistoryCont").transform.GetChild(0).name + "\nclick Canvas/infoPanelContainer/printerPanel/cancelBtn");
+        // the info panel shows the game's rules page, then lists the ticket loaded from the server; the player picks it and cancels it
+        h.Run("click " + g + "infoBtn");
+        Assert.Equal(room, Text(h, panel + "gameIDTxt"));
+        Assert.Same(Rules(h.Find(g.TrimEnd('/'))), h.Find(panel + "rulesImg").GetComponent<Image>().sprite);
+        h.Run("click " + panel + "historyBtn");
+        Assert.True(h.Until(() => h.Find(panel + "gameHistoryCont").transform.childCount == 1, 5));
+        h.Run("click " + panel + "gameHistoryCont/" + h.Find(panel + "gameHistoryCont").transform.GetChild(0).name + "\nclick " + panel + "cancelBtn");
         Assert.True(h.Until(() => Text(h, g + "balanceTxt") == "10000", 5));
+        // Repeat places the ticket's bets again
+        h.Run("click " + g + F(g, "repeatBtn"));
+        Assert.Equal("100", Text(h, g + F(g, "inplayTxt")));
+        Assert.Equal("9900", Text(h, g + "balanceTxt"));
         Assert.Empty(EngineHost.Errors);
     }
 
-    [Fact]
-    public void AB1_PrinterTicketOnAndarSeatsIsClaimedAfterTheDraw()
+    /// <summary>A ticket on seats covering every result wins; after the draw the player claims it from the info panel's list.</summary>
+    [Theory]
+    [InlineData("AB1", "Canvas/GameDC_AB/", "betChipsController/", "9950")]
+    [InlineData("ABC1", "Canvas/GameABC/", "betChipsController/", "9950")]
+    [InlineData("ABRC1", "Canvas/GameABC_C/", "Chips/", "9950")]
+    [InlineData("FC1", "Canvas/GameFC/", "betChipsController/", "9900")]
+    public void PrinterTicketIsClaimedAfterTheDraw(string room, string g, string chips, string claimed)
     {
-        using var h = new Harness(roundSecs: 10);
+        const string panel = "Canvas/infoPanelContainer/printerPanel/";
+        using var h = new Harness(roundSecs: 20);
         h.Login("printer1");
-        h.Open("AB1");
-        const string g = "Canvas/GameDC_AB/";
-        Assert.True(h.Until(() => Text(h, g + "roomIDTxt") != string.Empty));
-        h.Run("click " + g + "betChipsController/Chip50\n" + string.Join("\n", Enumerable.Range(0, 10).Select(i => "click " + g + "andarBetContainer/A" + i)) + "\nclick " + g + "betBtn");
-        Assert.True(h.Until(() => h.Screen.Contains("YOUR BET PLACED WITH ID: "), 5));
-        string ticket = System.Text.RegularExpressions.Regex.Match(h.Screen, "YOUR BET PLACED WITH ID: (\\d+)").Groups[1].Value;
-        Assert.Equal("9500", Text(h, g + "balanceTxt"));
-        // after the draw the ticket waits until the player claims its win with the header's claim box
-        Assert.True(h.Until(() => h.Find(g + "scoreCard/His0").transform.GetChild(0).GetComponent<Text>().text != string.Empty, 25));
-        Assert.Equal("9500", Text(h, g + "balanceTxt"));
-        h.Run("click Canvas/header/claimPopUp/openBtn\ntype Canvas/header/claimPopUp/ticketID " + ticket + "\nclick Canvas/header/claimPopUp/claimBtn");
-        Assert.True(h.Until(() => Text(h, g + "balanceTxt") == "9950", 5));
+        h.Open(room);
+        Assert.True(h.Until(() => Text(h, g + F(g, "roomIDTxt")) != string.Empty));
+        string round = Text(h, g + F(g, "roomIDTxt"));
+        var seats = Covering(room);
+        h.Run("click " + g + chips + "Chip50\n" + string.Join("\n", seats.Select(s => "click " + g + s)) + "\nclick " + g + "betBtn");
+        string balance = (10000 - 50 * seats.Length).ToString();
+        Assert.Equal(balance, Text(h, g + "balanceTxt"));
+        // drawn: the ticket waits until the player claims its win
+        Assert.True(h.Until(() => Text(h, g + F(g, "roomIDTxt")) != round && h.Find(g + "infoBtn").GetComponent<Button>().interactable, 30));
+        Assert.Equal(balance, Text(h, g + "balanceTxt"));
+        h.Run("click " + g + "infoBtn\nclick " + panel + "historyBtn");
+        Assert.True(h.Until(() => h.Find(panel + "gameHistoryCont").transform.childCount == 1, 5));
+        h.Run("click " + panel + "gameHistoryCont/" + h.Find(panel + "gameHistoryCont").transform.GetChild(0).name + "\nclick " + panel + "claimBtn");
+        Assert.True(h.Until(() => Text(h, g + "balanceTxt") == claimed, 5));
         Assert.Contains(AB1.Constants_DC_AB.TICKET_CLAIMED, h.Screen);
         Assert.Empty(EngineHost.Errors);
     }

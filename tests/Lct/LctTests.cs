@@ -40,7 +40,7 @@ public class LctTests
         using var h = new Harness(12, "1.0", "--seed", "7");
         h.Login("player1");
         Enter(h, room, scene);
-        string g = "Canvas/" + scene + "/";
+        string g = "Canvas/" + scene + "/", round = Aptitude.GameController.Instance.spinID;
         h.Run("click " + g + first + "\nclick " + g + second);
         Assert.Equal((10000 - stake).ToString(), Text(h, g + balance));
         var winTxt = h.Find(g + "winDialog/winTxt").GetComponent<Text>();
@@ -49,6 +49,8 @@ public class LctTests
         Assert.Equal((10000 - stake + win).ToString(), Text(h, "Canvas/header/balChipTxt0"));
         string His(int i) => h.Find(g + "scoreCard/His" + i).transform.GetChild(0).GetComponent<Text>().text;
         Assert.Equal(FirstLucky(room), His(0));
+        // the reset starts the next round: its number shows
+        Assert.True(h.Until(() => Text(h, g + (scene.StartsWith("GameLC") ? "txtRoomID" : "roomIDTxt")) == Aptitude.GameController.Instance.spinID && Aptitude.GameController.Instance.spinID != round, 10));
         // back in the lobby and in again: init brings the result history
         // (the header's close button is off from the last seconds of a round until the next round starts)
         var exit = h.Find(room == "TSTW2" ? g + "exitBtn" : "Canvas/header/closeGameBtn").GetComponent<Button>();
@@ -67,8 +69,21 @@ public class LctTests
         return (seat.Contains("GameLC") ? t.GetChild(1).GetChild(0) : seat.Contains("GameSC") ? t.GetChild(t.childCount - 1).GetChild(0) : t.GetChild(0).GetChild(1)).GetComponent<Text>().text;
     }
 
+    /// <summary>
+    /// An admin's transfer (the server tells the game) lifts the balance past a seat's limit of 10000: the seat that
+    /// holds 9000 or more refuses its second 1000 with the game's message.
+    /// </summary>
+    static void OverLimit(Harness h, string seat)
+    {
+        using var c = new System.Net.Http.HttpClient();
+        c.GetStringAsync("http://127.0.0.1:" + Settings.server.Split(':')[1] + "/admin/points?cmd=transfer_points&user=player1&points=10000").Wait();
+        Assert.True(h.Until(() => h.Screen.Contains("Rs.10000 has been added to your balance."), 5));
+        h.Run($"click {seat}\nclick {seat}");
+        Assert.Contains(STW2.Constants_STW.MAX_LIMIT_REACHED, h.Screen);
+    }
+
     [Fact]
-    public void LctBetsSeatsRowsColoursRandomUndoDoubleClearAndRefusesOverBalance()
+    public void LctBetsSeatsRowsColoursRandomUndoDoubleClearAndRefusesOverBalanceOrLimit()
     {
         using var h = new Harness(20);
         h.Login("player1");
@@ -93,13 +108,14 @@ public class LctTests
         h.Run($"click {g}betChipsController/Chip1000" + string.Concat(Enumerable.Repeat($"\nclick {seat}", 10)));
         Assert.Equal("9200", Text(h, g + "txtInPlay"));
         Assert.Contains("NOT ENOUGH POINTS", h.Screen);
+        OverLimit(h, seat);
         Assert.Empty(EngineHost.Errors);
     }
 
     [Theory]
     [InlineData("TSTW2", "GameSTW2")]
     [InlineData("STW12_2", "RK1")]
-    public void WheelBetsSeatsEvenOddRandomUndoDoubleClearAndRefusesOverBalance(string room, string scene)
+    public void WheelBetsSeatsEvenOddRandomUndoDoubleClearAndRefusesOverBalanceOrLimit(string room, string scene)
     {
         using var h = new Harness(20);
         h.Login("player1");
@@ -129,11 +145,12 @@ public class LctTests
         h.Run($"click {g}betChipsController/Chip1000" + string.Concat(Enumerable.Repeat($"\nclick {seat}", 10)));
         Assert.Equal("9200", Text(h, g + "inplayTxt"));
         Assert.Contains("NOT ENOUGH POINTS", h.Screen);
+        OverLimit(h, seat);
         Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]
-    public void ScBetsSeatsRowsColumnsRandomUndoDoubleClearAndRefusesOverBalance()
+    public void ScBetsSeatsRowsColumnsRandomUndoDoubleClearAndRefusesOverBalanceOrLimit()
     {
         using var h = new Harness(20);
         h.Login("player1");
@@ -157,32 +174,41 @@ public class LctTests
         h.Run($"click {g}betChipsController/Chip1000" + string.Concat(Enumerable.Repeat($"\nclick {seat}", 10)));
         Assert.Equal("9200", Text(h, g + "inplayTxt"));
         Assert.Contains("NOT ENOUGH POINTS", h.Screen);
+        OverLimit(h, seat);
         Assert.Empty(EngineHost.Errors);
     }
 
     /// <summary>
-    /// Printer terminal: the Bet button saves a ticket (printed, its number shown), the game's info panel lists it
-    /// from the server's history, and the header's claim is answered by the server (not drawn yet).
+    /// Printer terminal whose saved settings print tickets, claims and cancels: the Bet button saves a ticket (printed,
+    /// its number shown), the game's info panel lists it from the server's history, the header's claim is refused
+    /// before the draw; Repeat and Bet save a second ticket, which the lobby's info panel cancels, and the first is
+    /// claimed once drawn. The server answers each.
     /// </summary>
     [Theory]
     [InlineData("STW10", "GameLC10", "betButtonContainer/3", "betButton")]
     [InlineData("STW12_2", "RK1", "singleBtnContainer/3", "betBtn")]
     [InlineData("TSTW2", "GameSTW2", "singleBtnContainer/3", "betBtn")]
     [InlineData("SC1", "GameSC", "betBtnContainer/13", "betBtn")]
-    public void PrinterSavesAPrintedTicketListsItAndHasItsClaimAnswered(string room, string scene, string seat, string bet)
+    public void PrinterSavesRepeatsCancelsAndClaimsTickets(string room, string scene, string seat, string bet)
     {
         using var h = new Harness(20);
+        PlayerPrefs.SetString(Application.identifier, SFSLitJson.JsonMapper.ToJson(
+            new Aptitude.UserLoginDetails("", "", false, true, true, true, 2, true, true, 10, DateTime.Today)).ToString());
         h.Login("printer1");
         Enter(h, room, scene);
-        // the header's print toggle turns printing on
-        h.Run("click Canvas/header/printToggle");
-        string g = "Canvas/" + scene + "/", saved = STW2.Constants_STW.TICKET_SAVED;
-        h.Run($"click {g}betChipsController/Chip500\nclick {g}{seat}\nclick {g}{bet}");
-        Assert.True(h.Until(() => h.Screen.Contains(saved), 5));
-        string ticket = h.Screen.Split('\n').First(l => l.StartsWith(saved)).Substring(saved.Length);
+        string g = "Canvas/" + scene + "/", saved = STW2.Constants_STW.TICKET_SAVED, round = Aptitude.GameController.Instance.spinID;
+        string[] Printed() => Directory.Exists(h.Tickets) ? Directory.GetFiles(h.Tickets).OrderBy(f => f).Select(File.ReadAllText).ToArray() : new string[0];
+        string Save(string before)
+        {
+            h.Run($"click {g}{bet}");
+            Assert.True(h.Until(() => h.Screen.Split('\n').Any(l => l.StartsWith(saved) && l != before), 5));
+            return h.Screen.Split('\n').First(l => l.StartsWith(saved) && l != before).Substring(saved.Length);
+        }
+        h.Run($"click {g}betChipsController/Chip500\nclick {g}{seat}");
+        string ticket = Save(null);
         Assert.Equal("9500", Text(h, "Canvas/header/balChipTxt0"));
-        Assert.True(h.Until(() => Directory.Exists(h.Tickets) && Directory.GetFiles(h.Tickets).Length == 1, 5));
-        Assert.Contains("Ticket No : " + ticket, File.ReadAllText(Directory.GetFiles(h.Tickets)[0]));
+        Assert.True(h.Until(() => Printed().Length == 1, 5));
+        Assert.Contains("Ticket No : " + ticket, Printed()[0]);
 
         h.Run($"click {g}infoBtn");
         Assert.True(h.Find(g + "infoPanel/rulesCont").activeInHierarchy);
@@ -190,8 +216,37 @@ public class LctTests
         var rows = h.Find(g + "infoPanel/historyContent").transform;
         Assert.True(h.Until(() => rows.Cast<Transform>().Any(r => r.GetComponent<Text>().text.Contains("  " + ticket + "  ")), 5));
 
-        h.Run($"click Canvas/header/claimPopUp/openBtn\ntype Canvas/header/claimPopUp/ticketID {ticket}\nclick Canvas/header/claimPopUp/claimBtn");
-        Assert.True(h.Until(() => h.Screen.Contains(STW2.Constants_STW.INVALID_CLAIM), 5));
+        // not drawn yet: the header's claim is refused
+        void Claim(string answer)
+        {
+            h.Run($"click Canvas/header/claimPopUp/openBtn\ntype Canvas/header/claimPopUp/ticketID {ticket}\nclick Canvas/header/claimPopUp/claimBtn");
+            Assert.True(h.Until(() => h.Screen.Contains(answer), 5));
+        }
+        Claim(STW2.Constants_STW.INVALID_CLAIM);
+
+        // the saved board repeated, saved again
+        bool lc = scene.StartsWith("GameLC");
+        h.Run($"click {g}{(lc ? "rebetBtn" : "repeatBtn")}");
+        Assert.Equal("500", Text(h, g + (lc ? "txtInPlay" : "inplayTxt")));
+        string second = Save(saved + ticket);
+        Assert.Equal("9000", Text(h, "Canvas/header/balChipTxt0"));
+
+        // the scene's other setting (InfoPanelType.COMMON): the lobby's info panel lists the tickets and cancels one
+        ((dynamic)h.Find("Canvas/" + scene).GetComponent<GameUtil.GameCentre>()).infoPanelType = GameUtil.InfoPanelType.COMMON;
+        string panel = "Canvas/infoPanelContainer/printerPanel/";
+        h.Run($"click {g}infoBtn\nclick {panel}historyBtn");
+        Assert.True(h.Until(() => h.Find(panel + "gameHistoryCont/" + second + "R") != null, 5));
+        h.Run($"click {panel}gameHistoryCont/{second}R\nclick {panel}cancelBtn");
+        Assert.True(h.Until(() => Text(h, panel + "statusTxt") == STW2.Constants_STW.TICKET_CANCELED, 5));
+        Assert.Equal("9500", Text(h, "Canvas/header/balChipTxt0"));
+        Assert.True(h.Until(() => Printed().Length == 3, 5));
+        Assert.Matches("CANCELLED TICKET\n(.*\n)*Ticket No : " + second + "\n", Printed()[2]);
+
+        // drawn: the first ticket is claimed and printed
+        Assert.True(h.Until(() => Aptitude.GameController.Instance.spinID != round, 25));
+        Claim(STW2.Constants_STW.TICKET_CLAIMED);
+        Assert.True(h.Until(() => Printed().Length == 4, 5));
+        Assert.Matches("CLAIMED TICKET\n(.*\n)*Ticket No : " + ticket + "\n", Printed()[3]);
         Assert.Empty(EngineHost.Errors);
     }
 

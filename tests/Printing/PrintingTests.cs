@@ -37,7 +37,7 @@ public class PrintingTests : System.IDisposable
     string SaveTicket()
     {
         Assert.True(h.Until(() => game.gameTime >= 10, 20));
-        h.Run("click Canvas/GameJJ/betChipsController/chip10\nclick Canvas/GameJJ/betBtnContainer/00\nclick Canvas/GameJJ/betBtn");
+        h.Run("click Canvas/GameJJ/betChipsController/Chip10\nclick Canvas/GameJJ/betBtnContainer/00\nclick Canvas/GameJJ/betBtn");
         Assert.True(h.Until(() => h.Screen.Contains("YOUR BET PLACED WITH ID: ")));
         return Regex.Match(h.Screen, "YOUR BET PLACED WITH ID: (\\d+)").Groups[1].Value;
     }

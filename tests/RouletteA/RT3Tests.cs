@@ -11,11 +11,15 @@ public class RT3Tests
 {
     const string G = "Canvas/GameR3/";
 
-    static Harness Start(int roundSecs, params string[] serverArgs)
+    static Harness Start(int roundSecs, params string[] serverArgs) => Start(roundSecs, false, serverArgs);
+
+    /// <param name="printer">the settings panel makes the terminal a printer one (printer1 has no room RT1)</param>
+    static Harness Start(int roundSecs, bool printer, params string[] serverArgs)
     {
         Environment.SetEnvironmentVariable("INPUT_TYPE", null);
         var h = new Harness(roundSecs, "1.0", serverArgs);
         h.Login("player1");
+        if (printer) h.Run("click Canvas/settingsBtn\nslide Canvas/settingsPanel/gameDeviceType 1\nclick Canvas/settingsPanel/closeBtn");
         h.Open("RT1");
         Assert.True(h.Until(() => h.Screen.Contains(C.PLACE_YOUR_CHIPS)));
         return h;
@@ -55,7 +59,7 @@ public class RT3Tests
     /// <summary>
     /// The seeded result: 100 on it and 100 on RED go out at stop_betting; the wheel plays to the win dialog, which
     /// shows the server's win, as does the balance; the score card gains the number, the game's history panel the
-    /// round; reset starts the next round.
+    /// round; reset starts the next round; reopened, the game shows the result in its history.
     /// </summary>
     [Fact]
     public void RoundPaysWhatTheServerComputed()
@@ -71,6 +75,41 @@ public class RT3Tests
         h.Run($"click {G}infoBtn");
         Assert.True(h.Find(G + "gameHistoryPanel").activeSelf);
         Assert.Equal(lucky, T(h, "gameHistoryPanel/gameHistoryCont/Viewport/Content/gameHistoryPrefab(Clone)/ResultTxt"));
+        h.Run($"click {G}exitBtn");
+        Assert.True(h.Until(() => UIManager.Instance.lobbyState == LobbyState.LOBBY, 5));
+        h.Open("RT1");
+        Assert.True(h.Until(() => h.Find(G + "ScoreCard/Row0/Number")?.GetComponent<Text>().text == lucky));
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    /// <summary>
+    /// On a printer terminal Bet saves the bets as a ticket and clears the table; Repeat lays them again, saved as a
+    /// second ticket, which the ticket list (opened from the history panel) cancels; after the draw it claims the first.
+    /// Both parts start after the round's "last chance" message, which would hide the answers.
+    /// </summary>
+    [Fact]
+    public void PrinterBetSavesTicketsRepeatsCancelsAndClaims()
+    {
+        using var h = Start(16, true);
+        Assert.True(h.Until(() => T(h, "txtMsg") == C.LAST_CHANCE));
+        h.Run($"click {G}Chips/Chip100\nclick {G}Table/Cell5/5\nclick {G}betBtn");
+        Assert.True(h.Until(() => T(h, "txtMsg").StartsWith(C.TICKET_SAVED)));
+        string ticket = T(h, "txtMsg").Substring(C.TICKET_SAVED.Length);
+        Assert.Equal(("0", "9900"), (T(h, "txtInPlay"), T(h, "balanceTxt")));
+        h.Run($"click {G}repeatBtn");
+        Assert.Equal(("100", "9800"), (T(h, "txtInPlay"), T(h, "balanceTxt")));
+        h.Run($"click {G}betBtn");
+        Assert.True(h.Until(() => T(h, "txtMsg") != C.TICKET_SAVED + ticket && T(h, "txtMsg").StartsWith(C.TICKET_SAVED)));
+        string second = T(h, "txtMsg").Substring(C.TICKET_SAVED.Length), list = G + "InfoPanel/gameHistoryContants/";
+        h.Run($"click {G}infoBtn\nclick {G}gameHistoryPanel/ticketsBtn");
+        Assert.True(h.Until(() => h.Find(list + second + "R") != null));
+        h.Run($"click {list}{second}R\nclick {G}InfoPanel/cancelBtn");
+        Assert.True(h.Until(() => T(h, "txtMsg") == C.TICKET_CANCELED));
+        Assert.Equal("9900", T(h, "balanceTxt"));
+        string round = T(h, "txtRoomID");
+        Assert.True(h.Until(() => T(h, "txtRoomID") != round && T(h, "txtMsg") == C.LAST_CHANCE, 25));
+        h.Run($"click {list}{ticket}R\nclick {G}InfoPanel/claimBtn");
+        Assert.True(h.Until(() => T(h, "txtMsg") == C.TICKET_CLAIMED));
         Assert.Empty(EngineHost.Errors);
     }
 

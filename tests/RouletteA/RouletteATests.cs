@@ -136,15 +136,18 @@ public class RouletteATests
     }
 
     /// <summary>
-    /// On the printer terminal (printer1, RT6) Bet saves the bets as a ticket and clears the table; Repeat lays them
+    /// On the printer terminal (printer1) Bet saves the bets as a ticket and clears the table; Repeat lays them
     /// again, saved as a second ticket, which the info panel's ticket list cancels; after the draw the header's claim
-    /// field claims the first.
+    /// field claims the first. Both parts start after the round's "last chance" message, which would hide the answers.
     /// </summary>
-    [Fact]
-    public void PrinterBetSavesTicketsRepeatsCancelsAndClaims()
+    [Theory]
+    [InlineData("RT5")]
+    [InlineData("RT6")]
+    public void PrinterBetSavesTicketsRepeatsCancelsAndClaims(string room)
     {
-        string room = "RT6", panel = Game(room, "InfoPanel/");
+        string panel = Game(room, "InfoPanel/");
         using var h = Start(Input(room), 16, "printer1", room);
+        Assert.True(h.Until(() => Text(h, room, "txtMsg") == C.LAST_CHANCE));
         h.Run($"click {Game(room, "Chips/Chip100")}\nclick {Seat(room, "5")}\nclick {Game(room, "betButton")}");
         Assert.True(h.Until(() => Text(h, room, "txtMsg").StartsWith(C.TICKET_SAVED)));
         string ticket = Text(h, room, "txtMsg").Substring(C.TICKET_SAVED.Length);
@@ -160,7 +163,7 @@ public class RouletteATests
         Assert.True(h.Until(() => Text(h, room, "txtMsg") == C.TICKET_CANCELED));
         Assert.Equal("9900.00", Text(h, room, "balanceTxt"));
         string round = GameController.Instance.spinID;
-        Assert.True(h.Until(() => GameController.Instance.spinID != round, 20));
+        Assert.True(h.Until(() => GameController.Instance.spinID != round && Text(h, room, "txtMsg") == C.LAST_CHANCE, 25));
         h.Run($"type Canvas/header/claimPopUp/ticketID {ticket}\nclick Canvas/header/claimPopUp/claimBtn");
         Assert.True(h.Until(() => Text(h, room, "txtMsg") == C.TICKET_CLAIMED));
         Assert.Empty(EngineHost.Errors);
@@ -179,6 +182,7 @@ public class RouletteARoundTests
     [Theory]
     [InlineData("RT5", 38)]
     [InlineData("RT6", 37)]
+    [InlineData("RT7", 37)]
     public void RoundPaysWhatTheServerComputed(string room, int pockets)
     {
         string lucky = new System.Random(5).Next(pockets).ToString(), shown = lucky == "37" ? "00" : lucky;

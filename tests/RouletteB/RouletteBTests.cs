@@ -44,7 +44,7 @@ public class RouletteBTests : System.IDisposable
     [Theory, MemberData(nameof(Tables))]
     public void BetsRoundResultAndHistory(string room, string scene, string timer)
     {
-        h = new Harness(roundSecs: 12);
+        h = new Harness(roundSecs: 20);
         h.Login("player1");
         // the lobby's mute (muteB: sound on) holds in the game
         h.Run("click Canvas/header/muteButton");
@@ -63,22 +63,59 @@ public class RouletteBTests : System.IDisposable
         Assert.Equal(Constants_RT3.NOT_ENOUGH_POINTS, Text("txtMsg"));
         Assert.Equal("0", Text("balanceTxt"));
         Assert.Equal("10000", Text("txtInPlay"));
+        // GameR5 takes a seat's chips back with a right click
+        if (scene == "GameR5")
+        {
+            h.Run("rclick " + g + Seat("6"));
+            Assert.Equal("5000", Text("balanceTxt"));
+            Assert.Equal("5000", Text("txtInPlay"));
+        }
         Click("clearBtn");
         Assert.Equal("10000", Text("balanceTxt"));
         Assert.Equal("0", Text("txtInPlay"));
 
-        // zero(s), red and black, doubled: every result wins
+        // zero(s), red and black, the columns and the dozens, doubled: every result wins
         string[] zeros = room == "RT4" ? new[] { "0" } : new[] { "0", "37" };
-        Click(new[] { "betChipsController/chip10" }.Concat(zeros.Select(Seat)).Concat(new[] { "buttonContainer/RED", "buttonContainer/BLACK", "doubleBtn" }).ToArray());
-        int played = 20 * (zeros.Length + 2);
+        string[] groups = { "RED", "BLACK", "C1", "C2", "C3", "R1", "R2", "R3" };
+        Click(new[] { "betChipsController/chip10" }.Concat(zeros.Select(Seat)).Concat(groups.Select(s => "buttonContainer/" + s)).Append("doubleBtn").ToArray());
+        int played = 20 * (zeros.Length + groups.Length);
         Assert.Equal(played.ToString(), Text("txtInPlay"));
-        Assert.True(h.Until(() => Text("winDialog/winTxt") is string w && w != "", 25));
+        Assert.True(h.Until(() => Text("winDialog/winTxt") is string w && w != "", 35));
         string lucky = Last();
         Assert.Matches("^[0-9]+$", lucky);
-        int win = lucky == "0" || lucky == "00" ? 720 : 40;
+        int win = lucky == "0" || lucky == "00" ? 720 : 40 + 60 + 60;
         Assert.Equal(win.ToString(), Text("winDialog/winTxt"));
         Assert.Equal((10000 - played + win).ToString(), Text("balanceTxt"));
         Assert.NotEqual(round, Text("txtRoomID"));
+
+        // GameR4 keeps the round's bets for Repeat
+        if (scene == "GameR4")
+        {
+            Click("repeatBtn");
+            Assert.Equal(played.ToString(), Text("txtInPlay"));
+            Assert.Equal((10000 - 2 * played + win).ToString(), Text("balanceTxt"));
+        }
+
+        // the info panel: the rounds played here (GameR5) or the rules, then the day's report from the server
+        Assert.True(h.Until(() => h.Find(g + "infoBtn").GetComponent<Button>().interactable));
+        Click("infoBtn");
+        if (scene == "GameR5")
+        {
+            string row = "gameHistoryPanel/gameHistoryCont/GameObject/GameObject/gameHistoryPrefab(Clone)/";
+            Assert.Equal(played.ToString(), Text(row + "BetTxt"));
+            Assert.Equal(win.ToString(), Text(row + "WonTxt"));
+            Click("gameHistoryPanel/ticketsBtn");
+        }
+        else
+        {
+            Click("infoPanel/rulesBtn");
+            Assert.True(h.Find(g + "infoPanel/rulesImg").activeInHierarchy);
+            Assert.Equal("rulesPage", h.Find(g + "infoPanel/rulesImg").GetComponent<Image>().sprite.name);
+        }
+        Click("infoPanel/reportBtn");
+        Assert.True(h.Until(() => Text("infoPanel/report/bet") == played + ".00"));
+        Assert.Equal(win + ".00", Text("infoPanel/report/win"));
+        Assert.Equal(win + ".00", Text("infoPanel/report/claim"));
 
         // back to the lobby, and in again: the result is in the history
         Click("exitBtn");
@@ -90,57 +127,72 @@ public class RouletteBTests : System.IDisposable
     [Theory, MemberData(nameof(Tables))]
     public void PrinterTicketsCancelReportAndClaim(string room, string scene, string timer)
     {
-        h = new Harness(roundSecs: 10);
+        h = new Harness(roundSecs: 14);
         h.Login("printer1");
-        Open(room, scene, timer, 9);
+        Open(room, scene, timer, 13);
+        // auto claim on and off again, each answered by the server
+        Click("autoClaimToggle");
+        Assert.True(h.Until(() => Text("txtMsg") == "AUTO CLAIM ENABLED"));
+        Click("autoClaimToggle");
+        Assert.True(h.Until(() => Text("txtMsg") == "AUTO CLAIM DISABLED"));
+
         string[] zeros = room == "RT4" ? new[] { "0" } : new[] { "0", "37" };
         int played = 10 * (zeros.Length + 2);
         Click(new[] { "betChipsController/chip10" }.Concat(zeros.Select(Seat)).Concat(new[] { "buttonContainer/RED", "buttonContainer/BLACK", "betBtn" }).ToArray());
         string won = Ticket();
-        // the same bets again, on a second ticket
+        // the same bets again, on a second and a third ticket
         Click("repeatBtn");
         Assert.Equal(played.ToString(), Text("txtInPlay"));
         Click("betBtn");
         string lost = Ticket(won);
-        Assert.Equal((10000 - 2 * played).ToString(), Text("balanceTxt"));
+        Click("repeatBtn", "betBtn");
+        string won2 = Ticket(lost);
+        Assert.Equal((10000 - 3 * played).ToString(), Text("balanceTxt"));
         Assert.Equal("0", Text("txtInPlay"));
 
         // the tickets, from the server's history; the second one cancelled
         string list = "infoPanel/" + (scene == "GameR5" ? "gameHistoryCont/" : "gameHistoryContants/");
-        Click(scene == "GameR5" ? "infoBtn\nclick " + g + "gameHistoryPanel/ticketsBtn" : "infoBtn");
-        Assert.True(h.Until(() => Text(list + lost + "R/ticketIDTxt") == lost && Text(list + won + "R/playTxt") == played.ToString()));
+        string[] info = scene == "GameR5" ? new[] { "infoBtn", "gameHistoryPanel/ticketsBtn" } : new[] { "infoBtn" };
+        Click(info);
+        Assert.True(h.Until(() => Text(list + won2 + "R/ticketIDTxt") == won2 && Text(list + won + "R/playTxt") == played.ToString()));
         Click(list + lost + "R", "infoPanel/cancelBtn");
         Assert.True(h.Until(() => Text("txtMsg") == Constants_RT3.TICKET_CANCELED));
-        Assert.Equal((10000 - played).ToString(), Text("balanceTxt"));
+        Assert.Equal((10000 - 2 * played).ToString(), Text("balanceTxt"));
 
         // today's sales report, then from yesterday on
         Click("infoPanel/reportBtn");
-        Assert.True(h.Until(() => Text("infoPanel/report/bet") == played + ".00"));
+        Assert.True(h.Until(() => Text("infoPanel/report/bet") == 2 * played + ".00"));
         Click("infoPanel/report/gameHistory0/prevBtn", "infoPanel/report/reportViewBtn");
         Assert.Equal(System.DateTime.Today.AddDays(-1).ToString("dd-MM-yyyy"), Text("infoPanel/report/gameHistory0/dateTxt"));
         Assert.True(h.Until(() => h.Find(g + "infoPanel/report/reportViewBtn").GetComponent<Button>().interactable));
-        Assert.Equal(played + ".00", Text("infoPanel/report/bet"));
+        Assert.Equal(2 * played + ".00", Text("infoPanel/report/bet"));
 
-        // drawn, the won ticket is claimed: all at once with Take where the game has it, else from the list
+        // drawn (the round's end closed the panel), the first ticket is claimed from the list; where the game has
+        // Take, it claims the third
         string round = Text("txtRoomID");
-        Assert.True(h.Until(() => Text("txtRoomID") != round, 15));
-        if (scene == "GameR5")
-        {
-            // the round's end closed the panel
-            Assert.True(h.Until(() => h.Find(g + "infoBtn").GetComponent<Button>().interactable));
-            Click("infoBtn", "gameHistoryPanel/ticketsBtn");
-            Assert.True(h.Until(() => Text(list + won + "R/resultTxt") != ""));
-            Click(list + won + "R", "infoPanel/claimBtn");
-        }
-        else
+        Assert.True(h.Until(() => Text("txtRoomID") != round, 20));
+        Assert.True(h.Until(() => h.Find(g + "infoBtn").GetComponent<Button>().interactable));
+        Click(info);
+        string lucky = null;
+        Assert.True(h.Until(() => (lucky = Text(list + won + "R/resultTxt")) is string r && r != ""));
+        int win = lucky == "0" || lucky == "37" ? 360 : 20;
+        Click(list + won + "R", "infoPanel/claimBtn");
+        Assert.True(h.Until(() => Text("txtMsg") == Constants_RT3.TICKET_CLAIMED));
+        Assert.Equal((10000 - 2 * played + win).ToString(), Text("balanceTxt"));
+        bool take = scene != "GameR5";
+        if (take)
         {
             Assert.True(h.Until(() => h.Find(g + "takeBtn").GetComponent<Button>().interactable));
             Click("takeBtn");
+            Assert.True(h.Until(() => Text("txtMsg") == Constants_RT3.ALL_TICKETS_CLAIMED));
+            Assert.Equal((10000 - 2 * played + 2 * win).ToString(), Text("balanceTxt"));
         }
-        Assert.True(h.Until(() => Text("txtMsg") == (scene == "GameR5" ? Constants_RT3.TICKET_CLAIMED : Constants_RT3.ALL_TICKETS_CLAIMED)));
-        string lucky = null;
-        Assert.True(h.Until(() => (lucky = Last()) != ""));
-        Assert.Equal((10000 - played + (lucky == "0" || lucky == "00" ? 360 : 20)).ToString(), Text("balanceTxt"));
+
+        // the report counts both drawn tickets' wins, claimed or not
+        Click("infoPanel/reportBtn");
+        Assert.True(h.Until(() => Text("infoPanel/report/win") == 2 * win + ".00"));
+        Assert.Equal((take ? 2 * win : win) + ".00", Text("infoPanel/report/claim"));
+        Assert.Equal((take ? 0 : win) + ".00", Text("infoPanel/report/unclaim"));
     }
 
     // the number of the ticket saved next (after the one given), as the game shows it

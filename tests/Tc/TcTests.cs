@@ -19,9 +19,9 @@ public class TcTests
 
     static string Text(Harness h, string path) => h.Find(path).GetComponent<Text>().text;
 
-    static Harness OpenGame(string room, string user, int roundSecs)
+    static Harness OpenGame(string room, string user, int roundSecs, params string[] serverArgs)
     {
-        var h = new Harness(roundSecs: roundSecs);
+        var h = new Harness(roundSecs, "1.0", serverArgs);
         if (user == "printer1")
             PlayerPrefs.SetString(Application.identifier, SFSLitJson.JsonMapper.ToJson(
                 new UserLoginDetails("", "", false, true, true, true, 2, true, true, 10, System.DateTime.Today)).ToString());
@@ -89,7 +89,11 @@ public class TcTests
         Assert.Equal(GameController.Instance.spinID, Text(h, g + "roomIDTxt"));
         Assert.Equal("player1", Text(h, g + "usernameTxt"));
 
-        h.Run($"click {g}betChipsController/Chip50\nclick {Seat(room, "21")}\nclick {g}betChipsController/Chip10\nclick {g}Row1\nclick {g}Col2");
+        // a seat's second stake taken back
+        h.Run($"click {g}betChipsController/Chip50\nclick {Seat(room, "21")}\nclick {Seat(room, "21")}\nrclick {Seat(room, "21")}");
+        Assert.Equal("50", Chip(h, Seat(room, "21")));
+        Assert.Equal("50", Text(h, g + "inplayTxt"));
+        h.Run($"click {g}betChipsController/Chip10\nclick {g}Row1\nclick {g}Col2");
         Assert.Equal("70", Chip(h, Seat(room, "21")));
         Assert.Equal("10", Chip(h, g + "Row1"));
         Assert.Equal(room == "TFC1" ? "150" : "140", Text(h, g + "inplayTxt"));
@@ -120,7 +124,8 @@ public class TcTests
 
     /// <summary>
     /// Stakes 10 on every single seat (TC1) or row (TFC1, TWC1), so one seat always wins: the bets go out when
-    /// betting stops, the draw plays through the wheel to the result, and the win and balance are the server's.
+    /// betting stops, the draw plays through the wheel to the result, and the win and balance are the server's;
+    /// reopened, the game's init shows the result in its history.
     /// (A normal terminal's board is cleared when betting stops, so it has no repeat set.)
     /// </summary>
     [Theory]
@@ -129,7 +134,9 @@ public class TcTests
     [InlineData("TWC1", 180, 9980)]
     public void RoundSendsTheBetsAndShowsTheServersWin(string room, int win, int balance)
     {
-        using var h = OpenGame(room, "player1", 10);
+        // 12 s: the client's first lag check (4 s after joining) takes its second off well before its own close at 5,
+        // which only an exact 5 triggers
+        using var h = OpenGame(room, "player1", 12);
         string g = Game(room), round = GameController.Instance.spinID;
         h.Run($"click {g}betChipsController/Chip10\n" + string.Join("\n", room == "TC1"
             ? Enumerable.Range(0, 10).Select(i => "click " + Seat(room, i.ToString()))
@@ -140,11 +147,42 @@ public class TcTests
         Assert.Equal(balance.ToString(), Text(h, g + "balanceTxt"));
         Assert.Equal(balance.ToString(), Text(h, "Canvas/header/balChipTxt0"));
         // the score card's newest result is the lucky number the seats show
-        string lucky = h.Find(g + "scoreCard/His0").transform.GetChild(0).GetComponent<Text>().text;
+        string His(int i) => h.Find(g + "scoreCard/His" + i)?.transform.GetChild(0).GetComponent<Text>().text;
+        string lucky = His(0);
         Assert.Matches(room == "TC1" ? "^\\d{3}$" : "^\\d\\d$", lucky);
         // the reset started the next round
         Assert.NotEqual(round, GameController.Instance.spinID);
         Assert.Equal(GameController.Instance.spinID, Text(h, g + "roomIDTxt"));
+        // back in the lobby and in again: init brings the result history, the lucky number newest or, drawn again
+        // meanwhile, next (the close button is off from the client's close of betting until the result shows)
+        Assert.True(h.Until(() => h.Find("Canvas/header/closeGameBtn").GetComponent<Button>().interactable, 25));
+        h.Run("click Canvas/header/closeGameBtn");
+        Assert.True(h.Until(() => UIManager.Instance.lobbyState == LobbyState.LOBBY && h.Find(g.TrimEnd('/')) == null));
+        h.Open(room);
+        Assert.True(h.Until(() => His(0) == lucky || His(1) == lucky, 5));
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    /// <summary>
+    /// A player (server data with 20000) whose balance passes the seat limit of 10000 (TC1's from the server's init,
+    /// TFC1's and TWC1's their own): the 11th chip of 1000 on a seat shows the game's own message and is not taken.
+    /// </summary>
+    [Theory]
+    [InlineData("TC1", "472")]
+    [InlineData("TFC1", "21")]
+    [InlineData("TWC1", "43")]
+    public void ASeatOverItsLimitShowsTheGamesMessage(string room, string seat)
+    {
+        string data = Path.Combine(Path.GetTempPath(), "data-" + System.Guid.NewGuid().ToString("N") + ".json");
+        File.WriteAllText(data, File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "data.json")).Replace("\"balance\": 10000", "\"balance\": 20000"));
+        using var h = OpenGame(room, "player1", 30, "--data", data);
+        File.Delete(data);
+        string g = Game(room);
+        h.Run($"click {g}betChipsController/Chip1000" + (room == "TC1" ? $"\nclick {g}tripleTabManager/TabBtn4" : "") + string.Concat(Enumerable.Repeat("\nclick " + Seat(room, seat), 11)));
+        Assert.Equal(STW2.Constants_STW.MAX_LIMIT_REACHED, Text(h, Status(room)));
+        Assert.Equal("10000", room == "TC1" ? Text(h, Seat(room, seat) + "/valueTxt") : Chip(h, Seat(room, seat)));
+        Assert.Equal("10000", Text(h, g + "balanceTxt"));
+        Assert.Equal("10000", Text(h, g + "inplayTxt"));
     }
 
     /// <summary>

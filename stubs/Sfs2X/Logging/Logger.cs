@@ -5,13 +5,11 @@ namespace Sfs2X.Logging
 {
     public enum LogLevel { DEBUG, INFO, WARN, ERROR }
 
-    public class Logger
+    internal class Logger
     {
-        public LogLevel LoggingLevel = LogLevel.INFO;
-
         internal void Log(LogLevel level, string message)
         {
-            if (level >= LoggingLevel) Console.WriteLine("[SFS2X] " + level + ": " + message);
+            Console.WriteLine("[SFS2X] " + level + ": " + message);
         }
     }
 }
