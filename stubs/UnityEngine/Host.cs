@@ -65,6 +65,9 @@ namespace UnityEngine
         public static bool Click(GameObject go, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
         {
             if (!go || !go.activeInHierarchy) return false;
+            // a canvas group that lets rays through (a hidden header) takes no clicks
+            for (var t = go.transform; t != null; t = t.parent)
+                if (t.gameObject.components.OfType<CanvasGroup>().Any(g => !g.blocksRaycasts)) return false;
             var es = EventSystem.current;
             if (es)
             {

@@ -180,9 +180,9 @@ public class LctTests
 
     /// <summary>
     /// Printer terminal whose saved settings print tickets, claims and cancels: the Bet button saves a ticket (printed,
-    /// its number shown), the game's info panel lists it from the server's history, the header's claim is refused
-    /// before the draw; Repeat and Bet save a second ticket, which the lobby's info panel cancels, and the first is
-    /// claimed once drawn. The server answers each.
+    /// its number shown), the game's info panel lists it from the server's history; Repeat and Bet save a second
+    /// ticket; through the lobby's info panel the first's claim is refused before the draw, the second is cancelled,
+    /// and the first is claimed once drawn. The server answers each.
     /// </summary>
     [Theory]
     [InlineData("STW10", "GameLC10", "betButtonContainer/3", "betButton")]
@@ -216,14 +216,6 @@ public class LctTests
         var rows = h.Find(g + "infoPanel/historyContent").transform;
         Assert.True(h.Until(() => rows.Cast<Transform>().Any(r => r.GetComponent<Text>().text.Contains("  " + ticket + "  ")), 5));
 
-        // not drawn yet: the header's claim is refused
-        void Claim(string answer)
-        {
-            h.Run($"click Canvas/header/claimPopUp/openBtn\ntype Canvas/header/claimPopUp/ticketID {ticket}\nclick Canvas/header/claimPopUp/claimBtn");
-            Assert.True(h.Until(() => h.Screen.Contains(answer), 5));
-        }
-        Claim(STW2.Constants_STW.INVALID_CLAIM);
-
         // the saved board repeated, saved again
         bool lc = scene.StartsWith("GameLC");
         h.Run($"click {g}{(lc ? "rebetBtn" : "repeatBtn")}");
@@ -231,20 +223,29 @@ public class LctTests
         string second = Save(saved + ticket);
         Assert.Equal("9000", Text(h, "Canvas/header/balChipTxt0"));
 
-        // the scene's other setting (InfoPanelType.COMMON): the lobby's info panel lists the tickets and cancels one
+        // the scene's other setting (InfoPanelType.COMMON): the lobby's info panel lists the tickets, claims and cancels
         ((dynamic)h.Find("Canvas/" + scene).GetComponent<GameUtil.GameCentre>()).infoPanelType = GameUtil.InfoPanelType.COMMON;
         string panel = "Canvas/infoPanelContainer/printerPanel/";
-        h.Run($"click {g}infoBtn\nclick {panel}historyBtn");
-        Assert.True(h.Until(() => h.Find(panel + "gameHistoryCont/" + second + "R") != null, 5));
-        h.Run($"click {panel}gameHistoryCont/{second}R\nclick {panel}cancelBtn");
-        Assert.True(h.Until(() => Text(h, panel + "statusTxt") == STW2.Constants_STW.TICKET_CANCELED, 5));
+        void Pick(string id, string button, string answer)
+        {
+            // the game's info button opens the panel once the round lets it
+            Assert.True(h.Until(() => h.Find(g + "infoBtn").GetComponent<Button>().interactable, 20));
+            h.Run($"click {g}infoBtn");
+            h.Run($"click {panel}historyBtn");
+            Assert.True(h.Until(() => h.Find(panel + "gameHistoryCont/" + id + "R") != null, 5));
+            h.Run($"click {panel}gameHistoryCont/{id}R\nclick {panel}{button}");
+            Assert.True(h.Until(() => h.Screen.Contains(answer), 5));
+        }
+        // not drawn yet: the claim is refused
+        Pick(ticket, "claimBtn", STW2.Constants_STW.INVALID_CLAIM);
+        Pick(second, "cancelBtn", STW2.Constants_STW.TICKET_CANCELED);
         Assert.Equal("9500", Text(h, "Canvas/header/balChipTxt0"));
         Assert.True(h.Until(() => Printed().Length == 3, 5));
         Assert.Matches("CANCELLED TICKET\n(.*\n)*Ticket No : " + second + "\n", Printed()[2]);
 
         // drawn: the first ticket is claimed and printed
         Assert.True(h.Until(() => Aptitude.GameController.Instance.spinID != round, 25));
-        Claim(STW2.Constants_STW.TICKET_CLAIMED);
+        Pick(ticket, "claimBtn", STW2.Constants_STW.TICKET_CLAIMED);
         Assert.True(h.Until(() => Printed().Length == 4, 5));
         Assert.Matches("CLAIMED TICKET\n(.*\n)*Ticket No : " + ticket + "\n", Printed()[3]);
         Assert.Empty(EngineHost.Errors);
