@@ -194,22 +194,8 @@ namespace GameServer
                     a.Spin = data.GetInt("stype").ToString();
                     a.Device = data.GetText("dtype");
                     return;
-                case "paySlip":
-                {
-                    var bets = new SFSArray();
-                    int inplay = 0;
-                    foreach (var b in room?.Tickets.Where(t => t.Account == a && !t.Cancelled).SelectMany(t => t.Bets) ?? Enumerable.Empty<BetItem>())
-                    {
-                        var o = new SFSObject();
-                        o.PutText("seat", string.Join(",", b.Seats));
-                        o.PutInt("bet", b.Amount);
-                        bets.AddSFSObject(o);
-                        inplay += b.Amount;
-                    }
-                    d.PutSFSArray("bets", bets);
-                    d.PutInt("inplay", inplay);
+                case "paySlip": // the games' handler reads nothing of the answer
                     break;
-                }
                 case "password_change":
                 {
                     bool ok = data.GetText("cur_password") == a.Password && !string.IsNullOrWhiteSpace(data.GetText("new_password"));
