@@ -36,12 +36,7 @@ public static partial class Scenes
         }
         g.betChipPrefab = ChipMarker<AmericanRoulette.BetHightlight_RT>(go, (m, txt) => m.chipHighLightTxt = txt);
         g.betChipsController = go.AddChild<AmericanRoulette.BetChipController_RT>("Chips");
-        g.betChipsController.betChips = RouletteChips.Select(c =>
-        {
-            var chip = g.betChipsController.gameObject.AddChild<AmericanRoulette.BetChip_RT>("Chip" + c);
-            chip.chips = c;
-            return chip;
-        }).ToArray();
+        g.betChipsController.betChips = Chips<AmericanRoulette.BetChip_RT>(g.betChipsController.gameObject, (c, v) => c.chips = v, RouletteChips);
         g.selectChipsSprites = Blanks<Sprite>(RouletteChips.Length);
         g.winImages = Blanks<Sprite>(38);
         g.powerSpinImages = Blanks<Sprite>(1);
@@ -79,12 +74,7 @@ public static partial class Scenes
         }
         g.betChipPrefab = ChipMarker<EuropeanRoulette2.BetHightlight_RT>(go, (m, txt) => m.chipHighLightTxt = txt);
         g.betChipsController = go.AddChild<EuropeanRoulette2.BetChipController_RT>("Chips");
-        g.betChipsController.betChips = RouletteChips.Select(c =>
-        {
-            var chip = g.betChipsController.gameObject.AddChild<EuropeanRoulette2.BetChip_RT>("Chip" + c);
-            chip.chips = c;
-            return chip;
-        }).ToArray();
+        g.betChipsController.betChips = Chips<EuropeanRoulette2.BetChip_RT>(g.betChipsController.gameObject, (c, v) => c.chips = v, RouletteChips);
         g.selectChipsSprites = Blanks<Sprite>(RouletteChips.Length);
         g.winImages = Blanks<Sprite>(37);
         g.powerSpinImages = Blanks<Sprite>(1);
@@ -128,12 +118,7 @@ public static partial class Scenes
             m.chipHighLightTxt = txt;
         });
         g.betChipsController = go.AddChild<RT3.BetChipController_RT3>("Chips");
-        g.betChipsController.betChips = RouletteChips.Select(c =>
-        {
-            var chip = g.betChipsController.gameObject.AddChild<RT3.BetChip_RT3>("Chip" + c);
-            chip.chips = c;
-            return chip;
-        }).ToArray();
+        g.betChipsController.betChips = Chips<RT3.BetChip_RT3>(g.betChipsController.gameObject, (c, v) => c.chips = v, RouletteChips);
         g.winImages = Blanks<Sprite>(37);
         g.powerSpinImages = Blanks<Sprite>(1);
         g.winNumberI = go.AddChild<RectTransform>("WinTray").gameObject.AddChild<Image>("winNumberI");

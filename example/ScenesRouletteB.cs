@@ -22,7 +22,7 @@ public static partial class Scenes
                 b._groupBetTypes = Enum.Parse<RT2.GroupButton_RT2.GroupBetType>(type);
             });
             g.betChipsController = g.gameObject.AddChild<RT2.BetChipController_RT2>("betChipsController");
-            g.betChipsController.betChips = RbChips<RT2.BetChip_RT2>(g.betChipsController.gameObject, (c, v) => c.chips = v);
+            g.betChipsController.betChips = Chips<RT2.BetChip_RT2>(g.betChipsController.gameObject, (c, v) => c.chips = v, RouletteChips);
             g.scoreCard = g.gameObject.AddChild<RT2.ScoreCard_RT2>("scoreCard");
             g.scoreCard.gamePlayHis = RbSlots(g.scoreCard.gameObject, 10, 0);
             g.powerSpinImages = new[] { EngineHost.Blank<Sprite>("powerSpin1") };
@@ -47,7 +47,7 @@ public static partial class Scenes
                 b._groupBetTypes = Enum.Parse<RT4.GroupButton_RT4.GroupBetType>(type);
             });
             g.betChipsController = g.gameObject.AddChild<RT4.BetChipController_RT4>("betChipsController");
-            g.betChipsController.betChips = RbChips<RT4.BetChip_RT4>(g.betChipsController.gameObject, (c, v) => c.chips = v);
+            g.betChipsController.betChips = Chips<RT4.BetChip_RT4>(g.betChipsController.gameObject, (c, v) => c.chips = v, RouletteChips);
             g.scoreCard = g.gameObject.AddChild<RT4.ScoreCard_RT4>("scoreCard");
             g.scoreCard.gamePlayHis = RbSlots(g.scoreCard.gameObject, 10, 0);
             g.powerSpinImages = new[] { EngineHost.Blank<Sprite>("powerSpin1") };
@@ -74,7 +74,7 @@ public static partial class Scenes
                 b._groupBetTypes = Enum.Parse<RT5.GroupButton_RT5.GroupBetType>(type);
             });
             g.betChipsController = g.gameObject.AddChild<RT5.BetChipController_RT5>("betChipsController");
-            g.betChipsController.betChips = RbChips<RT5.BetChip_RT5>(g.betChipsController.gameObject, (c, v) => c.chips = v);
+            g.betChipsController.betChips = Chips<RT5.BetChip_RT5>(g.betChipsController.gameObject, (c, v) => c.chips = v, RouletteChips);
             g.scoreCard = g.gameObject.AddChild<RT5.ScoreCard_RT5>("scoreCard");
             g.scoreCard.gamePlayHis = RbSlots(g.scoreCard.gameObject, 10, 0);
             g.powerSpinImages = new[] { EngineHost.Blank<Sprite>("powerSpin1") };
@@ -177,18 +177,6 @@ public static partial class Scenes
             group(spot, seats.Select(n => n.ToString()).ToArray(), type);
         }
         return table;
-    }
-
-    static readonly int[] RbChipValues = { 10, 50, 100, 500, 1000, 5000 };
-
-    static T[] RbChips<T>(GameObject controller, Action<T, int> value) where T : Component
-    {
-        return RbChipValues.Select(v =>
-        {
-            var chip = controller.AddChild<Button>("chip" + v).gameObject.AddComponent<T>();
-            value(chip, v);
-            return chip;
-        }).ToArray();
     }
 
     // n slots (score card entries, wheel pockets, ball path points) on a circle of the given radius

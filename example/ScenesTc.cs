@@ -112,10 +112,10 @@ public static partial class Scenes
         }).ToArray();
     }
 
-    // the chips, one per value, named "Chip<value>"
-    static T[] Chips<T>(GameObject parent, Action<T, int> value) where T : Component
+    // the chips, one per value (ChipValues unless given), named "Chip<value>"
+    static T[] Chips<T>(GameObject parent, Action<T, int> value, int[] values = null) where T : Component
     {
-        return ChipValues.Select(v =>
+        return (values ?? ChipValues).Select(v =>
         {
             var c = parent.AddChild<T>("Chip" + v);
             value(c, v);

@@ -82,6 +82,29 @@ public class LctTests
         Assert.Contains(STW2.Constants_STW.MAX_LIMIT_REACHED, h.Screen);
     }
 
+    // a chip of 50 twice on the seat, the second taken back with a right click
+    static void TwoChipsOneTakenBack(Harness h, string g, string seat)
+    {
+        h.Run($"click {g}betChipsController/Chip50\nclick {seat}\nclick {seat}");
+        Assert.Equal("100", Stake(h, seat));
+        h.Run($"rclick {seat}");
+        Assert.Equal("50", Stake(h, seat));
+    }
+
+    // clear gives all back, four random seats take 50 each, the tenth 1000 on the seat finds no points, then the limit
+    static void ClearRandomOverBalanceOverLimit(Harness h, string g, string seat, string inPlay, string balance)
+    {
+        h.Run($"click {g}clearBtn");
+        Assert.Equal("0", Text(h, g + inPlay));
+        Assert.Equal("10000", Text(h, g + balance));
+        h.Run($"click {g}Random4");
+        Assert.Equal("200", Text(h, g + inPlay));
+        h.Run($"click {g}betChipsController/Chip1000" + string.Concat(Enumerable.Repeat($"\nclick {seat}", 10)));
+        Assert.Equal("9200", Text(h, g + inPlay));
+        Assert.Contains("NOT ENOUGH POINTS", h.Screen);
+        OverLimit(h, seat);
+    }
+
     [Fact]
     public void LctBetsSeatsRowsColoursRandomUndoDoubleClearAndRefusesOverBalanceOrLimit()
     {
@@ -89,10 +112,7 @@ public class LctTests
         h.Login("player1");
         Enter(h, "STW10", "GameLC10");
         string g = "Canvas/GameLC10/", seat = g + "betButtonContainer/3";
-        h.Run($"click {g}betChipsController/Chip50\nclick {seat}\nclick {seat}");
-        Assert.Equal("100", Stake(h, seat));
-        h.Run($"rclick {seat}");
-        Assert.Equal("50", Stake(h, seat));
+        TwoChipsOneTakenBack(h, g, seat);
         Assert.Equal("50", Text(h, g + "txtInPlay"));
         h.Run($"click {g}redButton\nclick {g}R1");  // red 1,2,5,6,9; row 1,4,7,10
         Assert.Equal("500", Text(h, g + "txtInPlay"));
@@ -100,15 +120,7 @@ public class LctTests
         h.Run($"click {g}doubleUpBtn");
         Assert.Equal("1000", Text(h, g + "txtInPlay"));
         Assert.Equal("9000", Text(h, g + "Balance"));
-        h.Run($"click {g}clearBtn");
-        Assert.Equal("0", Text(h, g + "txtInPlay"));
-        Assert.Equal("10000", Text(h, g + "Balance"));
-        h.Run($"click {g}Random4");
-        Assert.Equal("200", Text(h, g + "txtInPlay"));
-        h.Run($"click {g}betChipsController/Chip1000" + string.Concat(Enumerable.Repeat($"\nclick {seat}", 10)));
-        Assert.Equal("9200", Text(h, g + "txtInPlay"));
-        Assert.Contains("NOT ENOUGH POINTS", h.Screen);
-        OverLimit(h, seat);
+        ClearRandomOverBalanceOverLimit(h, g, seat, "txtInPlay", "Balance");
         Assert.Empty(EngineHost.Errors);
     }
 
@@ -121,10 +133,7 @@ public class LctTests
         h.Login("player1");
         Enter(h, room, scene);
         string g = "Canvas/" + scene + "/", seat = g + "singleBtnContainer/3";
-        h.Run($"click {g}betChipsController/Chip50\nclick {seat}\nclick {seat}");
-        Assert.Equal("100", Stake(h, seat));
-        h.Run($"rclick {seat}");
-        Assert.Equal("50", Stake(h, seat));
+        TwoChipsOneTakenBack(h, g, seat);
         h.Run($"click {g}evenBtn");
         Assert.Equal("300", Text(h, g + "inplayTxt"));
         if (room == "TSTW2")
@@ -137,15 +146,7 @@ public class LctTests
         h.Run($"click {g}doubleBtn");
         Assert.Equal("600", Text(h, g + "inplayTxt"));
         Assert.Equal("9400", Text(h, g + "balanceTxt"));
-        h.Run($"click {g}clearBtn");
-        Assert.Equal("0", Text(h, g + "inplayTxt"));
-        Assert.Equal("10000", Text(h, g + "balanceTxt"));
-        h.Run($"click {g}Random4");
-        Assert.Equal("200", Text(h, g + "inplayTxt"));
-        h.Run($"click {g}betChipsController/Chip1000" + string.Concat(Enumerable.Repeat($"\nclick {seat}", 10)));
-        Assert.Equal("9200", Text(h, g + "inplayTxt"));
-        Assert.Contains("NOT ENOUGH POINTS", h.Screen);
-        OverLimit(h, seat);
+        ClearRandomOverBalanceOverLimit(h, g, seat, "inplayTxt", "balanceTxt");
         Assert.Empty(EngineHost.Errors);
     }
 
@@ -156,25 +157,14 @@ public class LctTests
         h.Login("player1");
         Enter(h, "SC1", "GameSC");
         string g = "Canvas/GameSC/", seat = g + "betBtnContainer/13";
-        h.Run($"click {g}betChipsController/Chip50\nclick {seat}\nclick {seat}");
-        Assert.Equal("100", Stake(h, seat));
-        h.Run($"rclick {seat}");
-        Assert.Equal("50", Stake(h, seat));
+        TwoChipsOneTakenBack(h, g, seat);
         h.Run($"click {g}Row1\nclick {g}Col2");  // 01 11 21 31, 20 21 22 23
         Assert.Equal("450", Text(h, g + "inplayTxt"));
         Assert.Equal("100", Stake(h, g + "betBtnContainer/21"));
         h.Run($"click {g}doubleBtn");
         Assert.Equal("900", Text(h, g + "inplayTxt"));
         Assert.Equal("9100", Text(h, g + "balanceTxt"));
-        h.Run($"click {g}clearBtn");
-        Assert.Equal("0", Text(h, g + "inplayTxt"));
-        Assert.Equal("10000", Text(h, g + "balanceTxt"));
-        h.Run($"click {g}Random4");
-        Assert.Equal("200", Text(h, g + "inplayTxt"));
-        h.Run($"click {g}betChipsController/Chip1000" + string.Concat(Enumerable.Repeat($"\nclick {seat}", 10)));
-        Assert.Equal("9200", Text(h, g + "inplayTxt"));
-        Assert.Contains("NOT ENOUGH POINTS", h.Screen);
-        OverLimit(h, seat);
+        ClearRandomOverBalanceOverLimit(h, g, seat, "inplayTxt", "balanceTxt");
         Assert.Empty(EngineHost.Errors);
     }
 

@@ -97,7 +97,7 @@ public class PrintingTests : System.IDisposable
         Assert.True(h.Until(() => table.gameTimeR >= 10, 20));
         // two tickets that win whatever is drawn: 0, red and black
         string bets = "click Canvas/GameR2/buttonContainer/cell0/0\nclick Canvas/GameR2/buttonContainer/RED\nclick Canvas/GameR2/buttonContainer/BLACK\nclick Canvas/GameR2/betBtn";
-        h.Run("click Canvas/GameR2/betChipsController/chip10\n" + bets + "\n" + bets);
+        h.Run("click Canvas/GameR2/betChipsController/Chip10\n" + bets + "\n" + bets);
         Assert.True(h.Until(() => Printed.Length == 2));
         // drawn: the server offers to take the won tickets; the ticket list (info) is loaded, then Take
         Assert.True(h.Until(() => table.takeBtn.interactable && table.infoBtn.interactable, 25));

@@ -57,7 +57,7 @@ public class RouletteBTests : System.IDisposable
         Assert.Matches("^[0-9]+$", round);
 
         // a seat takes at most 5000, the balance at most what is left
-        Click("betChipsController/chip5000", Seat("5"), Seat("5"));
+        Click("betChipsController/Chip5000", Seat("5"), Seat("5"));
         Assert.Equal(Constants_RT3.MAX_LIMIT_REACHED, Text("txtMsg"));
         Click(Seat("6"), Seat("7"));
         Assert.Equal(Constants_RT3.NOT_ENOUGH_POINTS, Text("txtMsg"));
@@ -77,7 +77,7 @@ public class RouletteBTests : System.IDisposable
         // zero(s), red and black, the columns and the dozens, doubled: every result wins
         string[] zeros = room == "RT4" ? new[] { "0" } : new[] { "0", "37" };
         string[] groups = { "RED", "BLACK", "C1", "C2", "C3", "R1", "R2", "R3" };
-        Click(new[] { "betChipsController/chip10" }.Concat(zeros.Select(Seat)).Concat(groups.Select(s => "buttonContainer/" + s)).Append("doubleBtn").ToArray());
+        Click(new[] { "betChipsController/Chip10" }.Concat(zeros.Select(Seat)).Concat(groups.Select(s => "buttonContainer/" + s)).Append("doubleBtn").ToArray());
         int played = 20 * (zeros.Length + groups.Length);
         Assert.Equal(played.ToString(), Text("txtInPlay"));
         Assert.True(h.Until(() => Text("winDialog/winTxt") is string w && w != "", 35));
@@ -138,7 +138,7 @@ public class RouletteBTests : System.IDisposable
 
         string[] zeros = room == "RT4" ? new[] { "0" } : new[] { "0", "37" };
         int played = 10 * (zeros.Length + 2);
-        Click(new[] { "betChipsController/chip10" }.Concat(zeros.Select(Seat)).Concat(new[] { "buttonContainer/RED", "buttonContainer/BLACK", "betBtn" }).ToArray());
+        Click(new[] { "betChipsController/Chip10" }.Concat(zeros.Select(Seat)).Concat(new[] { "buttonContainer/RED", "buttonContainer/BLACK", "betBtn" }).ToArray());
         string won = Ticket();
         // the same bets again, on a second and a third ticket
         Click("repeatBtn");
