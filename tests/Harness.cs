@@ -60,6 +60,13 @@ public sealed class Harness : IDisposable
         foreach (var line in commands.Split('\n')) Commands.Run(line, TextWriter.Null);
     }
 
+    /// <summary>Saves a printer terminal's settings, as the settings panel keeps them: print saved, claimed and cancelled tickets.</summary>
+    public static void PrintEveryTicket()
+    {
+        PlayerPrefs.SetString(Application.identifier, SFSLitJson.JsonMapper.ToJson(
+            new Aptitude.UserLoginDetails("", "", false, true, true, true, 2, true, true, 10, DateTime.Today)).ToString());
+    }
+
     /// <summary>Logs in from the login panel and waits for the lobby.</summary>
     public void Login(string user, string password = "pass1")
     {

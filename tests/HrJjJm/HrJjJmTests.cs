@@ -29,10 +29,8 @@ public class HrJjJmTests
     static Harness Open(string user, string room, int roundSecs, params string[] serverArgs)
     {
         var h = new Harness(roundSecs, "1.0", serverArgs);
-        // a printer terminal's saved settings: print saved, claimed and cancelled tickets
         if (user == "printer1")
-            PlayerPrefs.SetString(Application.identifier, SFSLitJson.JsonMapper.ToJson(
-                new UserLoginDetails("", "", false, true, true, true, 2, true, true, 10, System.DateTime.Today)).ToString());
+            Harness.PrintEveryTicket();
         h.Login(user);
         h.Open(room);
         Assert.True(h.Until(() => Status(h, room) == STW2.Constants_STW.PLACE_YOUR_CHIPS, 5));

@@ -182,8 +182,7 @@ public class LctTests
     public void PrinterSavesRepeatsCancelsAndClaimsTickets(string room, string scene, string seat, string bet)
     {
         using var h = new Harness(20);
-        PlayerPrefs.SetString(Application.identifier, SFSLitJson.JsonMapper.ToJson(
-            new Aptitude.UserLoginDetails("", "", false, true, true, true, 2, true, true, 10, DateTime.Today)).ToString());
+        Harness.PrintEveryTicket();
         h.Login("printer1");
         Enter(h, room, scene);
         string g = "Canvas/" + scene + "/", saved = STW2.Constants_STW.TICKET_SAVED, round = Aptitude.GameController.Instance.spinID;

@@ -19,8 +19,7 @@ public class PrintingTests : System.IDisposable
 
     void Open(string room = "JJ1")
     {
-        PlayerPrefs.SetString(Application.identifier, SFSLitJson.JsonMapper.ToJson(
-            new UserLoginDetails("", "", false, true, true, true, 2, true, true, 10, System.DateTime.Today)).ToString());
+        Harness.PrintEveryTicket();
         h.Login("printer1");
         h.Open(room);
         game = Object.FindObjectOfType<JJ1.GameJJ>();

@@ -23,8 +23,7 @@ public class TcTests
     {
         var h = new Harness(roundSecs, "1.0", serverArgs);
         if (user == "printer1")
-            PlayerPrefs.SetString(Application.identifier, SFSLitJson.JsonMapper.ToJson(
-                new UserLoginDetails("", "", false, true, true, true, 2, true, true, 10, System.DateTime.Today)).ToString());
+            Harness.PrintEveryTicket();
         h.Login(user);
         h.Open(room);
         Assert.True(h.Until(() => h.Find(Game(room) + "buttonBlocker")?.activeSelf == false));
