@@ -137,9 +137,10 @@ public static partial class Scenes
         g.gameHistoryPanel = history.gameObject;
         history.gameHistoryCont = history.gameObject.AddChild<RectTransform>("gameHistoryCont").gameObject;
         history.gameHistoryCont.AddChild<RectTransform>("Viewport").gameObject.AddChild<RectTransform>("Content");
-        history.gameHistoryPrefab = history.gameObject.AddChild<RectTransform>("gameHistoryPrefab").gameObject;
+        var prefabs = history.gameObject.AddChild<RectTransform>("prefabs").gameObject;
+        prefabs.SetActive(false);
+        history.gameHistoryPrefab = prefabs.AddChild<RectTransform>("gameHistoryPrefab").gameObject;
         foreach (var n in new[] { "SNOTxt", "GameIdTxt", "ResultTxt", "BetTxt", "WonTxt" }) history.gameHistoryPrefab.AddChild<Text>(n);
-        history.gameHistoryPrefab.SetActive(false);
         // the printer's ticket list opens from the history panel
         history.gameObject.AddChild<Button>("ticketsBtn").onClick.AddListener(() => g.infoPanel.OnHistoryPressed(false));
         g.infoPanel = go.AddChild<RT3.InfoPanel_RT3>("InfoPanel");

@@ -74,6 +74,7 @@ public class RT3Tests
         Assert.Equal("100002", T(h, "txtRoomID"));
         h.Run($"click {G}infoBtn");
         Assert.True(h.Find(G + "gameHistoryPanel").activeSelf);
+        Assert.True(h.Find(G + "gameHistoryPanel/gameHistoryCont/Viewport/Content/gameHistoryPrefab(Clone)").activeInHierarchy);
         Assert.Equal(lucky, T(h, "gameHistoryPanel/gameHistoryCont/Viewport/Content/gameHistoryPrefab(Clone)/ResultTxt"));
         h.Run($"click {G}exitBtn");
         Assert.True(h.Until(() => UIManager.Instance.lobbyState == LobbyState.LOBBY, 5));
