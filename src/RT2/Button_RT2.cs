@@ -11,7 +11,7 @@ namespace RT2
 	/// One number cell on the table; its GameObject name is the seat key ("37" for double zero) used
 	/// for bet requests and seatBetDict. Its parent's Image is the hover and win glow.
 	/// </summary>
-	public class Button_RT2 : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
+	public class Button_RT2 : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerClickHandler
 	{
 		private GameR2 gameS { get { return GetComponentInParent<GameR2>(); } }
 		private int lastBet;
@@ -50,6 +50,18 @@ namespace RT2
 		{
 			transform.parent.GetComponent<Image>().enabled = false;
 			gameS.SplitIndicatorTxtUpdate(string.Empty);
+		}
+
+		/// <summary>
+		/// A right click takes back the seat's latest step.
+		/// </summary>
+		public void OnPointerClick(PointerEventData eventData)
+		{
+			if (eventData.button == PointerEventData.InputButton.Right && betHistory.Count > 0)
+			{
+				gameS.PlayMusic(GameUtil.Music.UNDO);
+				gameS.SendClearSingleBetRequest(betHistory.Last(), name);
+			}
 		}
 
 		/// <summary>

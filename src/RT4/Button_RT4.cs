@@ -12,7 +12,7 @@ namespace RT4
     /// for bet requests and seatBetDict. The Image of its parent's first child is the hover and win
     /// glow.
     /// </summary>
-    public class Button_RT4 : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
+    public class Button_RT4 : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerClickHandler
     {
         private GameR4 gameS { get { return GetComponentInParent<GameR4>(); } }
         private int lastBet;
@@ -51,6 +51,18 @@ namespace RT4
         {
             transform.parent.GetChild(0).GetComponent<Image>().enabled = false;
             gameS.SplitIndicatorTxtUpdate(string.Empty);
+        }
+
+        /// <summary>
+        /// A right click takes back the seat's latest step.
+        /// </summary>
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button == PointerEventData.InputButton.Right && betHistory.Count > 0)
+            {
+                gameS.PlayMusic(GameUtil.Music.UNDO);
+                gameS.SendClearSingleBetRequest(betHistory.Last(), name);
+            }
         }
 
         /// <summary>

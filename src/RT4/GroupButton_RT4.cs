@@ -79,6 +79,11 @@ namespace RT4
                 gameS.PlayMusic(GameUtil.Music.BUTTON);
                 gameS.SendGroupBetRequest(name, name, OnError);
             }
+            else if (eventData.button == PointerEventData.InputButton.Right && betHistory.Count > 0)
+            {
+                gameS.PlayMusic(GameUtil.Music.UNDO);
+                gameS.SendClearSingleBetRequest(betHistory.Last(), name, true);
+            }
         }
 
         public void OnError(Exception e)

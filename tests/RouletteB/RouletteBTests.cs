@@ -73,6 +73,16 @@ public class RouletteBTests : System.IDisposable
         Click("clearBtn");
         Assert.Equal("10000", Text("balanceTxt"));
         Assert.Equal("0", Text("txtInPlay"));
+        // GameR2 and GameR4 take back a seat's or a spot's last stake with a right click
+        if (scene != "GameR5")
+        {
+            Click("betChipsController/Chip10", Seat("8"), Seat("8"), "buttonContainer/RED");
+            h.Run($"rclick {g}{Seat("8")}\nrclick {g}buttonContainer/RED");
+            Assert.Equal(("10", "9990"), (Text("txtInPlay"), Text("balanceTxt")));
+            Assert.Equal("10", Text("leftButtonContainer/ (8)/betChipPrefab(Clone)/chipTxt"));
+            Assert.False(h.Find(g + "buttonContainer/REDCV").activeSelf);
+            Click("clearBtn");
+        }
 
         // zero(s), red and black, the columns and the dozens, doubled: every result wins
         string[] zeros = room == "RT4" ? new[] { "0" } : new[] { "0", "37" };
