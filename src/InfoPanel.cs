@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The info panel of printer terminals: the current game's rules page, or the list of the player's
-/// tickets (GameController.gameHistory) as HistoryItem rows, and the last status message. The
+/// tickets (GameController.gameHistory, or JM1's own list) as HistoryItem rows, and the last status message. The
 /// ticket of the row clicked last can be claimed or cancelled.
 /// </summary>
 public class InfoPanel : MonoBehaviour
@@ -74,9 +74,11 @@ public class InfoPanel : MonoBehaviour
     }
 
     // the game's loader replaces the list once its download is done: the rows follow the list
+    // (JM1's own panel lists the tickets GameJM keeps in its own list)
     void Update()
     {
-        List<GameUtil.GameHistory> tickets = GameController.Instance.gameHistory;
+        JM1.GameJM jm = GetComponentInParent<JM1.GameJM>();
+        List<GameUtil.GameHistory> tickets = jm != null ? jm.gameHistoryList : GameController.Instance.gameHistory;
         if (!gameHistoryCont.activeSelf || shownHistory.SequenceEqual(tickets))
         {
             return;

@@ -165,15 +165,15 @@ public class HrJjJmTests
     /// <summary>
     /// A printer terminal that prints its tickets: Bet saves 10 on every seat as a ticket (printed, its number shown,
     /// the stake taken); Repeat places its bets again and Bet saves a second; a claim before the draw is refused by the
-    /// server. The info panel shows the rules and loads the day's tickets over HTTP: HR1 and JJ1 list them and cancel
-    /// the second there (its stake back; JM1 keeps the loaded tickets in its own list, which its panel does not show).
-    /// Once drawn, the first ticket is claimed, paid what the server computed and printed from the loaded tickets.
+    /// server. The info panel shows the rules, loads the day's tickets over HTTP, lists them (JM1's own panel the
+    /// tickets JM1 keeps in its own list) and cancels the second there, its stake back. Once drawn, the first ticket is
+    /// claimed (JM1: in its panel), paid what the server computed and printed from the loaded tickets.
     /// </summary>
     [Theory]
-    [InlineData("HR1", "9990")]
-    [InlineData("JJ1", "9990")]
-    [InlineData("JM1", "9890")]
-    public void PrinterSavesRepeatsCancelsAndClaimsTickets(string room, string balance)
+    [InlineData("HR1")]
+    [InlineData("JJ1")]
+    [InlineData("JM1")]
+    public void PrinterSavesRepeatsCancelsAndClaimsTickets(string room)
     {
         // JM1's info panel is its own (UNIQUE), HR1 and JJ1 open the lobby's
         string panel = room == "JM1" ? Game(room) + "/infoPanel" : "Canvas/infoPanelContainer/printerPanel";
@@ -209,18 +209,23 @@ public class HrJjJmTests
         h.Run($"click {g}/infoBtn");
         Assert.True(h.Find(panel + "/rulesImg").activeInHierarchy);
         h.Run($"click {panel}/historyBtn");
-        if (room != "JM1")
-        {
-            Assert.True(h.Until(() => h.Find($"{panel}/gameHistoryCont/{other}R") != null, 5));
-            h.Run($"click {panel}/gameHistoryCont/{other}R\nclick {panel}/cancelBtn");
-            Assert.True(h.Until(() => Status(h, room) == STW2.Constants_STW.TICKET_CANCELED, 5));
-            Assert.Equal(10000 - stake + "", Balance(h));
-        }
-        // drawn: the claim is paid and printed from the tickets loaded over HTTP
+        Assert.True(h.Until(() => h.Find($"{panel}/gameHistoryCont/{other}R") != null, 5));
+        h.Run($"click {panel}/gameHistoryCont/{other}R\nclick {panel}/cancelBtn");
+        Assert.True(h.Until(() => Status(h, room) == STW2.Constants_STW.TICKET_CANCELED, 5));
+        Assert.Equal(10000 - stake + "", Balance(h));
+        // drawn: the claim (JM1: in its own panel) is paid and printed from the tickets loaded over HTTP
         Assert.True(h.Until(() => Text(h, g + "/roomIDTxt") != round, 30));
         int printed = Printed(h).Length;
-        Claim(kept, STW2.Constants_STW.TICKET_CLAIMED);
-        Assert.Equal(balance, Balance(h));
+        if (room == "JM1")
+        {
+            h.Run($"click {panel}/historyBtn");
+            Assert.True(h.Until(() => h.Find($"{panel}/gameHistoryCont/{kept}R") != null, 5));
+            h.Run($"click {panel}/gameHistoryCont/{kept}R\nclick {panel}/claimBtn");
+            Assert.True(h.Until(() => Status(h, room) == STW2.Constants_STW.TICKET_CLAIMED, 5));
+        }
+        else
+            Claim(kept, STW2.Constants_STW.TICKET_CLAIMED);
+        Assert.Equal("9990", Balance(h));
         Assert.True(h.Until(() => Printed(h).Length == printed + 1, 5));
         Assert.Matches("CLAIMED TICKET\n(.*\n)*Ticket No : " + kept + "\n", Printed(h).Last());
         Assert.Empty(EngineHost.Errors);
