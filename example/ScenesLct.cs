@@ -25,9 +25,21 @@ public static partial class Scenes
         EngineHost.RegisterScene("GameSTW", s => BuildSTW("GameSTW"));
     }
 
+    // the game's own info panel: its ticket rows, a line of text each, pick their ticket when clicked
+    static T StwInfoPanel<T>(GameObject game) where T : STW2.InfoPanel_STW
+    {
+        var panel = game.AddChild<T>("infoPanel");
+        panel.historyRowPrefab = Prefab("historyRow");
+        panel.historyRowPrefab.AddComponent<Text>();
+        panel.historyRowPrefab.AddComponent<HistoryItem>();
+        return panel;
+    }
+
     static void BuildLCT(string scene)
     {
+        prefabs = null;
         var g = ActiveGame<LCT.GameLCT>(scene);
+        g.infoPanel = StwInfoPanel<LCT.InfoPanel_LCT>(g.gameObject);
         g.gameObject.AddComponent<STW2.AudioManager_STW>();
         // seats "1".."10" in a grid; a seat's stake shows in child 1's child 0
         g.betButtonContainer = g.gameObject.AddChild<GridLayoutGroup>("betButtonContainer").transform;
@@ -65,6 +77,7 @@ public static partial class Scenes
     {
         prefabs = null;
         var g = ActiveGame<RK1.GameRK>("RK1");
+        g.infoPanel = StwInfoPanel<STW2.InfoPanel_STW>(g.gameObject);
         var container = g.gameObject.AddChild<RectTransform>("singleBtnContainer");
         g.singleBtnContainer = container;
         g.betButtonsList = Enumerable.Range(0, 10).Select(i =>
@@ -83,6 +96,7 @@ public static partial class Scenes
     {
         prefabs = null;
         var g = ActiveGame<STW2.GameSTW>(scene);
+        g.infoPanel = StwInfoPanel<STW2.InfoPanel_STW>(g.gameObject);
         // seats "0".."9" are spawned from it into singleBtnContainer
         g.singleBetPrefab = WheelSeat(Prefab("seat"));
         g.singleBetPrefab.AddComponent<STW2.Button_STW>();
@@ -98,6 +112,7 @@ public static partial class Scenes
     {
         prefabs = null;
         var g = ActiveGame<SC1.GameSC>("GameSC");
+        g.infoPanel = StwInfoPanel<SC1.InfoPanel_SC>(g.gameObject);
         // the stake label: child 0 of a copy under each seat and group
         g.chipVPrefab = Prefab("chipV");
         g.chipVPrefab.AddComponent<Image>();

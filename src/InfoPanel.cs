@@ -32,7 +32,7 @@ public class InfoPanel : MonoBehaviour
         historyBtn.onClick.AddListener(() => { OnHistoryPressed(true); });
         rulesBtn.onClick.AddListener(OnInfoPressed);
         claimBtn.onClick.AddListener(() => { UIManager.Instance.ClaimTicket(selectedTicket); });
-        cancelBtn.onClick.AddListener(CancelTicket);
+        cancelBtn.onClick.AddListener(() => { CancelTicket(selectedTicket); });
     }
 
     public void EnablePanel(bool v, string currentID = "", Sprite rulesSprite = null)
@@ -100,13 +100,13 @@ public class InfoPanel : MonoBehaviour
         }
     }
 
-    // the server answers with delete
-    void CancelTicket()
+    // the server answers with delete; the games' own info panels cancel through it too
+    public static void CancelTicket(string ticket)
     {
-        if (selectedTicket != string.Empty)
+        if (ticket != string.Empty)
         {
             SFSObject obj = new SFSObject();
-            obj.PutLong("ticket_id", Convert.ToInt64(selectedTicket));
+            obj.PutLong("ticket_id", Convert.ToInt64(ticket));
             obj.PutUtfString("cmd", "delete");
             SFSConnect.Instance.SendExtensionRequest("PRINTER_CANCEL_TICKET", obj);
         }

@@ -36,7 +36,7 @@ namespace EuropeanRoulette2
             historyBtn.onClick.AddListener(() => OnHistoryPressed(false));
             reportBtn.onClick.AddListener(() => { Show(report.gameObject); report.OnReportPressed(); });
             closeBtn.onClick.AddListener(OnCloseInfoDialog);
-            cancelBtn.onClick.AddListener(CancelTicket);
+            cancelBtn.onClick.AddListener(() => InfoPanel.CancelTicket(selectedTicket));
         }
 
         void Show(GameObject view)
@@ -104,17 +104,6 @@ namespace EuropeanRoulette2
             if (t != null)
                 ticketTxt.text = string.Join("  ", t.singleBets.Concat(t.doubleBets).Concat(t.tripleBets)
                     .Select(b => b.seatNo + ":" + b.chips).Concat(t.groupBets.Select(b => b.seatNo + ":" + b.chips)));
-        }
-
-        // the server answers with delete
-        void CancelTicket()
-        {
-            if (selectedTicket == string.Empty)
-                return;
-            var obj = new Sfs2X.Entities.Data.SFSObject();
-            obj.PutLong("ticket_id", long.Parse(selectedTicket));
-            obj.PutUtfString("cmd", "delete");
-            Aptitude.SFSConnect.Instance.SendExtensionRequest("PRINTER_CANCEL_TICKET", obj);
         }
 
         public void OnCloseInfoDialog()

@@ -27,7 +27,7 @@ namespace RT3
 		{
 			closeBtn.onClick.AddListener(() => gameObject.SetActive(false));
 			claimBtn.onClick.AddListener(() => UIManager.Instance.ClaimTicket(selectedTicket));
-			cancelBtn.onClick.AddListener(CancelTicket);
+			cancelBtn.onClick.AddListener(() => InfoPanel.CancelTicket(selectedTicket));
 		}
 
 		/// <summary>
@@ -71,17 +71,6 @@ namespace RT3
 				row.GetComponent<HistoryItem>().UpdateHistory(i, tickets[i]);
 				row.GetComponent<HistoryItem>().historyClicked = id => selectedTicket = id;
 			}
-		}
-
-		// the server answers with delete
-		void CancelTicket()
-		{
-			if (selectedTicket == string.Empty)
-				return;
-			var obj = new Sfs2X.Entities.Data.SFSObject();
-			obj.PutLong("ticket_id", System.Convert.ToInt64(selectedTicket));
-			obj.PutUtfString("cmd", "delete");
-			SFSConnect.Instance.SendExtensionRequest("PRINTER_CANCEL_TICKET", obj);
 		}
 	}
 }

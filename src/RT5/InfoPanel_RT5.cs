@@ -34,7 +34,7 @@ namespace RT5
             reportBtn.onClick.AddListener(() => { Show(report.gameObject); report.OnReportPressed(); });
             closeBtn.onClick.AddListener(OnCloseInfoDialog);
             claimBtn.onClick.AddListener(() => UIManager.Instance.ClaimTicket(selectedTicket));
-            cancelBtn.onClick.AddListener(CancelTicket);
+            cancelBtn.onClick.AddListener(() => InfoPanel.CancelTicket(selectedTicket));
         }
 
         void Show(GameObject view)
@@ -79,17 +79,6 @@ namespace RT5
                 row.GetComponent<HistoryItem>().UpdateHistory(i, tickets[i]);
                 row.GetComponent<HistoryItem>().historyClicked = id => selectedTicket = id;
             }
-        }
-
-        // the server answers with delete
-        void CancelTicket()
-        {
-            if (selectedTicket == string.Empty)
-                return;
-            var obj = new Sfs2X.Entities.Data.SFSObject();
-            obj.PutLong("ticket_id", System.Convert.ToInt64(selectedTicket));
-            obj.PutUtfString("cmd", "delete");
-            SFSConnect.Instance.SendExtensionRequest("PRINTER_CANCEL_TICKET", obj);
         }
 
         public void OnCloseInfoDialog()

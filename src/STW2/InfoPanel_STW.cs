@@ -7,8 +7,9 @@ namespace STW2
 {
     /// <summary>
     /// The game's own info panel (InfoPanelType.UNIQUE): the rules page and today's tickets, as
-    /// the game's LoadHistory puts them into GameController.gameHistory. GameSTW and GameRK both
-    /// use it; LCT and SC1 derive their panels from it.
+    /// the game's LoadHistory puts them into GameController.gameHistory. The ticket of the row
+    /// clicked last can be claimed or cancelled. GameSTW and GameRK both use it; LCT and SC1
+    /// derive their panels from it.
     /// </summary>
     public class InfoPanel_STW : MonoBehaviour
     {
@@ -16,19 +17,22 @@ namespace STW2
         public GameObject gameHistoryCont;
         /// <summary>
         /// Parent of the history rows. Each row is a copy of historyRowPrefab, whose Text holds the
-        /// whole line.
+        /// whole line and whose HistoryItem picks the row's ticket.
         /// </summary>
         public Transform historyContent;
         public GameObject historyRowPrefab;
-        public Button rulesBtn, historyBtn, closeBtn;
+        public Button rulesBtn, historyBtn, closeBtn, claimBtn, cancelBtn;
 
         List<GameUtil.GameHistory> shownHistory = new List<GameUtil.GameHistory>();
+        string selectedTicket = string.Empty;
 
         void Awake()
         {
             rulesBtn.onClick.AddListener(() => OnHistoryClicked(false));
             historyBtn.onClick.AddListener(() => OnHistoryClicked(true));
             closeBtn.onClick.AddListener(() => EnablePanel(false));
+            claimBtn.onClick.AddListener(() => Aptitude.UIManager.Instance.ClaimTicket(selectedTicket));
+            cancelBtn.onClick.AddListener(() => InfoPanel.CancelTicket(selectedTicket));
         }
 
         /// <summary>
@@ -81,9 +85,13 @@ namespace STW2
             {
                 GameUtil.GameHistory gh = history[i];
                 string state = gh.cancelled ? "CANCELLED" : gh.claimed ? "CLAIMED" : string.Empty;
+                GameObject row = Instantiate(historyRowPrefab, historyContent);
                 // Serial number from 1, ticket, round, result, played, won and state.
-                Instantiate(historyRowPrefab, historyContent).GetComponent<Text>().text = (i + 1) + "  " + gh.ticketId + "  " + gh.gameId
+                row.GetComponent<Text>().text = (i + 1) + "  " + gh.ticketId + "  " + gh.gameId
                     + "  " + gh.luckyNo + "  " + gh.playedChips + "  " + gh.winChips + "  " + state;
+                // HistoryItem hands on its name minus the last character: the ticket id
+                row.name = gh.ticketId + "R";
+                row.GetComponent<HistoryItem>().historyClicked = id => selectedTicket = id;
             }
         }
     }

@@ -171,7 +171,7 @@ public class LctTests
     /// <summary>
     /// Printer terminal whose saved settings print tickets, claims and cancels: the Bet button saves a ticket (printed,
     /// its number shown), the game's info panel lists it from the server's history; Repeat and Bet save a second
-    /// ticket; through the lobby's info panel the first's claim is refused before the draw, the second is cancelled,
+    /// ticket; through the game's info panel the first's claim is refused before the draw, the second is cancelled,
     /// and the first is claimed once drawn. The server answers each.
     /// </summary>
     [Theory]
@@ -212,17 +212,16 @@ public class LctTests
         string second = Save(saved + ticket);
         Assert.Equal("9000", Text(h, "Canvas/header/balChipTxt0"));
 
-        // the scene's other setting (InfoPanelType.COMMON): the lobby's info panel lists the tickets, claims and cancels
-        ((dynamic)h.Find("Canvas/" + scene).GetComponent<GameUtil.GameCentre>()).infoPanelType = GameUtil.InfoPanelType.COMMON;
-        string panel = "Canvas/infoPanelContainer/printerPanel/";
+        // the game's own info panel claims and cancels the ticket of the row picked
+        string panel = g + "infoPanel/";
         void Pick(string id, string button, string answer)
         {
             // the game's info button opens the panel once the round lets it
             Assert.True(h.Until(() => h.Find(g + "infoBtn").GetComponent<Button>().interactable, 20));
             h.Run($"click {g}infoBtn");
             h.Run($"click {panel}historyBtn");
-            Assert.True(h.Until(() => h.Find(panel + "gameHistoryCont/" + id + "R") != null, 5));
-            h.Run($"click {panel}gameHistoryCont/{id}R\nclick {panel}{button}");
+            Assert.True(h.Until(() => h.Find(panel + "historyContent/" + id + "R") != null, 5));
+            h.Run($"click {panel}historyContent/{id}R\nclick {panel}{button}");
             Assert.True(h.Until(() => h.Screen.Contains(answer), 5));
         }
         // not drawn yet: the claim is refused
@@ -232,9 +231,11 @@ public class LctTests
         Assert.True(h.Until(() => Printed().Length == 3, 5));
         Assert.Matches("CANCELLED TICKET\n(.*\n)*Ticket No : " + second + "\n", Printed()[2]);
 
-        // drawn: the first ticket is claimed and printed
+        // drawn: the first ticket is claimed, paid its win (the row's sixth field) and printed
         Assert.True(h.Until(() => Aptitude.GameController.Instance.spinID != round, 25));
         Pick(ticket, "claimBtn", STW2.Constants_STW.TICKET_CLAIMED);
+        string won = h.Find(panel + "historyContent/" + ticket + "R").GetComponent<Text>().text.Split("  ")[5];
+        Assert.Equal(9500 + int.Parse(won) + "", Text(h, "Canvas/header/balChipTxt0"));
         Assert.True(h.Until(() => Printed().Length == 4, 5));
         Assert.Matches("CLAIMED TICKET\n(.*\n)*Ticket No : " + ticket + "\n", Printed()[3]);
         Assert.Empty(EngineHost.Errors);
