@@ -8,8 +8,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The info panel of printer terminals: the current game's rules page, or the list of the player's
-/// tickets (GameController.gameHistory, or JM1's own list) as HistoryItem rows, and the last status message. The
-/// ticket of the row clicked last can be claimed or cancelled.
+/// tickets (GameController.gameHistory, or JM1's own list) as HistoryItem rows, and the last status
+/// message. The ticket of the row clicked last can be claimed or cancelled.
 /// </summary>
 public class InfoPanel : MonoBehaviour
 {
