@@ -253,8 +253,14 @@ namespace AB1
                     infoPanel.EnablePanel(false);
                     betButtons.Clear();
 
-                    // Listeners are added on every INITIATED. Entering it again without removing
-                    // them makes each click run several times.
+                    // Listeners are added on every INITIATED, so the old ones are removed first and
+                    // each click runs once.
+                    clearBtn.onClick.RemoveAllListeners();
+                    doubleBtn.onClick.RemoveAllListeners();
+                    repeatBtn.onClick.RemoveAllListeners();
+                    infoBtn.onClick.RemoveAllListeners();
+                    tripleUpBtn.onClick.RemoveAllListeners();
+                    betBtn.onClick.RemoveAllListeners();
                     clearBtn.onClick.AddListener(() =>
                     {
                         OnClearBtnClick();
@@ -803,6 +809,7 @@ namespace AB1
                 var randButton = randButtons[i];
                 // The lambda captures the loop copy randButton rather than i, so each button keeps
                 // its own slot count.
+                randButtons[i].onClick.RemoveAllListeners();
                 randButtons[i].onClick.AddListener(() =>
                 {
                     PlayMusic(GameUtil.Music.BUTTON);
@@ -848,6 +855,7 @@ namespace AB1
             int totalChipsRequired = 0;
             ISFSArray randBetArr = new SFSArray();
             int prevRandBets = 0;
+            float startBalance = balance;
 
             try
             {
@@ -919,7 +927,7 @@ namespace AB1
 
             // This runs after the send, so it reports on the slots drawn even when the try block
             // failed. totalChipsRequired is the chip value times the slots drawn.
-            if (totalChipsRequired <= (balance + prevRandBets))
+            if (totalChipsRequired <= (startBalance + prevRandBets))
             {
                 return GameUtil.RandomBet.FULL;
             }
@@ -934,6 +942,7 @@ namespace AB1
 
         private void InitSec2BetSlots()
         {
+            section2Slots.Clear();
             for (int i = 0; i < 100; i++)
             {
                 // This builds "00" to "99" to match the double-slot seat names. It is called on
