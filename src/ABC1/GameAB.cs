@@ -1712,7 +1712,7 @@ namespace ABC1
 				try
 				{
 
-					ValidateSingleBet(currentBet,seat);
+					ValidateSingleBet(currentBet - (seatBetDict.ContainsKey(seat) ? seatBetDict[seat] : 0),seat);
 					// This overload sets the seat to an absolute amount. The old amount on the
 					// seat is refunded before the new one is charged.
 					if(seatBetDict.ContainsKey(seat))
