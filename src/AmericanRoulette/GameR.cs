@@ -2172,16 +2172,17 @@ namespace AmericanRoulette
 			int tempTotal = bet;
 
 			// The balance check uses only the new chip, while the 5000 cap uses the new chip plus
-			// what is already on the seat. Group bets are checked against seatBetDict, so their
-			// existing stake is not counted toward the cap.
+			// what is already on the seat. Group bets are checked against groupBetDict, so their
+			// existing stake counts toward the cap.
 			if (tempTotal > balance)
 			{
 				throw new GameUtil.NotEnoughCoinsException();
 			}
 
-			if (seatBetDict.ContainsKey(seat))
+			Dictionary<string, int> betDict = groupB ? groupBetDict : seatBetDict;
+			if (betDict.ContainsKey(seat))
 			{
-				tempTotal += seatBetDict[seat];
+				tempTotal += betDict[seat];
 			}
 
 			if (tempTotal > 5000)
@@ -2561,6 +2562,7 @@ namespace AmericanRoulette
 			// only now, once the spin has started.
 			if (resetData != null && resetData.hasData)
 			{
+				resetData.hasData = false;
 				PopulateResetData();
 			}
 		}
