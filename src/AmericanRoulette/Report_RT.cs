@@ -93,7 +93,15 @@ namespace AmericanRoulette
             // throw; the wait loop above prevents that case.
             this.data = jsonDataParse(url);
             Debug.Log(url.url);
-            JsonData data = JsonMapper.ToObject(this.data);
+            JsonData data = null;
+            try { data = JsonMapper.ToObject(this.data); }
+            catch (Exception) { }
+            if (!string.IsNullOrEmpty(url.error) || data == null || !data.IsArray)
+            {
+                reportViewBtn.interactable = true;
+                GetComponentInParent<InfoPanel_RT>().reportBtn.interactable = true;
+                yield break;
+            }
 
             string gameID = string.Empty;
             gameSummary.Clear();
@@ -251,7 +259,7 @@ namespace AmericanRoulette
                 // last run sees all records.
                 PopulateGameHistory(gameSummary);
             }
-            // Re-enabled only after parsing; a parse or cast exception ends the coroutine with
+            // Re-enabled only after parsing; a cast exception ends the coroutine with
             // both buttons still disabled.
             reportViewBtn.interactable = true;
         }

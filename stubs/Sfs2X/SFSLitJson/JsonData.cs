@@ -12,6 +12,7 @@ namespace SFSLitJson
         public JsonData this[string key] => Wrap(data[key]);
         public JsonData this[int index] => Wrap(data[index]);
         public int Count => data.Count;
+        public bool IsArray => data.IsArray;
 
         // The casts are LitJson's: strict, so (double) on a JSON integer throws InvalidCastException.
         public static explicit operator int(JsonData j) => (int)j.data;
