@@ -265,9 +265,9 @@ namespace Aptitude
                         // on as 12.
                         var previousSpinDetails = new GameUtil.PreviousSpinDetails(claimed, (int)unClaimedChips, betDetails, gameID, lastGameID);
                         nextSpin = dt.GetText("next_spin");
-                        // Unlike the guarded read above, game_id is read here without checking for
-                        // the key.
-                        spinID = dt.GetLong("game_id").ToString();
+                        // The spin id reuses the game id read above, which stays 0 when the key is
+                        // missing.
+                        spinID = gameID.ToString();
                         bool autoClaim = dt.GetBool("auto_claim");
                         var luckyNumber = dt.GetText("lucky_no");
                         var round = dt.GetInt("round");
