@@ -113,7 +113,8 @@ namespace Aptitude
 
             }
             // Enter submits from any field, the same as pressing the change button.
-            if (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter) || Input.GetKeyDown("enter"))
+            if ((Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter) || Input.GetKeyDown("enter"))
+                && system.currentSelectedGameObject != changeButton.gameObject)
             {
                 OnChange();
             }
