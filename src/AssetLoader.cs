@@ -46,7 +46,7 @@ public class AssetLoader : MonoBehaviour
     {
         var ret = AssetBundleManager.IsAssetBundleDownloaded(bundleName);
 
-        bool hasData = ret ? false : true;
+        bool hasData = ret;
         return hasData;
     }
 
