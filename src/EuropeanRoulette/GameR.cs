@@ -615,6 +615,10 @@ namespace EuropeanRoulette {
 				SendClearRequest();
                 balance = balance - data;
             }
+			else {
+				UIManager.Instance.ShowPopup(PopupManager.PopupType.ALERT,"Insufficient Balance..\nContact admin.");
+				return;
+			}
 			UpdateBalance(balance);
 			Debug.Log(data);
 			UpdateStatusMsg("Rs." + data + " has been deducted from your balance.");
@@ -1373,7 +1377,7 @@ namespace EuropeanRoulette {
 			if (gameState == GameState.COUNTDOWN) {
 				try {
 
-					ValidateSingleBet(currentBet, seat);
+					ValidateSingleBet(currentBet - (seatBetDict.ContainsKey(seat) ? seatBetDict[seat] : 0), seat);
 
 					// This overload sets an absolute stake. The seat's old stake is refunded first
 					// so only the difference leaves the balance. For example, an old 100 set to
@@ -1410,8 +1414,8 @@ namespace EuropeanRoulette {
                 {
 
 					int currentBet = betChipsController.curSelectedChip;
-                    // Group stakes are looked up in seatBetDict inside validation, so the 5000 cap
-                    // does not count earlier chips on the same group.
+                    // Group stakes are looked up in groupBetDict inside validation, so the 5000 cap
+                    // counts earlier chips on the same group.
                     ValidateSingleBet(betChipsController.curSelectedChip, seat , true);
 					inPlay += currentBet;
 					balance -= currentBet;
@@ -1652,10 +1656,11 @@ namespace EuropeanRoulette {
             if (currentBetValue > balance)
                 throw new GameUtil.NotEnoughCoinsException();
 
-            if (seatBetDict.ContainsKey(seat))
+            Dictionary<string, int> betDict = groupB ? groupBetDict : seatBetDict;
+            if (betDict.ContainsKey(seat))
             {
 
-                currentBetValue += seatBetDict[seat];
+                currentBetValue += betDict[seat];
 
             }
 
