@@ -124,7 +124,25 @@ namespace EuropeanRoulette
 
             data = jsonDataParse(url);
             Debug.Log(url.url);
-            JsonData data1 = JsonMapper.ToObject(data);
+            JsonData data1 = null;
+            try
+            {
+                if (string.IsNullOrEmpty(url.error))
+                {
+                    data1 = JsonMapper.ToObject(data);
+                }
+            }
+            catch (Exception e)
+            {
+                Debug.Log(e);
+            }
+
+            if (data1 == null)
+            {
+                reportViewBtn.interactable = true;
+                GetComponentInParent<InfoPanel_RT>().reportBtn.interactable = true;
+                yield break;
+            }
             string gameID = string.Empty;
             // The list is cleared again here because OnViewReultPresed starts this coroutine
             // without clearing it first.
@@ -613,8 +631,8 @@ namespace EuropeanRoulette
         {
             try
             {
-                // "37" skips the whole animation, wheel spin included.
-                if (number != "37")
+                // Every result, "37" included, runs the whole animation, wheel spin included.
+                if (number != null)
                 {
                     List<Vector3> list = new List<Vector3>();
                     ball.SetParent(transform.parent);
