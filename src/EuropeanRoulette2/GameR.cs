@@ -181,11 +181,11 @@ namespace EuropeanRoulette2
             groupBetDict.Clear();
             UpdateInPlayChips(inPlay);
             ClrAction();
-            inPlay = 0;
             Clear();
             EnableBlocker(false);
             ShowPowerModeOnReset(powerSpinMode, powerSpinValue);
             SendClearRequest();
+            inPlay = 0;
 
             gameSpinState = GameSpinState.SESSION;
         }
@@ -1951,12 +1951,12 @@ namespace EuropeanRoulette2
             {
                 throw new NotEnoughCoinsException();
             }
-            // For group bets, seat is the group key but the lookup is in seatBetDict. The cap
-            // therefore applies to the new chip plus any single-seat bet stored under the same
-            // name.
-            if (seatBetDict.ContainsKey(seat))
+            // For group bets, seat is the group key and the lookup is in groupBetDict. The cap
+            // therefore applies to the new chip plus the group's current total.
+            Dictionary<string, int> betDict = groupB ? groupBetDict : seatBetDict;
+            if (betDict.ContainsKey(seat))
             {
-                chipsRequired = chipsRequired + seatBetDict[seat];
+                chipsRequired = chipsRequired + betDict[seat];
             }
             if (chipsRequired > 5000)
             {
@@ -2315,6 +2315,7 @@ namespace EuropeanRoulette2
             {
                 if (resetData.hasData)
                 {
+                    resetData.hasData = false;
                     PopulateResetData();
                 }
             }
