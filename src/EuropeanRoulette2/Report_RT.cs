@@ -108,7 +108,21 @@ namespace EuropeanRoulette2
             Debug.Log(url.url);
             // Every field below is cast directly, so a missing key or a value of another JSON type
             // throws and the coroutine stops with the view button still disabled.
-            JsonData data1 = JsonMapper.ToObject(data);
+            JsonData data1 = null;
+            try
+            {
+                data1 = JsonMapper.ToObject(data);
+            }
+            catch (Exception e)
+            {
+                Debug.Log(e.Message);
+            }
+            if (data1 == null)
+            {
+                reportViewBtn.interactable = true;
+                GetComponentInParent<InfoPanel_RT>().reportBtn.interactable = true;
+                yield break;
+            }
             string gameID = string.Empty;
             gameSummary.Clear();
             // PopulateGameHistory runs once per outer array, so totals are recomputed after each
