@@ -92,6 +92,8 @@ namespace EuropeanRoulette2
             ball.transform.SetParent(target_T);
             ball.enabled = false;
             ball.transform.localPosition = Vector3.zero;
+            LeanTween.cancel(gameObject);
+            LeanTween.cancel(wheelImage);
             StartWheelSpin(5);
         }
     }
