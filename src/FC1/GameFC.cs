@@ -381,14 +381,14 @@ namespace FC1
                 EnableGameButtons(GameUtil.ButtonType.REPEAT, true);
             }
 
+            // During COUNTDOWN this returns any leftover stake to the balance before the new round
+            // begins.
+            SendClearRequest(false);
             inPlay = 0;
             ResetBetButtons();
             seatBetDict.Clear();
             EnableBlocker(false);
             UpdateInPlayChips(inPlay);
-            // During COUNTDOWN this returns any leftover stake to the balance before the new round
-            // begins.
-            SendClearRequest(false);
             wheelController.ShowBonusOnReset();
             gameSpinState = GameUtil.GameSpinState.SESSION;
         }
@@ -527,6 +527,7 @@ namespace FC1
             int chipsRequired = 0;
             ISFSArray betArray = new SFSArray();
             int prevRandBetChips = 0;
+            float availableChips = balance;
 
             try
             {
@@ -562,6 +563,7 @@ namespace FC1
                     seatList.Remove(seatName);
                 }
 
+                availableChips = balance + prevRandBetChips;
                 // The running total is cumulative, so only a prefix of the random picks is kept
                 // once the budget runs out. That is what makes a result PARTIAL.
                 foreach (string seatName in randBetList)
@@ -584,7 +586,7 @@ namespace FC1
 
             // This compares the full cost of every pick, not just the kept ones. FULL means every
             // pick fit, NONE means no bet object was built, and anything else is PARTIAL.
-            if (chipsRequired <= balance + prevRandBetChips)
+            if (chipsRequired <= availableChips)
             {
                 return GameUtil.RandomBet.FULL;
             }
@@ -1608,7 +1610,7 @@ namespace FC1
             {
                 try
                 {
-                    ValidateSingleBet(currentBet, seat);
+                    ValidateSingleBet(currentBet - (seatBetDict.ContainsKey(seat) ? seatBetDict[seat] : 0), seat);
                     if (seatBetDict.ContainsKey(seat))
                     {
                         inPlay -= seatBetDict[seat];
