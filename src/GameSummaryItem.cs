@@ -67,6 +67,8 @@ public class GameSummaryItem : MonoBehaviour
 
         timerType.text = history.timerType == 2 ? "Short" : "Long";
         gamenameTxt.text = history.gameName;
+        result.transform.GetChild(1).gameObject.SetActive(true);
+        result.transform.GetChild(2).gameObject.SetActive(false);
 
         // A row takes the first branch when its game is the current spin and is not cancelled, or
         // when it is a win that is neither claimed nor cancelled. A cancelled ticket for the
@@ -99,7 +101,7 @@ public class GameSummaryItem : MonoBehaviour
 
                 result.text = string.Empty;
                 // Both result children are hidden so the image and suffix from a row showing an
-                // earlier draw do not remain. The image grid at child 2 is left as it is.
+                // earlier draw do not remain. The image grid at child 2 was hidden above.
                 result.transform.GetChild(0).gameObject.SetActive(false);
                 result.transform.GetChild(1).gameObject.SetActive(false);
 
@@ -168,6 +170,7 @@ public class GameSummaryItem : MonoBehaviour
                         // ANDHAR BAHAR shows the card image in child 0 and the passed luckyNo as
                         // text. The passed luckyNo is used here, not history.luckyNo.
                         result.text = string.Empty;
+                        result.transform.transform.GetChild(1).GetComponent<Text>().text = string.Empty;
                         result.transform.GetChild(0).gameObject.SetActive(true);
                         result.transform.GetChild(0).GetComponent<Image>().sprite = lucky;
 
@@ -639,8 +642,8 @@ public class GameSummaryItem : MonoBehaviour
                 case "JANDI MUNDA MOBILE TIMER":
                     result.text = string.Empty;
                     result.transform.GetChild(0).gameObject.SetActive(false);
-                    // Child 2 is turned on here but never turned off in any other case. A reused
-                    // row that once showed JANDI MUNDA keeps its grid visible.
+                    // Child 2 is turned off at the start of UpdateData and turned on only for
+                    // JANDI MUNDA.
                     result.transform.GetChild(2).gameObject.SetActive(true);
 
                     for (int i = 0; i < history.luckyNo.Length; i++)
