@@ -15,13 +15,22 @@ public class GradientText : BaseMeshEffect
 		}
 
 		UIVertex vertex = new UIVertex();
+		float minY = float.MaxValue;
+		float maxY = float.MinValue;
 		
 		for (int i = 0; i < vh.currentVertCount; i++)
 		{
 			vh.PopulateUIVertex(ref vertex, i);
-			// InverseLerp over 0 to 1 clamps local y into that range. Vertices at or below 0 get
-			// bottomColor, those at or above 1 get topColor, and only the span in between blends.
-			float normalizedY = Mathf.InverseLerp(0f, 1f, vertex.position.y);
+			minY = Mathf.Min(minY, vertex.position.y);
+			maxY = Mathf.Max(maxY, vertex.position.y);
+		}
+		
+		for (int i = 0; i < vh.currentVertCount; i++)
+		{
+			vh.PopulateUIVertex(ref vertex, i);
+			// InverseLerp over the lowest to highest local y maps each vertex into 0 to 1. The lowest
+			// vertices get bottomColor, the highest get topColor, and the span in between blends.
+			float normalizedY = Mathf.InverseLerp(minY, maxY, vertex.position.y);
 
 			vertex.color = Color.Lerp(bottomColor, topColor, normalizedY);
 			
