@@ -1340,7 +1340,7 @@ namespace HR1
             {
                 try
                 {
-                    ValidateSingleBet(currentBet, seat);
+                    ValidateSingleBet(currentBet - (seatBetDict.ContainsKey(seat) ? seatBetDict[seat] : 0), seat);
                     // This overload sets the seat's total, so the seat's old amount is refunded
                     // before the new amount is charged.
                     if (seatBetDict.ContainsKey(seat))
@@ -1682,20 +1682,26 @@ namespace HR1
             }
             List<string> seatList = new List<string>();
             seatList.Clear();
-            // Both cases add all ten seats, so the limit is checked on every seat, not only the
-            // five being bet.
+            // Each case adds only its own five seats, so the limit is checked on the seats being
+            // bet.
             for (int i = 0; i < 10; i++)
             {
                 string seatNo = null;
                 switch (bType)
                 {
                     case GameUtil.ButtonType.EVEN:
-                        seatNo = i.ToString();
-                        seatList.Add(seatNo);
+                        if (i % 2 == 0)
+                        {
+                            seatNo = i.ToString();
+                            seatList.Add(seatNo);
+                        }
                         break;
                     case GameUtil.ButtonType.ODD:
-                        seatNo = i.ToString();
-                        seatList.Add(seatNo);
+                        if (i % 2 != 0)
+                        {
+                            seatNo = i.ToString();
+                            seatList.Add(seatNo);
+                        }
                         break;
                 }
             }
