@@ -141,16 +141,16 @@ public class Header : MonoBehaviour {
             keyBtn0.interactable = true;
             keyBtn1.image.sprite = enableKeySprite;
 
-            keyBtn0.interactable = true;
-            keyBtn1.image.sprite = enableKeySprite;
+            keyBtn1.interactable = true;
+            keyBtn0.image.sprite = enableKeySprite;
         }
         else
         {
             keyBtn0.interactable = false;
             keyBtn1.image.sprite = disableKeySprite;
 
-            keyBtn0.interactable = false;
-            keyBtn1.image.sprite = disableKeySprite;
+            keyBtn1.interactable = false;
+            keyBtn0.image.sprite = disableKeySprite;
         }
 
     }
