@@ -232,8 +232,13 @@ namespace JJ1
                     betButtons.Clear();
                     grpBetButtons.Clear();
 
-                    // Listeners are added on every INITIATED entry and never removed in this
-                    // class. Each extra InitGame call therefore adds another handler per button.
+                    // Runtime listeners are removed and added again on every INITIATED entry, so
+                    // each button keeps a single handler.
+                    clearBtn.onClick.RemoveAllListeners();
+                    doubleBtn.onClick.RemoveAllListeners();
+                    repeatBtn.onClick.RemoveAllListeners();
+                    infoBtn.onClick.RemoveAllListeners();
+                    betBtn.onClick.RemoveAllListeners();
                     clearBtn.onClick.AddListener(() => { OnClearBtnClick(); PlayMusic(Music.UNDO); });
                     doubleBtn.onClick.AddListener(() => { OnDoubleBtnClick(); PlayMusic(Music.CHIPS); });
                     repeatBtn.onClick.AddListener(() => { OnRepeatBtnClick(); PlayMusic(Music.CHIPS); });
@@ -250,8 +255,8 @@ namespace JJ1
                     wheelController.Reset();
                     InitButtonPanels();
                     EnableBlocker(true);
-                    // section1Slots is appended to, not cleared. Each INITIATED entry adds the
-                    // twelve seats 00–03, 10–13 and 20–23 again.
+                    // section1Slots is cleared and refilled. Each INITIATED entry sets the
+                    // twelve seats 00–03, 10–13 and 20–23.
                     InitSec1BetSlots();
                     InitRandomBetButton(randButton, randomBetValues, 1);
                     scoreCard.Reset();
@@ -338,6 +343,7 @@ namespace JJ1
         }
         private void InitSec1BetSlots()
         {
+            section1Slots.Clear();
             for (int i = 0; i < 4; i++)
                 section1Slots.Add(i.ToString("D2"));
             for (int i = 10; i < 14; i++)
@@ -448,6 +454,7 @@ namespace JJ1
             {
                 int randomChip = secRandBetChips[i];
                 Button randButton = randButtons[i];
+                randButtons[i].onClick.RemoveAllListeners();
                 randButtons[i].onClick.AddListener(() => { RandBet(section, randomChip, randButton); });
             }
         }
@@ -493,6 +500,7 @@ namespace JJ1
             int chipsRequired = 0;
             ISFSArray betArray = new SFSArray();
             int prevRandBets = 0;
+            float balanceBefore = balance;
 
             try
             {
@@ -557,7 +565,7 @@ namespace JJ1
 
             // Reached after an exception too, with whatever totals were built before the failure.
             // With chipsRequired still 0, the result is FULL.
-            if (chipsRequired <= balance + prevRandBets)
+            if (chipsRequired <= balanceBefore + prevRandBets)
                 return RandomBet.FULL;
 
             if (betArray.Count > 0)
@@ -765,6 +773,7 @@ namespace JJ1
             // pending. This applies it once the spin has begun.
             if (resetData != null && resetData.hasData)
             {
+                resetData.hasData = false;
                 PopulateResetData();
             }
         }
@@ -791,7 +800,7 @@ namespace JJ1
 
         /// <summary>
         /// Applies reset data that was deferred by UpdateResetResponse. The steps mirror the
-        /// immediate path there, but hasData is not cleared here.
+        /// immediate path there; the caller clears hasData.
         /// </summary>
         public void PopulateResetData()
         {
