@@ -1513,7 +1513,7 @@ namespace JM1
                 try
                 {
 
-                    ValidateSingleBet(currentBet, seat);
+                    ValidateSingleBet(currentBet - (seatBetDict.ContainsKey(seat) ? seatBetDict[seat] : 0), seat);
 
                     // The seat's old amount is refunded before the new one is charged, so this
                     // sets the seat total. Example: 20 on the seat and a new bet of 50 raise
@@ -1979,14 +1979,20 @@ namespace JM1
                 {
                     case GameUtil.ButtonType.EVEN:
 
-                        seat = i.ToString();
-                        seats.Add(seat);
+                        if (i % 2 == 0)
+                        {
+                            seat = i.ToString();
+                            seats.Add(seat);
+                        }
                         break;
 
                     case GameUtil.ButtonType.ODD:
 
-                        seat = i.ToString();
-                        seats.Add(seat);
+                        if (i % 2 != 0)
+                        {
+                            seat = i.ToString();
+                            seats.Add(seat);
+                        }
                         break;
                 }
             }
