@@ -1770,6 +1770,14 @@ namespace LCT
                     bool maxLimit = false;
                     foreach (string item in seatsAvl)
                     {
+                        int current = seatBetDict.ContainsKey(item) ? seatBetDict[item] : groupBetDict[item];
+                        if (current * 2 > 10000)
+                        {
+                            throw new GameUtil.MaxLimitReachedException();
+                        }
+                    }
+                    foreach (string item in seatsAvl)
+                    {
                         bool full = false;
 
 
@@ -1786,10 +1794,8 @@ namespace LCT
                        
                         int totalChip = chip * 2;
 
-                        // Any one seat going over the cap after doubling throws. Seats processed
-                        // earlier in the loop have already been updated on screen and in the
-                        // dictionaries, but the balance is not yet deducted, because that happens
-                        // after the loop.
+                        // Any one seat going over the cap after doubling throws. Every seat was
+                        // already checked before this loop, so no seat is updated before a throw.
                         if (totalChip > 10000)
                         {
                             throw new GameUtil.MaxLimitReachedException();
@@ -2341,6 +2347,7 @@ namespace LCT
             int reqChips = 0;
             ISFSArray betArray = new SFSArray();
             int prevGameBet = 0;
+            float balanceBefore = this.balance;
             try
             {
                 ValidateRandBet(section, chip);
@@ -2419,7 +2426,7 @@ namespace LCT
             // The result is decided after the try block, so an exception caught above still
             // returns FULL or PARTIAL from the partly computed totals. RandBet then shows both the
             // exception popup and, when the result is not FULL, the not-enough-points popup.
-            if (reqChips <= (this.balance + prevGameBet))
+            if (reqChips <= (balanceBefore + prevGameBet))
             {
                 return GameUtil.RandomBet.FULL;
             }
@@ -2555,7 +2562,7 @@ namespace LCT
 
             // This goes through SendClearRequest, which acts only in COUNTDOWN and refunds inPlay
             // to the balance on NORMAL terminals.
-            ClearBtnPressed();
+            if (gameSpinState != GameUtil.GameSpinState.SESSION) ClearBtnPressed();
             audioManager.wheelSpinSound.Stop();
 
             this.UpdateBalance(balance);

@@ -121,6 +121,11 @@ public class LctTests
         Assert.Equal("1000", Text(h, g + "txtInPlay"));
         Assert.Equal("9000", Text(h, g + "Balance"));
         ClearRandomOverBalanceOverLimit(h, g, seat, "txtInPlay", "Balance");
+        // the next round: a chip placed as betting reopens stays on past the last result's end
+        string round = Aptitude.GameController.Instance.spinID;
+        Assert.True(h.Until(() => Aptitude.GameController.Instance.spinID != round && Text(h, g + "txtMsg") == LCT.Constants_LCT.PLACE_YOUR_CHIPS, 40));
+        h.Run($"click {g}betChipsController/Chip50\nclick {seat}\nwait 2.5");
+        Assert.Equal("50", Text(h, g + "txtInPlay"));
         Assert.Empty(EngineHost.Errors);
     }
 
