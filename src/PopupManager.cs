@@ -35,8 +35,8 @@ public class PopupManager : MonoBehaviour
             case PopupType.MESSAGE:
                 messagePopup.SetActive(true);
                 messageTxt.text = message;
-                // DisablePopups also closes any open alert.
-                Invoke("DisablePopups", 2f);
+                // Only the message popup is hidden; any open alert stays.
+                Invoke("HideMessagePopup", 2f);
                 break;
         }
     }
@@ -48,6 +48,11 @@ public class PopupManager : MonoBehaviour
         });
     }
     
+    private void HideMessagePopup()
+    {
+        messagePopup.SetActive(false);
+    }
+
     internal void DisablePopups()
     {
         alertPopup.SetActive(false);

@@ -128,6 +128,9 @@ public class LobbyTests
         h.Run("type " + P + "confirmPassword new1\nclick " + P + "changeButton");
         Assert.True(h.Until(() => h.Screen.Contains("Password changed")));
         Assert.False(h.Find("Canvas/passwordChangePanel").activeSelf);
+        // the message hides by itself; the alert left open waits for its OK
+        Assert.True(h.Until(() => !h.Find("Canvas/popupManager/messagePopup").activeSelf));
+        Assert.True(h.Find("Canvas/popupManager/alertPopup").activeSelf);
 
         h.Run("click Canvas/exitContainer/exitBtn");
         Assert.True(h.Until(() => UIManager.Instance.lobbyState == LobbyState.LOGIN));
