@@ -95,7 +95,16 @@ namespace RT2
 			Debug.Log(url.url);
 			// The response is an array of arrays: element 0 holds full tickets, element 1 holds
 			// entries with no ticket details.
-			JsonData jsonData = JsonMapper.ToObject(data);
+			JsonData jsonData = null;
+			if (string.IsNullOrEmpty(url.error) && !string.IsNullOrEmpty(data))
+			{
+				try { jsonData = JsonMapper.ToObject(data); } catch (Exception) { jsonData = null; }
+			}
+			if (jsonData == null || !jsonData.IsArray)
+			{
+				reportViewBtn.interactable = true;
+				yield break;
+			}
 
 			string gameID = string.Empty;
 			// Cleared again here so a second request finishing late does not append to the first
