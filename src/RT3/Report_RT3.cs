@@ -83,6 +83,12 @@ namespace RT3
             {
                 yield return null;
             }
+            if (!string.IsNullOrEmpty(url.error))
+            {
+                Debug.Log(url.error);
+                reportViewBtn.interactable = true;
+                yield break;
+            }
             data = jsonDataParse(url);
             Debug.Log(url.url);
             JsonData data1 = JsonMapper.ToObject(data);
@@ -278,7 +284,7 @@ namespace RT3
                 // element is read.
                 PopulateGameHistory(gameSummary);
             }
-            // Re-enabled only on success; if parsing throws, the button stays disabled.
+            // Re-enabled here on success or above on a request error; if parsing throws, the button stays disabled.
             reportViewBtn.interactable = true;
         }
 
