@@ -188,8 +188,7 @@ namespace RT4
                     betBtn.gameObject.SetActive(true);
                     printerToggles.SetActive(true);
                     // Listeners are removed before being added, so repeated init does not send the
-                    // request twice. The print toggle and the button listeners below get no such
-                    // removal and add a new listener on each init.
+                    // request twice or run a handler more than once.
                     autoClaimToggle.onValueChanged.RemoveAllListeners();
                     autoClaimToggle.onValueChanged.AddListener((bool changed) =>
                     {
@@ -200,6 +199,7 @@ namespace RT4
                     else
                         printT.isOn = false;
 
+                    printT.onValueChanged.RemoveAllListeners();
                     printT.onValueChanged.AddListener((bool changed) =>
                     {
                         PrintToggle();
@@ -224,24 +224,28 @@ namespace RT4
             previousGroupBet = new Dictionary<string, int>();
             winMarker.SetActive(false);
             version.text = "V " + Application.version;
+            clearBtn.onClick.RemoveAllListeners();
             clearBtn.onClick.AddListener(() =>
             {
                 ClearBtnPressed();
                 PlayMusic(GameUtil.Music.UNDO);
             });
 
+            repeatBtn.onClick.RemoveAllListeners();
             repeatBtn.onClick.AddListener(() =>
             {
                 RepeatBtnpressed();
                 PlayMusic(GameUtil.Music.CHIPS);
             });
 
+            doubleBtn.onClick.RemoveAllListeners();
             doubleBtn.onClick.AddListener(() =>
             {
                 DoubleBtnPressed();
                 PlayMusic(GameUtil.Music.CHIPS);
             });
 
+            infoBtn.onClick.RemoveAllListeners();
             infoBtn.onClick.AddListener(() =>
             {
                 PlayMusic(GameUtil.Music.CHIPS);
@@ -249,17 +253,21 @@ namespace RT4
             });
 
 
+            refreshBtn.onClick.RemoveAllListeners();
             refreshBtn.onClick.AddListener(() =>
             {
                 RefreshBtnPressed();
                 PlayMusic(GameUtil.Music.CHIPS);
             });
 
+            exitBtn.onClick.RemoveAllListeners();
             exitBtn.onClick.AddListener(() =>
             {
                 Quit();
             });
+            betBtn.onClick.RemoveAllListeners();
             betBtn.onClick.AddListener(() => { Button_RT4Pressed(); PlayMusic(GameUtil.Music.CHIPS); });
+            takeBtn.onClick.RemoveAllListeners();
             takeBtn.onClick.AddListener(() => { TakeButtonPressed(); PlayMusic(GameUtil.Music.CHIPS); });
 
             SwitchBet(true);
@@ -813,11 +821,11 @@ namespace RT4
             foreach (GameUtil.SpinHistory j in spinHistory)
             {
                 string lucky = j.luckyNo;
-                // The first history entry sets the wheel ball's resting position. luckyNo must
-                // parse as an int, so a value of "00" would throw here.
+                // The first history entry sets the wheel ball's resting position. Double zero
+                // "00" is mapped to 37, as in StartWheelRotation.
                 if (i == 0)
                 {
-                    SetBallPos(int.Parse(lucky));
+                    SetBallPos(int.Parse(lucky == "00" ? "37" : lucky));
                 }
                 spinHistoryDict.Add(i, j);
                 i++;
@@ -853,8 +861,12 @@ namespace RT4
             Debug.Log("powerSpinMode: " + powerSpinMode);
             Debug.Log("powerSpinValue: " + powerSpinValue);
             UpdateBalance(balance);
-            // Starts a new countdown each time init arrives. Any coroutine started earlier keeps
-            // running, because countdownTimerCo is overwritten without being stopped.
+            // Starts a new countdown each time init arrives. Any coroutine started earlier is
+            // stopped first, so only one countdown runs.
+            if (countdownTimerCo != null)
+            {
+                StopCoroutine(countdownTimerCo);
+            }
             countdownTimerCo = StartCountdown();
             StartCoroutine(countdownTimerCo);
             gameSpinState = GameUtil.GameSpinState.SESSION;
@@ -1031,6 +1043,7 @@ namespace RT4
                 }
 
             }
+            balance = bal;
             UpdateBalance(balance);
         }
 
@@ -1149,8 +1162,8 @@ namespace RT4
             }
             else
             {
-                // The balance is kept as it is after a cancel; the bal argument is not applied.
-                balance = balance;
+                // The balance is taken from the server after a cancel.
+                balance = bal;
                 UpdateBalance(balance);
                 UpdateStatusMsg(Constants_RT4.TICKET_CANCELED);
                 UIManager.Instance.infoPanelContainer.UpdateMessage(Constants_RT4.TICKET_CANCELED);
