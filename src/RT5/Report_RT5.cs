@@ -99,7 +99,23 @@ namespace RT5
 
             data = jsonDataParse(url);
             Debug.Log(url.url);
-            JsonData jsone = JsonMapper.ToObject(data);
+            JsonData jsone;
+            try
+            {
+                jsone = JsonMapper.ToObject(data);
+            }
+            catch (Exception e)
+            {
+                Debug.Log(e.Message);
+                jsone = null;
+            }
+
+            if (jsone == null || !jsone.IsArray)
+            {
+                reportViewBtn.interactable = true;
+                GetComponentInParent<InfoPanel_RT5>().reportBtn.interactable = true;
+                yield break;
+            }
             string gameID = string.Empty;
             gameSummary.Clear();
             for (int i = 0; i < jsone.Count; i++)
