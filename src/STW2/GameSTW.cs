@@ -499,6 +499,7 @@ namespace STW2 {
 
             ISFSArray allSeatsChips = new Sfs2X.Entities.Data.SFSArray();
             int prevRandBets = 0;
+            float balanceBeforeBet = this.balance;
             try {
                 ValidateRandBet(section, chip);
                 List<string> randomSlots = null;
@@ -544,7 +545,7 @@ namespace STW2 {
             }
             // This outcome is re-evaluated after the try block, so when validation throws,
             // chipsRequired is still 0 and FULL is returned even though nothing was placed.
-            if (chipsRequired <= (this.balance + prevRandBets)) {
+            if (chipsRequired <= (balanceBeforeBet + prevRandBets)) {
                 return RandomBet.FULL;
             } else if (allSeatsChips.Count > 0) {
                 return RandomBet.PARTIAL;
@@ -786,6 +787,7 @@ namespace STW2 {
             // applied here once the result has been handled.
             if (resetData != null && resetData.hasData) {
                 this.PopulateResetData();
+                resetData.hasData = false;
             }
         }
 
@@ -1413,7 +1415,7 @@ namespace STW2 {
             if (gameState == GameState.COUNTDOWN) {
                 try {
                     int chipAmount = currentBet;
-                    ValidateSingleBet(chipAmount, seat);
+                    ValidateSingleBet(chipAmount - (seatBetDict.ContainsKey(seat) ? seatBetDict[seat] : 0), seat);
                     if (seatBetDict.ContainsKey(seat)) {
                         // This overload sets the seat to an exact amount, so the old stake on the
                         // seat is refunded before the new one is taken.
@@ -1756,19 +1758,19 @@ namespace STW2 {
             List<string> allSeats = new List<string>();
             allSeats.Clear();
 
-            // Both cases add all ten seats, so the per-seat limit is checked on every seat,
-            // including those of the other parity.
+            // Each case adds only the seats of its own parity, so the per-seat limit is checked
+            // only on the seats that get a chip.
             for (int i = 0; i < 10; i++) {
                 string seat = null;
                 switch (bType) {
                     case ButtonType.EVEN:
                         seat = i.ToString();
-                        allSeats.Add(seat);
+                        if (i % 2 == 0) allSeats.Add(seat);
                         break;
 
                     case ButtonType.ODD:
                         seat = i.ToString();
-                        allSeats.Add(seat);
+                        if (i % 2 != 0) allSeats.Add(seat);
                         break;
                 }
             }
