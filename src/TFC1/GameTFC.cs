@@ -468,6 +468,7 @@ namespace TFC1
             int chipValue = 0;
             var betArray = new SFSArray();
             int prevChips = 0;
+            float startBalance = balance;
 
             try
             {
@@ -531,7 +532,7 @@ namespace TFC1
             }
             // chipValue here is the full cost of all picks, so FULL means every pick fit; PARTIAL
             // means some were sent; NONE means none fit.
-            if (chipValue <= balance + prevChips)
+            if (chipValue <= startBalance + prevChips)
                 return GameUtil.RandomBet.FULL;
             else if (betArray.Count > 0)
                 return GameUtil.RandomBet.PARTIAL;
@@ -611,7 +612,7 @@ namespace TFC1
         public void OnBetBtnClick()
         {
             SendAllBetRequest();
-            SendClearRequest();
+            SendClearRequest(true);
         }
 
         private void OnClearBtnClick()
@@ -2442,12 +2443,12 @@ namespace TFC1
                 List<GameUtil.Bets> bets_3 = new List<GameUtil.Bets>();
                 List<GameUtil.GroupBets> groupBets = new List<GameUtil.GroupBets>();
                 string gameID = gameIdd.ToString();
-                // The game id is split around this.gameID the same way UpdateRoomID inserts
-                // gameIDMark, so printed ids match what is shown.
+                // The game id gets gameIDMark inserted the same way UpdateRoomID does it, so
+                // printed ids match what is shown.
                 int part = gameID.Length / 2;
                 string s1 = gameID.Substring(0, part);
                 string s2 = gameID.Substring(part, gameID.Length - part);
-                gameID = s1 + this.gameID + s2;
+                gameID = s1 + gameIDMark + s2;
 
                 for (int j = 0; j < table[i]["bets"].Count; j++)
                 {
