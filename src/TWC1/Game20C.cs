@@ -474,6 +474,7 @@ namespace TWC1
             int chipsRequired=0;
             ISFSArray betArr=new SFSArray();
 
+            float balanceBefore = balance;
             int previousBetChips = 0;
             try
             {
@@ -537,7 +538,7 @@ namespace TWC1
 
             // After an exception chipsRequired is still 0, so this reports FULL even though
             // nothing was placed; the popup then comes from onError alone.
-            if (chipsRequired <= balance + previousBetChips)
+            if (chipsRequired <= balanceBefore + previousBetChips)
             {
                 return GameUtil.RandomBet.FULL;
             }
