@@ -59,6 +59,12 @@ public class UpdatePanel : MonoBehaviour {
         StartCoroutine(ShowProgress(www));
         yield return www;
 
+        if (!string.IsNullOrEmpty(www.error) || www.bytes == null || www.bytes.Length == 0)
+        {
+            text.text = "Download failed";
+            yield break;
+        }
+
         byte[] content = www.bytes;
 
 
