@@ -2031,10 +2031,10 @@ namespace AB1
             {
                 try
                 {
-                    // The limit check adds the existing seat bet to the new amount, so for this
-                    // overload the check is stricter than the final seat value.
+                    // The limit check adds the existing seat bet, so it is handed the difference and
+                    // checks the final seat value.
                     ValidateSingleBet(
-                        currentBet,
+                        currentBet - (seatBetDict.ContainsKey(seat) ? seatBetDict[seat] : 0),
                         seat
                     );
 

@@ -1802,7 +1802,7 @@ namespace ABC_C
                 try
                 {
 
-                    ValidateSingleBet(currentBet, seat);
+                    ValidateSingleBet(currentBet - (seatBetDict.ContainsKey(seat) ? seatBetDict[seat] : 0), seat);
                     // This overload replaces the seat's stake instead of adding to it. The old
                     // amount goes back to the balance before the new one is taken.
                     if (seatBetDict.ContainsKey(seat))

@@ -1887,7 +1887,7 @@ namespace AmericanRoulette
 				{
 					int chip = currentBet;
 
-					ValidateSingleBet(chip, seat, false);
+					ValidateSingleBet(chip - (seatBetDict.ContainsKey(seat) ? seatBetDict[seat] : 0), seat, false);
 
 					// This overload sets the seat to an absolute amount: the old stake is refunded
 					// first, then the new one is charged. With 20 on the seat and currentBet 50,

@@ -1656,7 +1656,7 @@ namespace EuropeanRoulette2
             {
                 try
                 {
-                    ValidateSingleBet(currentBet, seat);
+                    ValidateSingleBet(currentBet - (seatBetDict.ContainsKey(seat) ? seatBetDict[seat] : 0), seat);
 
                     // This overload sets the seat to an exact amount. Any existing stake is
                     // refunded first, then the new amount is charged. For example, 300 replaced by

@@ -1650,8 +1650,8 @@ namespace JJ1
 
         /// <summary>
         /// Sets the seat to an exact amount instead of adding to it. The old stake is refunded
-        /// before the new one is charged. Validation runs first, so the 10000 cap sees the old
-        /// stake plus the new amount.
+        /// before the new one is charged. Validation runs first on the difference, so the 10000
+        /// cap sees the new amount.
         /// </summary>
         public void SendBetRequest(string seat, int currentBet, System.Action<Exception> onError)
         {
@@ -1659,7 +1659,7 @@ namespace JJ1
             {
                 try
                 {
-                    ValidateSingleBet(currentBet, seat);
+                    ValidateSingleBet(currentBet - (seatBetDict.ContainsKey(seat) ? seatBetDict[seat] : 0), seat);
 
                     if (seatBetDict.ContainsKey(seat))
                     {

@@ -1480,8 +1480,8 @@ namespace RK1
 
         /// <summary>
         /// Sets the seat to an absolute amount. The old stake is refunded first, so balance and
-        /// inPlay change only by the difference. Validation checks the new amount plus the old
-        /// stake, so it is stricter than the final total.
+        /// inPlay change only by the difference. Validation is handed that difference, so it
+        /// checks the final total.
         /// </summary>
         public void SendBetRequest(string seat, int currentBet, Action<Exception> onError)
         {
@@ -1489,7 +1489,7 @@ namespace RK1
             {
                 try
                 {
-                    ValidateSingleBet(currentBet, seat);
+                    ValidateSingleBet(currentBet - (seatBetDict.ContainsKey(seat) ? seatBetDict[seat] : 0), seat);
 
                     if (seatBetDict.ContainsKey(seat))
                     {

@@ -1654,14 +1654,14 @@ namespace SC1 {
         }
 
         /// <summary>
-        /// Sets the seat to exactly currentBet, refunding its old amount first. Validation adds the
-        /// old amount, so a replacement passes only when old plus new is at most 10000 and the new
-        /// amount fits in balance.
+        /// Sets the seat to exactly currentBet, refunding its old amount first. Validation takes
+        /// the difference, so the new amount is checked against the 10000 cap and the difference
+        /// against the balance.
         /// </summary>
         public void SendBetRequest(string seat, int currentBet, Action<Exception> onError) {
             if(gameState == GameState.COUNTDOWN) {
                 try {
-                    ValidateSingleBet(currentBet, seat);
+                    ValidateSingleBet(currentBet - (seatBetDict.ContainsKey(seat) ? seatBetDict[seat] : 0), seat);
 
                     if(seatBetDict.ContainsKey(seat)) {
                         inPlay = inPlay - seatBetDict[seat];

@@ -1953,7 +1953,7 @@ namespace TC1
             {
                 try
                 {
-                    ValidateSingleBet(currentBet, seat);
+                    ValidateSingleBet(currentBet - (seatBetDict.ContainsKey(seat) ? seatBetDict[seat] : 0), seat);
 
                     // This overload sets a seat to an absolute amount. The old amount is refunded
                     // before the new one is charged. For example, 30 on a seat set to 50 charges a

@@ -1634,7 +1634,7 @@ namespace TFC1
             {
                 try
                 {
-                    ValidateSingleBet(currentBet, seat);
+                    ValidateSingleBet(currentBet - (seatBetDict.ContainsKey(seat) ? seatBetDict[seat] : 0), seat);
                     if (seatBetDict.ContainsKey(seat))
                     {
                         inPlay -= seatBetDict[seat];

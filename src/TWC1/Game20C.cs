@@ -1606,9 +1606,9 @@ namespace TWC1
             {
                 try
                 {
-                    // Validation adds the current seat amount to currentBet, so replacing e.g.
-                    // 9000 with 2000 is checked as 11000 and rejected against the 10000 cap.
-                    ValidateSingleBet(currentBet,seat);
+                    // Validation adds the current seat amount, so it is handed the difference: replacing
+                    // e.g. 9000 with 2000 is checked as 2000 against the 10000 cap.
+                    ValidateSingleBet(currentBet - (seatBetDict.ContainsKey(seat) ? seatBetDict[seat] : 0),seat);
                     
                     if (seatBetDict.ContainsKey(seat))
                     {

@@ -80,6 +80,9 @@ public class RouletteATests
         Assert.Equal(("300", "9700.00"), (Text(h, room, "txtInPlay"), Text(h, room, "balanceTxt")));
         h.Run($"type {Game(room, "Table/Cell5/Field")} 250");
         Assert.Equal(("250", "9750.00"), (Text(h, room, "txtInPlay"), Text(h, room, "balanceTxt")));
+        // the typed amount replaces the seat's stake, so the 5000 cap sees 3000, not 4000 + 3000
+        h.Run($"type {Game(room, "Table/Cell5/Field")} 4000\ntype {Game(room, "Table/Cell5/Field")} 3000");
+        Assert.Equal(("3000", "7000.00"), (Text(h, room, "txtInPlay"), Text(h, room, "balanceTxt")));
         Assert.Empty(EngineHost.Errors);
     }
 
