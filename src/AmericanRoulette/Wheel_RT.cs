@@ -92,6 +92,8 @@ namespace AmericanRoulette
             ball.transform.SetParent(target_T);
             ball.enabled = false;
             ball.transform.localPosition = Vector3.zero;
+            LeanTween.cancel(gameObject);
+            LeanTween.cancel(wheelImage);
             // Restarts the wheel at the slower speed 5 after the ball is seated.
             StartWheelSpin(5);
         }

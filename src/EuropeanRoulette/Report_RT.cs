@@ -847,6 +847,8 @@ namespace EuropeanRoulette
             ball.transform.SetParent(target_T);
             ball.enabled = false;
             ball.transform.localPosition = Vector3.zero;
+            LeanTween.cancel(base.gameObject);
+            LeanTween.cancel(wheelImage);
             StartWheelSpin(5);
         }
     }
