@@ -604,6 +604,7 @@ namespace SC1 {
             int tBet = 0;
             ISFSArray betArray = new SFSArray();
             int prevBet = 0;
+            float balanceBefore = balance;
             try {
                 ValidateRandBet(section, chip);
 
@@ -663,7 +664,7 @@ namespace SC1 {
                 // alert after onError.
                 onError(e);
             }
-            if(tBet <= balance + prevBet) {
+            if(tBet <= balanceBefore + prevBet) {
                 return RandomBet.FULL;
             }
             if(betArray.Count > 0) {

@@ -850,6 +850,7 @@ namespace TC1
             int chipsRequired = 0;
             ISFSArray selectedRandomBet = new SFSArray();
             int betSum = 0;
+            float balanceBefore = balance;
             try
             {
                 ValidateRandBet(section, chip);
@@ -929,7 +930,7 @@ namespace TC1
             // FULL means every randomly chosen seat fit. PARTIAL means only some did, and NONE
             // means none did. An exception caught above leaves chipsRequired at 0, so it also
             // reports FULL.
-            if (chipsRequired <= balance + betSum)
+            if (chipsRequired <= balanceBefore + betSum)
             {
                 return GameUtil.RandomBet.FULL;
             }
