@@ -94,6 +94,12 @@ namespace RT4
             {
                 yield return null;
             }
+            if (!string.IsNullOrEmpty(url.error))
+            {
+                Debug.Log(url.error);
+                reportViewBtn.interactable = true;
+                yield break;
+            }
 
             data = jsonDataParse(url);
             Debug.Log(url.url);
