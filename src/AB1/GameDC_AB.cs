@@ -855,7 +855,7 @@ namespace AB1
             int totalChipsRequired = 0;
             ISFSArray randBetArr = new SFSArray();
             int prevRandBets = 0;
-            float startBalance = balance;
+            float balanceBefore = balance;
 
             try
             {
@@ -927,7 +927,7 @@ namespace AB1
 
             // This runs after the send, so it reports on the slots drawn even when the try block
             // failed. totalChipsRequired is the chip value times the slots drawn.
-            if (totalChipsRequired <= (startBalance + prevRandBets))
+            if (totalChipsRequired <= (balanceBefore + prevRandBets))
             {
                 return GameUtil.RandomBet.FULL;
             }

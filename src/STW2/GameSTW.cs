@@ -499,7 +499,7 @@ namespace STW2 {
 
             ISFSArray allSeatsChips = new Sfs2X.Entities.Data.SFSArray();
             int prevRandBets = 0;
-            float balanceBeforeBet = this.balance;
+            float balanceBefore = this.balance;
             try {
                 ValidateRandBet(section, chip);
                 List<string> randomSlots = null;
@@ -545,7 +545,7 @@ namespace STW2 {
             }
             // This outcome is re-evaluated after the try block, so when validation throws,
             // chipsRequired is still 0 and FULL is returned even though nothing was placed.
-            if (chipsRequired <= (balanceBeforeBet + prevRandBets)) {
+            if (chipsRequired <= (balanceBefore + prevRandBets)) {
                 return RandomBet.FULL;
             } else if (allSeatsChips.Count > 0) {
                 return RandomBet.PARTIAL;

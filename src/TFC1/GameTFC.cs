@@ -468,7 +468,7 @@ namespace TFC1
             int chipValue = 0;
             var betArray = new SFSArray();
             int prevChips = 0;
-            float startBalance = balance;
+            float balanceBefore = balance;
 
             try
             {
@@ -532,7 +532,7 @@ namespace TFC1
             }
             // chipValue here is the full cost of all picks, so FULL means every pick fit; PARTIAL
             // means some were sent; NONE means none fit.
-            if (chipValue <= startBalance + prevChips)
+            if (chipValue <= balanceBefore + prevChips)
                 return GameUtil.RandomBet.FULL;
             else if (betArray.Count > 0)
                 return GameUtil.RandomBet.PARTIAL;
