@@ -44,10 +44,7 @@ public class AssetLoader : MonoBehaviour
 
     public static bool isAssetBundleDownloaded(string bundleName)
     {
-        var ret = AssetBundleManager.IsAssetBundleDownloaded(bundleName);
-
-        bool hasData = ret;
-        return hasData;
+        return AssetBundleManager.IsAssetBundleDownloaded(bundleName);
     }
 
     protected IEnumerator InstantiateGameObjectAsync(string assetBundleName, string assetName, bool dontCreate)

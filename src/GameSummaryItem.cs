@@ -170,7 +170,7 @@ public class GameSummaryItem : MonoBehaviour
                         // ANDHAR BAHAR shows the card image in child 0 and the passed luckyNo as
                         // text. The passed luckyNo is used here, not history.luckyNo.
                         result.text = string.Empty;
-                        result.transform.transform.GetChild(1).GetComponent<Text>().text = string.Empty;
+                        result.transform.GetChild(1).GetComponent<Text>().text = string.Empty;
                         result.transform.GetChild(0).gameObject.SetActive(true);
                         result.transform.GetChild(0).GetComponent<Image>().sprite = lucky;
 
