@@ -615,10 +615,6 @@ namespace EuropeanRoulette {
 				SendClearRequest();
                 balance = balance - data;
             }
-			else {
-				UIManager.Instance.ShowPopup(PopupManager.PopupType.ALERT,"Insufficient Balance..\nContact admin.");
-				return;
-			}
 			UpdateBalance(balance);
 			Debug.Log(data);
 			UpdateStatusMsg("Rs." + data + " has been deducted from your balance.");

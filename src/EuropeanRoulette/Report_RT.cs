@@ -631,8 +631,8 @@ namespace EuropeanRoulette
         {
             try
             {
-                // Every result, "37" included, runs the whole animation, wheel spin included.
-                if (number != null)
+                // "37" skips the whole animation, wheel spin included.
+                if (number != "37")
                 {
                     List<Vector3> list = new List<Vector3>();
                     ball.SetParent(transform.parent);

@@ -181,11 +181,11 @@ namespace EuropeanRoulette2
             groupBetDict.Clear();
             UpdateInPlayChips(inPlay);
             ClrAction();
+            inPlay = 0;
             Clear();
             EnableBlocker(false);
             ShowPowerModeOnReset(powerSpinMode, powerSpinValue);
             SendClearRequest();
-            inPlay = 0;
 
             gameSpinState = GameSpinState.SESSION;
         }
