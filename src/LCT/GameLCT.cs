@@ -1768,6 +1768,8 @@ namespace LCT
                     Debug.Log("chipsRequired after: " + reqChips);
                     int prevBetSinlge = 0;
                     bool maxLimit = false;
+                    // Any one seat going over the cap after doubling throws, before any seat is
+                    // doubled.
                     foreach (string item in seatsAvl)
                     {
                         int current = seatBetDict.ContainsKey(item) ? seatBetDict[item] : groupBetDict[item];
@@ -1793,13 +1795,6 @@ namespace LCT
                         }
                        
                         int totalChip = chip * 2;
-
-                        // Any one seat going over the cap after doubling throws. Every seat was
-                        // already checked before this loop, so no seat is updated before a throw.
-                        if (totalChip > 10000)
-                        {
-                            throw new GameUtil.MaxLimitReachedException();
-                        }
 
                         if (!full)
                         {
