@@ -527,7 +527,7 @@ namespace FC1
             int chipsRequired = 0;
             ISFSArray betArray = new SFSArray();
             int prevRandBetChips = 0;
-            float availableChips = balance;
+            float balanceBefore = balance;
 
             try
             {
@@ -563,7 +563,6 @@ namespace FC1
                     seatList.Remove(seatName);
                 }
 
-                availableChips = balance + prevRandBetChips;
                 // The running total is cumulative, so only a prefix of the random picks is kept
                 // once the budget runs out. That is what makes a result PARTIAL.
                 foreach (string seatName in randBetList)
@@ -586,7 +585,7 @@ namespace FC1
 
             // This compares the full cost of every pick, not just the kept ones. FULL means every
             // pick fit, NONE means no bet object was built, and anything else is PARTIAL.
-            if (chipsRequired <= availableChips)
+            if (chipsRequired <= balanceBefore + prevRandBetChips)
             {
                 return GameUtil.RandomBet.FULL;
             }

@@ -496,7 +496,7 @@ namespace RK1
 
             ISFSArray randomSeats = new SFSArray();
             int currentPickedChips = 0;
-            float funds = balance;
+            float balanceBefore = balance;
             try
             {
                 // Throws NotEnoughCoinsException when not even one chip fits, so onError runs and
@@ -542,7 +542,6 @@ namespace RK1
                         randomSeats.AddSFSObject(seats);
                     }
                 }
-                funds = balance + currentPickedChips;
                 SendRandomBetRequest(section, randomSeats, 1, currentPickedChips, previousRandSeatList);
             }
             catch (Exception e)
@@ -551,7 +550,7 @@ namespace RK1
             }
             // FULL when every pick fit and PARTIAL when only some did. totalRandbets still holds
             // the running sum after the loop.
-            if (totalRandbets <= funds) return GameUtil.RandomBet.FULL;
+            if (totalRandbets <= balanceBefore + currentPickedChips) return GameUtil.RandomBet.FULL;
             else if (randomSeats.Count > 0) return GameUtil.RandomBet.PARTIAL;
             else return GameUtil.RandomBet.NONE;
         }
