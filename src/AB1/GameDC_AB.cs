@@ -334,8 +334,8 @@ namespace AB1
                     {
                         case GameUtil.GameDeviceType.NORMAL:
                             // On a NORMAL device the chips are only sent when the server says
-                            // stop. This local reset refunds the on-table stake into the displayed
-                            // balance and clears the board.
+                            // stop. This local reset refunds the chips still in play (none once
+                            // they are sent) into the displayed balance and clears the board.
                             balance = balance + inPlay;
                             seatBetDict.Clear();
                             inPlay = 0;
@@ -1800,6 +1800,8 @@ namespace AB1
             {
                 case GameUtil.GameDeviceType.NORMAL:
                     SendAllBetRequest();
+                    // The chips are sent, so the local close at five seconds gives none of them back.
+                    inPlay = 0;
                     break;
 
                 case GameUtil.GameDeviceType.PRINT:

@@ -1286,6 +1286,8 @@ namespace ABC1
 			case GameDeviceType.NORMAL:
 				// send bet array on stop betting.
 				SendAllBetRequest();
+				// The chips are sent, so the local close at five seconds gives none of them back.
+				inPlay = 0;
 				break;
 			case GameDeviceType.PRINT:
 				// Need to show db response at stop betting stage...
@@ -2324,8 +2326,8 @@ namespace ABC1
 					UpdateStatusMsg (Constants_AB.LAST_CHANCE);
 				}
 				// At five seconds left, betting closes. On the NORMAL device the local in-play
-				// amount is returned to the balance and the table is cleared; the bets themselves
-				// are sent by UpdateStopBettingResponse.
+				// amount is returned to the balance and the table is cleared; the bets sent by
+				// UpdateStopBettingResponse are no longer in play.
 				if (gameTime <= 5 && gameTime == 5) {
 					switch (deviceType) {
 					case GameDeviceType.NORMAL:

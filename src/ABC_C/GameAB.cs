@@ -394,9 +394,9 @@ namespace ABC_C
                     }
                     else
                     {
-                        // On a NORMAL device, closing the betting returns the staged stake to the
-                        // balance and clears the local bets. The real stake is sent separately in
-                        // UpdateStopBettingResponse.
+                        // On a NORMAL device, closing the betting returns the stake still in play
+                        // to the balance and clears the local bets. The stake sent in
+                        // UpdateStopBettingResponse is no longer in play.
                         balance += inPlay;
                         seatBetDict.Clear();
                         inPlay = 0;
@@ -1387,6 +1387,8 @@ namespace ABC_C
                 // Only NORMAL devices send the batched bets when betting stops. PRINT devices send
                 // them earlier, from the Bet button.
                 SendAllBetRequest();
+                // The chips are sent, so the local close at five seconds gives none of them back.
+                inPlay = 0;
             }
         }
 

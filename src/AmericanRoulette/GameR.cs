@@ -1618,6 +1618,8 @@ namespace AmericanRoulette
 				// NORMAL terminals send all bets at the cut-off; betSaved records only whether
 				// there was anything to send.
 				SendAllBetRequest();
+				// The chips are sent, so the local close at five seconds gives none of them back.
+				inPlay = 0;
 
 				break;
 			}
@@ -2328,10 +2330,9 @@ namespace AmericanRoulette
 					{
 					case GameUtil.GameDeviceType.NORMAL:
 						
-							// NORMAL terminals return the chips in play to the balance locally at
-							// the cut-off; the bets were already sent by
-							// UpdateStopBettingResponse, and the server reply brings the real
-							// balance.
+							// NORMAL terminals return the chips still in play to the balance
+							// locally at the cut-off; the bets already sent by
+							// UpdateStopBettingResponse are no longer in play.
 							balance+=inPlay;
 							seatBetDict.Clear ();
 							inPlay = 0;

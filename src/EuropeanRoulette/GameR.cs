@@ -1134,6 +1134,8 @@ namespace EuropeanRoulette {
 			// Bet button.
 			case GameDeviceType.NORMAL:
 				SendAllBetRequest ();
+				// The chips are sent, so the local close at five seconds gives none of them back.
+				inPlay = 0;
 				break;
 			}
 		}

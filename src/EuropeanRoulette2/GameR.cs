@@ -1380,6 +1380,8 @@ namespace EuropeanRoulette2
                         betSaved = false;
                     }
                     SendAllBetRequest();
+                    // The chips are sent, so the local close at five seconds gives none of them back.
+                    inPlay = 0;
                     break;
                 case GameDeviceType.PRINT:
                     break;

@@ -258,9 +258,9 @@ namespace FC1
                 case GameUtil.GameState.STOP_BETTING:                    
                     switch (deviceType)
                     {
-                        // On NORMAL devices the local stake is returned to the shown balance and
-                        // the local bets are dropped. Bets must already have been sent by
-                        // SendAllBetRequest, which reads seatBetDict, before this runs.
+                        // On NORMAL devices the stake still in play is returned to the shown
+                        // balance and the local bets are dropped. Bets must already have been sent
+                        // by SendAllBetRequest, which reads seatBetDict, before this runs.
                         case GameUtil.GameDeviceType.NORMAL:
                             balance += inPlay;
                             seatBetDict.Clear();
@@ -1368,6 +1368,8 @@ namespace FC1
             {
                 case GameUtil.GameDeviceType.NORMAL:
                     SendAllBetRequest();
+                    // The chips are sent, so the local close at five seconds gives none of them back.
+                    inPlay = 0;
                     break;
             }
         }

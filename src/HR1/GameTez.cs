@@ -1131,6 +1131,8 @@ namespace HR1
                     // A normal device sends the whole board when the server stops betting; a
                     // printer device has already sent its bets with the bet button.
                     SendAllBetRequest();
+                    // The chips are sent, so the local close at five seconds gives none of them back.
+                    inPlay = 0;
                     break;
 
                 case GameDeviceType.PRINT:

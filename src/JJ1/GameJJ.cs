@@ -1383,6 +1383,8 @@ namespace JJ1
             {
                 case GameDeviceType.NORMAL:
                     SendAllBetRequest();
+                    // The chips are sent, so the local close at five seconds gives none of them back.
+                    inPlay = 0;
                     break;
                 default:
                     break;

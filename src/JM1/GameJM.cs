@@ -1379,6 +1379,8 @@ namespace JM1
                     // NORMAL devices submit automatically at the cut-off; PRINT devices submit
                     // only through the Bet button.
                     SendAllBetRequest();
+                    // The chips are sent, so the local close at five seconds gives none of them back.
+                    inPlay = 0;
 
                     break;
             }

@@ -277,9 +277,8 @@ namespace LCT
                     switch (deviceType)
                     {
                         case GameUtil.GameDeviceType.NORMAL:
-                            // Chips in play go back to the balance locally at stop-betting. The
-                            // server's accepted bets then settle through the lucky response
-                            // balance.
+                            // Chips still in play go back to the balance locally at stop-betting.
+                            // Those sent from UpdateStopBettingResponse are no longer in play.
                             balance += inPlay;
                             seatBetDict.Clear();
                             inPlay = 0;
@@ -1249,6 +1248,8 @@ namespace LCT
                     }
 
                     SendAllBetRequest();
+                    // The chips are sent, so the local close at five seconds gives none of them back.
+                    inPlay = 0;
                     break;
                 case GameUtil.GameDeviceType.PRINT:
                     break;

@@ -275,8 +275,8 @@ namespace RK1
                     infoPanel.EnablePanel(false);
                     EnableGameButtons(GameUtil.ButtonType.INFO, true);
                     break;
-                // On NORMAL devices the local stake is refunded and cleared here. The server-side
-                // bet was already sent and its charge comes back through later responses.
+                // On NORMAL devices the stake still in play is refunded and cleared here. The
+                // server-side bet was already sent and is no longer in play.
                 case GameUtil.GameState.STOP_BETTING:
                     switch (deviceType)
                     {
@@ -1265,6 +1265,8 @@ namespace RK1
             {
                 case GameUtil.GameDeviceType.NORMAL:
                     SendAllBetRequest();
+                    // The chips are sent, so the local close at five seconds gives none of them back.
+                    inPlay = 0;
                     break;
             }
         }

@@ -1431,6 +1431,8 @@ namespace RT2
 			{
 				case GameUtil.GameDeviceType.NORMAL:
 					SendAllBetRequest();
+					// The chips are sent, so the local close at five seconds gives none of them back.
+					inPlay = 0;
 					break;
 				case GameUtil.GameDeviceType.PRINT:
 					break;

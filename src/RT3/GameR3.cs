@@ -1331,6 +1331,8 @@ namespace RT3
                 case GameDeviceType.NORMAL:
                     // On a stop-betting signal, normal terminals send whatever is on the table.
                     SendAllBetRequest();
+                    // The chips are sent, so the local close at five seconds gives none of them back.
+                    inPlay = 0;
                     break;
             }
         }

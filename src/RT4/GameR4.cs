@@ -1367,6 +1367,8 @@ namespace RT4
                 case GameUtil.GameDeviceType.NORMAL:
 
                     SendAllBetRequest();
+                    // The chips are sent, so the local close at five seconds gives none of them back.
+                    inPlay = 0;
                     break;
             }
         }

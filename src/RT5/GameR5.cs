@@ -1254,6 +1254,8 @@ namespace RT5 {
 		    // Printer devices send them with the bet button.
 		    if (gameDeviceType == GameDeviceType.NORMAL) {
 			    this.SendAllBetRequest ();
+			    // The chips are sent, so the local close at five seconds gives none of them back.
+			    this.inPlay = 0;
 		    }
 	    }
 

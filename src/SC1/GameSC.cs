@@ -1418,6 +1418,8 @@ namespace SC1 {
             switch(deviceType) {
                 case GameDeviceType.NORMAL: {
                         SendAllBetRequest();
+                        // The chips are sent, so the local close at five seconds gives none of them back.
+                        inPlay = 0;
 
                     }
                     break;

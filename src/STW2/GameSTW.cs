@@ -288,10 +288,9 @@ namespace STW2 {
                 case GameState.STOP_BETTING:
                     switch (deviceType) {
                         case GameDeviceType.NORMAL:
-                            // On normal devices the local stake is refunded before the wheel
-                            // spins, because the server already received the bets through
-                            // UpdateStopBettingResponse and will return the settled balance in its
-                            // lucky response.
+                            // On normal devices the stake still in play is refunded before the
+                            // wheel spins; the bets the server received through
+                            // UpdateStopBettingResponse are no longer in play.
                             this.balance += this.inPlay;
                             seatBetDict.Clear();
                             this.inPlay = 0;
@@ -1236,6 +1235,8 @@ namespace STW2 {
                     // On normal devices the bets are only sent when the server closes betting;
                     // print devices send them with the Bet button.
                     SendAllBetRequest();
+                    // The chips are sent, so the local close at five seconds gives none of them back.
+                    inPlay = 0;
                     break;
             }
         }

@@ -357,9 +357,9 @@ namespace TC1
                     switch (deviceType)
                     {
                         case GameUtil.GameDeviceType.NORMAL:
-                            // On NORMAL devices the stake goes back to the local balance when
-                            // betting stops. The bets were sent from UpdateStopBettingResponse,
-                            // and the balance shown from here on comes from server responses.
+                            // On NORMAL devices the chips still in play go back to the local
+                            // balance when betting stops; those sent from UpdateStopBettingResponse
+                            // are no longer in play.
                             balance += inPlay;
                             seatBetDict.Clear();
                             inPlay = 0;
@@ -1734,6 +1734,8 @@ namespace TC1
             {
                 case GameUtil.GameDeviceType.NORMAL:
                     SendAllBetRequest();
+                    // The chips are sent, so the local close at five seconds gives none of them back.
+                    inPlay = 0;
                     break;
             }
         }

@@ -239,9 +239,9 @@ namespace TFC1
                     switch (deviceType)
                     {
                         case GameUtil.GameDeviceType.NORMAL:
-                            // On a NORMAL device the stakes held locally go back to the balance at
-                            // stop time; UpdateStopBettingResponse sends the bets to the server
-                            // instead.
+                            // On a NORMAL device the stakes still held locally go back to the
+                            // balance at stop time; those UpdateStopBettingResponse sent to the
+                            // server are no longer held.
                             balance = balance + inPlay;
                             seatBetDict.Clear();
                             inPlay = 0;
@@ -1365,6 +1365,8 @@ namespace TFC1
 			{
 				case GameUtil.GameDeviceType.NORMAL:
 					SendAllBetRequest();
+					// The chips are sent, so the local close at five seconds gives none of them back.
+					inPlay = 0;
 					break;
 			}
 

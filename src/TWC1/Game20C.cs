@@ -254,9 +254,9 @@ namespace TWC1
                     switch (deviceType)
                     {
                         case GameUtil.GameDeviceType.NORMAL:
-                            // On a NORMAL device, chips still on the board are returned to the
-                            // local balance when betting stops; the server-side bet was already
-                            // sent from UpdateStopBettingResponse.
+                            // On a NORMAL device, chips still in play are returned to the local
+                            // balance when betting stops; those sent from UpdateStopBettingResponse
+                            // are no longer in play.
                             balance += inPlay;
                             seatBetDict.Clear();
                             inPlay = 0;
@@ -1339,6 +1339,8 @@ namespace TWC1
             {
                 case GameUtil.GameDeviceType.NORMAL:
                     SendAllBetRequest();
+                    // The chips are sent, so the local close at five seconds gives none of them back.
+                    inPlay = 0;
                     break;
                 case GameUtil.GameDeviceType.PRINT:
                     break;

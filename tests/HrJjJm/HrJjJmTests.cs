@@ -128,6 +128,9 @@ public class HrJjJmTests
         var seats = seat == null ? Seats(room) : new[] { seat };
         h.Run($"click {g}/betChipsController/Chip10\n" + string.Join("\n", seats.Select(s => "click " + Seat(room, s))));
         Assert.Equal(seats.Length * 10 + "", InPlay(h, room));
+        // the server's stop sends the bets, so the game's own close at 5 s gives none of the stake back
+        Assert.True(h.Until(() => InPlay(h, room) == "0", 30));
+        Assert.Equal(10000 - seats.Length * 10 + "", Balance(h));
         var dialog = h.Find(g + "/winDialog");
         Assert.True(h.Until(() => dialog.activeSelf && Text(h, g + "/winDialog/winTxt") == win, 35));
         Assert.Equal(balance, Balance(h));
@@ -147,8 +150,8 @@ public class HrJjJmTests
         Assert.Empty(EngineHost.Errors);
     }
     /// <summary>
-    /// On a normal terminal the game gives back at its own close (5 s) what it still holds in play; the server's bet
-    /// confirmation comes after it, so the balance is the server's whether the round is lost or won.
+    /// On a normal terminal the bets go out at the server's stop and the game's own close (5 s) gives back only what it
+    /// still holds in play, so the balance is the server's whether the round is lost or won.
     /// </summary>
     [Fact]
     public void BalanceAfterTheRoundIsTheServers()
