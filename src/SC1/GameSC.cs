@@ -748,7 +748,7 @@ namespace SC1 {
         /// </summary>
         public void OnBetBtnClick() {
             SendAllBetRequest();
-            SendClearRequest();
+            SendClearRequest(true);
         }
 
         void OnClearBtnClick() {
