@@ -1123,8 +1123,9 @@ namespace Aptitude {
             string passWord = loginPanel.passwordField.text;
             bool rememberMe = this.rememberMe;
 
-            // all playerpref variables are stored with their values in the object
-            UserLoginDetails Udetails = new UserLoginDetails(userName, passWord, rememberMe, printTicket, muteB, printerGame, gameTimerIndex, claimPrint, cancelPrint, tutorialPlayed, currentDate);
+            // all playerpref variables are stored with their values in the object; the password only
+            // when remember me is on, the one case in which LoadUserDetails fills it in again
+            UserLoginDetails Udetails = new UserLoginDetails(userName, rememberMe ? passWord : string.Empty, rememberMe, printTicket, muteB, printerGame, gameTimerIndex, claimPrint, cancelPrint, tutorialPlayed, currentDate);
 
             // convert data to json and save
             SFSLitJson.JsonData data = SFSLitJson.JsonMapper.ToJson(Udetails);

@@ -48,6 +48,8 @@ public class LobbyTests
         h.Run("type " + Pass + " wrong\nclick " + LoginBtn);
         Assert.True(h.Until(() => h.Screen.Contains("Invalid user name or password")));
         Assert.Equal(LobbyState.LOGIN, UIManager.Instance.lobbyState);
+        // without remember me the typed password is not kept in the PlayerPrefs
+        Assert.DoesNotContain("wrong", PlayerPrefs.GetString(Application.identifier));
 
         h.Run("click Canvas/loginPanel/rememberToggle");
         h.Login("player1");
