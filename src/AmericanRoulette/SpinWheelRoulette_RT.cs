@@ -39,8 +39,7 @@ namespace AmericanRoulette
         public void startRotation(string number, int wheelIndex)
         {
             try { 
-                // Number 37 skips the whole animation, so a 00 result is not shown by this method.
-                if (number != "37")
+                // 37 is the 00 pocket of numbers, spun and seated like any other.
                 {
                     List<Vector3> ballSpinPath = new List<Vector3>();
                     ball.SetParent(transform.parent);
