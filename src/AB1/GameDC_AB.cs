@@ -1951,9 +1951,6 @@ namespace AB1
             switch (deviceType)
             {
                 case GameUtil.GameDeviceType.NORMAL:
-                    SFSConnect.Instance.SendExtensionRequest("bet", data);
-                    break;
-
                 case GameUtil.GameDeviceType.PRINT:
 
                     // This snapshot is what Repeat replays. An empty send keeps the previous
@@ -1970,7 +1967,7 @@ namespace AB1
                     }
 
                     Debug.Log("sending print bets");
-                    SFSConnect.Instance.SendExtensionRequest("PRINTER_BET", data);
+                    SFSConnect.Instance.SendExtensionRequest(deviceType == GameUtil.GameDeviceType.NORMAL ? "bet" : "PRINTER_BET", data);
                     break;
             }
         }

@@ -1941,12 +1941,10 @@ namespace ABC1
 			obj.PutLong ("game_id",long.Parse(GameController.Instance.spinID));
 			switch (deviceType) {
 			case GameDeviceType.NORMAL:
-				SFSConnect.Instance.SendExtensionRequest ("bet",obj);
-				break;
 			case GameDeviceType.PRINT:
-				// On the PRINT device there is no later result that would copy bets into the rebet
-				// history. They are copied here, at ticket time, so Repeat works in the next
-				// round.
+				// No later result would copy the bets into the rebet history: the table is cleared
+				// before it (Bet on the PRINT device, the five-second close on a NORMAL one). They
+				// are copied here, at send time, so Repeat works in the next round.
 				if (seatBetDict.Count > 0) {
 					EnablePlayButton (ButtonType.REPEAT, true);
 					previousBet.Clear ();
@@ -1964,7 +1962,7 @@ namespace ABC1
 					}
 				}
 				Debug.Log ("sending print bets");
-				SFSConnect.Instance.SendExtensionRequest("PRINTER_BET",obj);
+				SFSConnect.Instance.SendExtensionRequest(deviceType == GameDeviceType.NORMAL ? "bet" : "PRINTER_BET",obj);
 				break;
 			}
 		}

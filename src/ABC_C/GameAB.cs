@@ -1977,9 +1977,10 @@ namespace ABC_C
 
             switch (deviceType)
             {
+                case GameDeviceType.NORMAL:
                 case GameDeviceType.PRINT:
-                    // Only a printer bet stores the repeat templates at submit time. For NORMAL
-                    // devices, previousBet is filled after the result in Highlight.
+                    // The repeat templates are stored at submit time: a NORMAL device's table is
+                    // cleared at the five-second close, before the result or reset could copy it.
                     if (seatBetDict.Count > 0)
                     {
                         EnablePlayButton(ButtonType.REPEAT, true);
@@ -1990,10 +1991,7 @@ namespace ABC_C
                         EnablePlayButton(ButtonType.REPEAT, true);
                         previousGroupBet.Clear(); foreach (var item in groupBetDict) { previousGroupBet.Add(item.Key, item.Value); }
                     }
-                    SFSConnect.Instance.SendExtensionRequest("PRINTER_BET", jdata);
-                    break;
-                case GameDeviceType.NORMAL:
-                    SFSConnect.Instance.SendExtensionRequest("bet", jdata);
+                    SFSConnect.Instance.SendExtensionRequest(deviceType == GameDeviceType.NORMAL ? "bet" : "PRINTER_BET", jdata);
                     break;
             }
 

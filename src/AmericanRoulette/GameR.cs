@@ -916,8 +916,12 @@ namespace AmericanRoulette
 			countdownTimerCo = StartCountdown();
 			
 			Aptitude.UIManager.Instance.header.EnableCloseGameBtn (true);
-			previousBet.Clear ();
-			previousGroupBet.Clear ();
+			// An empty round keeps the older repeat layout.
+			if (seatBetDict.Count > 0 || groupBetDict.Count > 0)
+			{
+				previousBet.Clear ();
+				previousGroupBet.Clear ();
+			}
 
 			// The current bets are copied to the previous ones before anything else clears them,
 			// so Repeat can lay them down again next round.
@@ -1228,8 +1232,12 @@ namespace AmericanRoulette
 				countdownTimerCo = StartCountdown();
 
 				Aptitude.UIManager.Instance.header.EnableCloseGameBtn (true);
-				previousBet.Clear ();
-				previousGroupBet.Clear ();
+				// An empty round keeps the older repeat layout.
+				if (seatBetDict.Count > 0 || groupBetDict.Count > 0)
+				{
+					previousBet.Clear ();
+					previousGroupBet.Clear ();
+				}
 
 				if (seatBetDict.Count > 0)
 				{
@@ -2074,13 +2082,11 @@ namespace AmericanRoulette
 				switch (deviceType)
 				{
 				case GameUtil.GameDeviceType.NORMAL:
-					Aptitude.SFSConnect.Instance.SendExtensionRequest("bet", obj);
-
-					break;
 				case GameUtil.GameDeviceType.PRINT:
 				
-					// On PRINT terminals the bet just sent becomes the repeatable previous bet at
-					// once, since the board is cleared right after by OnBetBtnClick.
+					// The bet just sent becomes the repeatable previous bet at once, since the
+					// board is cleared right after by OnBetBtnClick on a PRINT terminal, and at
+					// the five-second close on a NORMAL one.
 					previousBet.Clear ();
 					previousGroupBet.Clear ();
 					if (seatBetDict.Count > 0)
@@ -2100,7 +2106,7 @@ namespace AmericanRoulette
 						}
 					}
 
-					Aptitude.SFSConnect.Instance.SendExtensionRequest("PRINTER_BET", obj);
+					Aptitude.SFSConnect.Instance.SendExtensionRequest(deviceType == GameUtil.GameDeviceType.NORMAL ? "bet" : "PRINTER_BET", obj);
 
 					break;
 				}

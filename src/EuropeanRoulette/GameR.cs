@@ -792,8 +792,12 @@ namespace EuropeanRoulette {
 			UIManager.Instance.header.EnableCloseGameBtn(true);
 
 			inPlay = 0;
-			previousBet.Clear ();
-			previousGroupBet.Clear ();
+			// An empty round keeps the older repeat layout.
+			if (seatBetDict.Count > 0 || groupBetDict.Count > 0)
+			{
+				previousBet.Clear ();
+				previousGroupBet.Clear ();
+			}
 			winMarker.SetActive (false);
 			// The bets of the round just played are copied into previousBet and previousGroupBet
 			// before the table is cleared. This is what the Repeat button replays.
@@ -1563,11 +1567,10 @@ namespace EuropeanRoulette {
 
                 switch (deviceType) {
                     case GameDeviceType.NORMAL:
-                        SFSConnect.Instance.SendExtensionRequest ("bet", outerData);
-                        break;
                     case GameDeviceType.PRINT:
-					    // On PRINT devices the snapshot for Repeat is taken at send time, because
-					    // OnBetBtnClick clears the table right after this call.
+					    // The snapshot for Repeat is taken at send time, because the table is cleared
+					    // right after this call by OnBetBtnClick on a printer, and at the five-second
+					    // close on a normal terminal.
 					    previousBet.Clear();
 					    previousGroupBet.Clear();
 					    if (seatBetDict.Count > 0) {
@@ -1580,7 +1583,7 @@ namespace EuropeanRoulette {
 						    foreach (var m in groupBetDict)
 							    previousGroupBet.Add(m.Key, m.Value);
 					    }
-                        SFSConnect.Instance.SendExtensionRequest ("PRINTER_BET", outerData);
+                        SFSConnect.Instance.SendExtensionRequest (deviceType == GameDeviceType.NORMAL ? "bet" : "PRINTER_BET", outerData);
                         break;
                 }
                 Debug.Log("bet sent");

@@ -781,8 +781,12 @@ namespace EuropeanRoulette2
             }
             countdownTimerCo = StartCountdown();
             UIManager.Instance.header.EnableCloseGameBtn(true);
-            previousBet.Clear();
-            previousGroupBet.Clear();
+            // An empty round keeps the older repeat layout.
+            if (seatBetDict.Count > 0 || groupBetDict.Count > 0)
+            {
+                previousBet.Clear();
+                previousGroupBet.Clear();
+            }
             if (seatBetDict.Count > 0)
             {
                 foreach (KeyValuePair<string, int> item in seatBetDict)
@@ -1006,8 +1010,12 @@ namespace EuropeanRoulette2
                 UIManager.Instance.header.EnableCloseGameBtn(true);
                 // The bets of the round that just ended become the repeat layout before the timer
                 // restarts.
-                previousBet.Clear();
-                previousGroupBet.Clear();
+                // An empty round keeps the older repeat layout.
+                if (seatBetDict.Count > 0 || groupBetDict.Count > 0)
+                {
+                    previousBet.Clear();
+                    previousGroupBet.Clear();
+                }
                 if (seatBetDict.Count > 0)
                 {
                     foreach (KeyValuePair<string, int> item in seatBetDict)
@@ -1846,11 +1854,9 @@ namespace EuropeanRoulette2
                 switch (deviceType)
                 {
                     case GameDeviceType.NORMAL:
-                        SFSConnect.Instance.SendExtensionRequest("bet", dataTemp);
-                        break;
                     case GameDeviceType.PRINT:
-                        // A printer records the repeat layout at send time. Normal devices take it
-                        // from the reset handlers instead.
+                        // The repeat layout is recorded at send time: the table is cleared before the
+                        // reset handlers run (Bet on a printer, the five-second close on a normal device).
                         previousBet.Clear();
                         previousGroupBet.Clear();
                         if (seatBetDict.Count > 0)
@@ -1869,7 +1875,7 @@ namespace EuropeanRoulette2
                                 previousGroupBet.Add(item.Key, item.Value);
                             }
                         }
-                        SFSConnect.Instance.SendExtensionRequest("PRINTER_BET", dataTemp);
+                        SFSConnect.Instance.SendExtensionRequest(deviceType == GameDeviceType.NORMAL ? "bet" : "PRINTER_BET", dataTemp);
                         break;
                 }
                 Debug.Log("bet sent");

@@ -1530,12 +1530,9 @@ namespace FC1
             switch (deviceType)
             {
                 case GameUtil.GameDeviceType.NORMAL:
-                    SFSConnect.Instance.SendExtensionRequest("bet", dataSend);
-                    break;
-
                 case GameUtil.GameDeviceType.PRINT:
-                    // On PRINT devices Repeat is armed as soon as a ticket is placed, since the
-                    // bet is final at that point.
+                    // Repeat is armed as soon as the bets are sent (a ticket placed, or the
+                    // server's stop on a NORMAL device), since the bet is final at that point.
                     if (seatBetDict.Count > 0)
                     {
                         EnableGameButtons(GameUtil.ButtonType.REPEAT, true);
@@ -1545,7 +1542,7 @@ namespace FC1
                             previousBetDict.Add(bet.Key, bet.Value);
                         }
                     }
-                    SFSConnect.Instance.SendExtensionRequest("PRINTER_BET", dataSend);
+                    SFSConnect.Instance.SendExtensionRequest(deviceType == GameUtil.GameDeviceType.NORMAL ? "bet" : "PRINTER_BET", dataSend);
                     break;
             }
         }

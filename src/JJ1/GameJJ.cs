@@ -1567,11 +1567,9 @@ namespace JJ1
             switch (deviceType)
             {
                 case GameDeviceType.NORMAL:
-                    SFSConnect.Instance.SendExtensionRequest("bet", obj);
-                    break;
                 case GameDeviceType.PRINT:
-                    // On a print device, a successful Bet press stores this round for Repeat and
-                    // shows Repeat instead of Double.
+                    // Sending the bets (Bet on a print device, the server's stop on a normal one)
+                    // stores this round for Repeat and shows Repeat instead of Double.
                     if (seatBetDict.Count > 0)
                     {
                         SwitchDoubleBtn(false);
@@ -1582,7 +1580,7 @@ namespace JJ1
                             previousBetDict.Add(data.Key, data.Value);
                         }
                     }
-                    SFSConnect.Instance.SendExtensionRequest("PRINTER_BET", obj);
+                    SFSConnect.Instance.SendExtensionRequest(deviceType == GameDeviceType.NORMAL ? "bet" : "PRINTER_BET", obj);
                     break;
                 default:
                     break;

@@ -734,11 +734,11 @@ namespace JM1
 
             countdownTimerCo = StartCountdown();
 
-            previousBetDict.Clear();
-
-            // Keeps this round's bets so Repeat can replay them next round.
+            // Keeps this round's bets so Repeat can replay them next round; an empty round keeps
+            // the older ones.
             if (seatBetDict.Count > 0)
             {
+                previousBetDict.Clear();
                 foreach (KeyValuePair<string, int> splitList in seatBetDict)
                 {
                     previousBetDict.Add(splitList.Key, splitList.Value);
@@ -1006,10 +1006,9 @@ namespace JM1
 
                 countdownTimerCo = StartCountdown();
 
-                previousBetDict.Clear();
-
                 if (seatBetDict.Count > 0)
                 {
+                    previousBetDict.Clear();
                     foreach (KeyValuePair<string, int> splitList in seatBetDict)
                     {
                         previousBetDict.Add(splitList.Key, splitList.Value);
@@ -1410,10 +1409,9 @@ namespace JM1
         {
 
             // The snapshot lets Repeat replay these bets next round.
-            previousBetDict.Clear();
-
             if (seatBetDict.Count > 0)
             {
+                previousBetDict.Clear();
                 EnablePlayButton(GameUtil.ButtonType.REPEAT, true);
 
                 foreach (KeyValuePair<string, int> splitList in seatBetDict)

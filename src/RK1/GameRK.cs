@@ -1415,11 +1415,9 @@ namespace RK1
             switch (deviceType)
             {
                 case GameUtil.GameDeviceType.NORMAL:
-                    SFSConnect.Instance.SendExtensionRequest("bet", dt);
-                    break;
                 case GameUtil.GameDeviceType.PRINT:
-                    // Only a non-empty book replaces previousBetDict, so an empty print submit
-                    // leaves the earlier repeat set untouched.
+                    // Only a non-empty book replaces previousBetDict, so an empty submit leaves
+                    // the earlier repeat set untouched.
                     if (seatBetDict.Count > 0)
                     {
                         EnableGameButtons(GameUtil.ButtonType.REPEAT, true);
@@ -1430,7 +1428,7 @@ namespace RK1
                         }
                     }
                     Debug.Log("sending print bets");
-                    SFSConnect.Instance.SendExtensionRequest("PRINTER_BET", dt);
+                    SFSConnect.Instance.SendExtensionRequest(deviceType == GameUtil.GameDeviceType.NORMAL ? "bet" : "PRINTER_BET", dt);
                     break;
             }
         }

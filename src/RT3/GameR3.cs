@@ -977,8 +977,12 @@ namespace RT3
             UpdateBalance(balance);
             UIManager.Instance.header.EnableCloseGameBtn(true);
             inPlay = 0;
-            previousBet.Clear();
-            previousGroupBet.Clear();
+            // An empty round keeps the older repeat layout.
+            if (seatBetDict.Count > 0 || groupBetDict.Count > 0)
+            {
+                previousBet.Clear();
+                previousGroupBet.Clear();
+            }
             winMarker.SetActive(false);
 
             // The just-finished round's bets become the repeat source before the dictionaries are
@@ -1707,11 +1711,10 @@ namespace RT3
             switch (deviceType)
             {
                 case GameDeviceType.NORMAL:
-                    SFSConnect.Instance.SendExtensionRequest("bet", dData);
-                    break;
                 case GameDeviceType.PRINT:
-                    // Printer terminals save the sent bets as the repeat source at send time.
-                    // Normal terminals do this only on reset.
+                    // Both terminals save the sent bets as the repeat source at send time: the
+                    // table is cleared before the reset (Bet on a printer, the five-second close
+                    // on a normal terminal).
                     previousBet.Clear();
                     previousGroupBet.Clear();
                     if (seatBetDict.Count > 0)
@@ -1731,7 +1734,7 @@ namespace RT3
                         }
                     }
 
-                    SFSConnect.Instance.SendExtensionRequest("PRINTER_BET", dData);
+                    SFSConnect.Instance.SendExtensionRequest(deviceType == GameDeviceType.NORMAL ? "bet" : "PRINTER_BET", dData);
                     break;
             }
         }

@@ -962,8 +962,11 @@ namespace RT5 {
 		    this.UpdateBalance (balance);
 		    UIManager.Instance.header.EnableCloseGameBtn (true);
 		    this.inPlay = 0;
-		    this.previousBet.Clear ();
-		    this.previousGroupBet.Clear ();
+		    // An empty round keeps the older repeat layout.
+		    if (this.seatBetDict.Count > 0 || this.groupBetDict.Count > 0) {
+			    this.previousBet.Clear ();
+			    this.previousGroupBet.Clear ();
+		    }
 		    this.winMarker.SetActive (false);
 
 		    // The last round's bets are copied for Repeat here, before Clear further down empties
@@ -1547,11 +1550,10 @@ namespace RT5 {
 		    iSFSObject5.PutLong ("game_id", long.Parse (GameController.Instance.spinID));
 		    switch (this.deviceType) {
 		    case GameDeviceType.NORMAL:
-			    SFSConnect.Instance.SendExtensionRequest ("bet", iSFSObject5);
-			    break;
 		    case GameDeviceType.PRINT:
-			    // On printer devices the submitted bets become the source for Repeat straight
-			    // away, because the table is cleared right after the ticket is sent.
+			    // The submitted bets become the source for Repeat straight away, because the
+			    // table is cleared right after a printer's ticket is sent, and at the
+			    // five-second close on a normal device.
 			    this.previousBet.Clear ();
 			    this.previousGroupBet.Clear ();
 			    if (this.seatBetDict.Count > 0) {
@@ -1566,7 +1568,7 @@ namespace RT5 {
 					    this.previousGroupBet.Add (current4.Key, current4.Value);
 				    }
 			    }
-			    SFSConnect.Instance.SendExtensionRequest ("PRINTER_BET", iSFSObject5);
+			    SFSConnect.Instance.SendExtensionRequest (this.deviceType == GameDeviceType.NORMAL ? "bet" : "PRINTER_BET", iSFSObject5);
 			    break;
 		    default:
 			    break;

@@ -1579,13 +1579,11 @@ namespace SC1 {
             sobj.PutLong("game_id", long.Parse(GameController.Instance.spinID));
             
             switch(deviceType) {
-                case GameDeviceType.NORMAL: {
-                        SFSConnect.Instance.SendExtensionRequest("bet", sobj);
-                }
-                    break;
+                case GameDeviceType.NORMAL:
                 case GameDeviceType.PRINT: {
-                    // On PRINT devices the board is copied into the Repeat set at send time, and
-                    // only when it is not empty.
+                    // The board is copied into the Repeat set at send time, and only when it is
+                    // not empty: the table is cleared before the next round, right after Bet on a
+                    // printer and at the five-second close on a normal terminal.
                     if(seatBetDict.Count > 0) {
                         EnableGameButtons(ButtonType.REPEAT, true);
                         previousBetDict.Clear();
@@ -1593,7 +1591,7 @@ namespace SC1 {
                             previousBetDict.Add(item.Key, item.Value);
                         }
                     }
-                    SFSConnect.Instance.SendExtensionRequest("PRINTER_BET", sobj);
+                    SFSConnect.Instance.SendExtensionRequest(deviceType == GameDeviceType.NORMAL ? "bet" : "PRINTER_BET", sobj);
                 }
                 break;
             }

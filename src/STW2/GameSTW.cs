@@ -1357,12 +1357,10 @@ namespace STW2 {
 
             switch (deviceType) {
                 case GameDeviceType.NORMAL:
-                    Aptitude.SFSConnect.Instance.SendExtensionRequest("bet", sfso);
-                    break;
-
                 case GameDeviceType.PRINT:
-                    // Print devices copy the bets for Repeat when sending, because after the
-                    // ticket is saved the seats are cleared at once.
+                    // The bets are copied for Repeat when sending, because the seats are cleared
+                    // before the next round (at once after a ticket is saved on a print device, at
+                    // the five-second close on a normal one).
                     if (this.seatBetDict.Count > 0) {
                         EnableGameButtons(ButtonType.REPEAT, true);
                         SwitchBet(false);
@@ -1372,7 +1370,7 @@ namespace STW2 {
                         }
                     }
                     Debug.Log($"sending print bets");
-                    Aptitude.SFSConnect.Instance.SendExtensionRequest("PRINTER_BET", sfso);
+                    Aptitude.SFSConnect.Instance.SendExtensionRequest(deviceType == GameDeviceType.NORMAL ? "bet" : "PRINTER_BET", sfso);
                     break;
             }
         }

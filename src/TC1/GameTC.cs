@@ -1872,11 +1872,10 @@ namespace TC1
             switch (deviceType)
             {
                 case GameUtil.GameDeviceType.NORMAL:
-                    SFSConnect.Instance.SendExtensionRequest("bet", obj);
-                    break;
                 case GameUtil.GameDeviceType.PRINT:
-                    // Printed bets become the repeat set as soon as they are sent, and Repeat is
-                    // enabled for the same round.
+                    // Bets become the repeat set as soon as they are sent, and Repeat is enabled;
+                    // the table is cleared before the reset (Bet on a printer, the five-second
+                    // close on a normal terminal).
                     if (seatBetDict.Count > 0)
                     {
                         SwitchDoubleBtn(false);
@@ -1886,7 +1885,7 @@ namespace TC1
                             previousBetDict.Add(pair.Key, pair.Value);
                     }
                     Debug.Log("sending print bets");
-                    SFSConnect.Instance.SendExtensionRequest("PRINTER_BET", obj);
+                    SFSConnect.Instance.SendExtensionRequest(deviceType == GameUtil.GameDeviceType.NORMAL ? "bet" : "PRINTER_BET", obj);
                     break;
             }
         }

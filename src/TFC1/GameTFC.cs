@@ -1556,12 +1556,9 @@ namespace TFC1
             switch (deviceType)
             {
                 case GameUtil.GameDeviceType.NORMAL:
-                    SFSConnect.Instance.SendExtensionRequest("bet", obj);
-                    break;
-
                 case GameUtil.GameDeviceType.PRINT:
-                    // PRINT devices save the bet as repeat data at send time, since their stakes
-                    // are not refunded the way NORMAL stakes are.
+                    // The bet is saved as repeat data at send time, since the table is cleared
+                    // before the next round (Bet on PRINT, the five-second close on NORMAL).
                     if(seatBetDict.Count > 0)
                     {
                         EnableGameButtons(GameUtil.ButtonType.REPEAT, true);
@@ -1572,7 +1569,7 @@ namespace TFC1
                         }
                     }
 
-                    SFSConnect.Instance.SendExtensionRequest("PRINTER_BET", obj);
+                    SFSConnect.Instance.SendExtensionRequest(deviceType == GameUtil.GameDeviceType.NORMAL ? "bet" : "PRINTER_BET", obj);
                     break;
 				default:
 					break;

@@ -1517,11 +1517,9 @@ namespace TWC1
             switch (deviceType)
             {
                 case GameUtil.GameDeviceType.NORMAL:
-                    Aptitude.SFSConnect.Instance.SendExtensionRequest("bet", data);
-                    break;
                 case GameUtil.GameDeviceType.PRINT:
-                    // On PRINT devices the board is copied to previousBetDict at submit time so
-                    // Repeat can restore it on the next round.
+                    // The board is copied to previousBetDict at submit time so Repeat can
+                    // restore it on the next round.
                     if (seatBetDict.Count > 0)
                     {
                         EnableGameButtons(GameUtil.ButtonType.REPEAT, true);
@@ -1531,7 +1529,7 @@ namespace TWC1
                             previousBetDict.Add(bet.Key, bet.Value);
                         }
                     }
-                    Aptitude.SFSConnect.Instance.SendExtensionRequest("PRINTER_BET", data);
+                    Aptitude.SFSConnect.Instance.SendExtensionRequest(deviceType == GameUtil.GameDeviceType.NORMAL ? "bet" : "PRINTER_BET", data);
                     break;
             }
         }

@@ -27,12 +27,17 @@ public class CardsTests
     static void Transfer(string user, int points) => new System.Net.Http.HttpClient().GetStringAsync(
         new System.Uri(new System.Uri(GameController.baseURL), "/admin/points?cmd=transfer_points&user=" + user + "&points=" + points)).Wait();
 
-    // the reset opens the next round; back in the lobby and in again, init brings the result to the history
-    static void NextRoundAndBackIn(Harness h, string room, string round, string firstRound, string history, int child)
+    // the reset opens the next round, where Repeat lays the bets sent at the stop again; back in the lobby and in
+    // again, init brings the result to the history
+    static void NextRoundAndBackIn(Harness h, string room, string round, string firstRound, string history, int child, int played)
     {
         string Result() => h.Find(history).transform.GetChild(child).GetComponent<Text>().text;
         Assert.True(h.Until(() => Text(h, round) != firstRound && Result() != string.Empty && h.Find("Canvas/header/closeGameBtn").GetComponent<Button>().interactable, 15));
-        string result = Result();
+        string result = Result(), game = round.Substring(0, round.LastIndexOf('/') + 1);
+        var repeat = h.Find(game + F(game, "repeatBtn")).GetComponent<Button>();
+        Assert.True(h.Until(() => repeat.interactable, 10));
+        EngineHost.Click(repeat.gameObject);
+        Assert.True(h.Until(() => Text(h, game + F(game, "inplayTxt")) == played.ToString(), 5));
         h.Run("click Canvas/header/closeGameBtn");
         Assert.True(h.Until(() => UIManager.Instance.lobbyState == LobbyState.LOBBY, 10));
         h.Open(room);
@@ -55,7 +60,7 @@ public class CardsTests
         Assert.True(h.Until(() => h.Find(history).transform.GetChild(child).GetComponent<Text>().text != string.Empty, 30));
         Assert.True(h.Until(() => Text(h, game + "/balanceTxt") == (10000 - played + win).ToString(), 10));
         Assert.Equal(win.ToString(), Text(h, game + "/winTxt"));
-        NextRoundAndBackIn(h, room, game + "/" + roomId, round, history, child);
+        NextRoundAndBackIn(h, room, game + "/" + roomId, round, history, child, played);
         Assert.Empty(EngineHost.Errors);
     }
 
@@ -97,7 +102,7 @@ public class CardsTests
         Assert.True(h.Until(() => h.Find("Canvas/GameABC_C/balanceTxt").GetComponent<Text>().text == "9950", 25));
         Assert.Contains("600", h.Screen);
         Assert.Matches("^[AB]$", h.Find("Canvas/GameABC_C/scoreCard/His0").transform.GetChild(1).GetComponent<Text>().text);
-        NextRoundAndBackIn(h, "ABRC1", "Canvas/GameABC_C/txtRoomID", round, "Canvas/GameABC_C/scoreCard/His0", 2);
+        NextRoundAndBackIn(h, "ABRC1", "Canvas/GameABC_C/txtRoomID", round, "Canvas/GameABC_C/scoreCard/His0", 2, 650);
         Assert.Empty(EngineHost.Errors);
     }
 
@@ -177,7 +182,7 @@ public class CardsTests
         Assert.Equal(h.Find("Canvas/GameFC").GetComponent<FC1.GameFC>().CardValueI[int.Parse(lucky.Substring(1))], h.Find(g + "scoreCard/His0").transform.GetChild(1).GetComponent<Text>().text);
         Assert.True(h.Until(() => Text(h, g + "balanceTxt") == (9800 + win).ToString(), 5));
         if (win > 0) Assert.Equal(win.ToString(), Text(h, g + "winDialog/winTxt"));
-        NextRoundAndBackIn(h, "FC1", g + "roomIDTxt", round, g + "scoreCard/His0", 1);
+        NextRoundAndBackIn(h, "FC1", g + "roomIDTxt", round, g + "scoreCard/His0", 1, 200);
         Assert.Empty(EngineHost.Errors);
     }
 

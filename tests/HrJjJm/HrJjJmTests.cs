@@ -112,7 +112,7 @@ public class HrJjJmTests
     /// A chip of 10 on seats: the bets go out when betting stops, the draw plays through the game's race, wheel or
     /// dice, and the winning seat pays what the server computed: HR1 and JM1 9 x 10, JJ1 11 x 10. HR1's draw is seeded
     /// to horse 10, which runs for seat "0"; JJ1 and JM1 have every seat covered. The reset opens the next round with an
-    /// empty board; reopening the game shows the result in the history.
+    /// empty board, where Repeat lays the bets again; reopening the game shows the result in the history.
     /// </summary>
     [Theory]
     [InlineData("HR1", "0", "90", "10080")]
@@ -142,6 +142,10 @@ public class HrJjJmTests
         Assert.True(h.Until(() => Text(h, g + "/roomIDTxt") != round && Status(h, room) == STW2.Constants_STW.PLACE_YOUR_CHIPS, 15));
         Assert.Equal("0", InPlay(h, room));
         Assert.Equal("", SeatValue(h, room, seats[0]));
+        // Repeat lays the bets sent at the stop again
+        Assert.True(h.Until(() => h.Find(g + "/repeatBtn").GetComponent<Button>().interactable, 10));
+        h.Run($"click {g}/repeatBtn");
+        Assert.Equal(seats.Length * 10 + "", InPlay(h, room));
         // back in the game, init brings the result history to the score card
         h.Run("click Canvas/header/closeGameBtn");
         Assert.True(h.Until(() => UIManager.Instance.lobbyState == LobbyState.LOBBY, 5));

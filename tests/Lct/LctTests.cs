@@ -51,6 +51,14 @@ public class LctTests
         Assert.Equal(FirstLucky(room), His(0));
         // the reset starts the next round: its number shows
         Assert.True(h.Until(() => Text(h, g + (scene.StartsWith("GameLC") ? "txtRoomID" : "roomIDTxt")) == Aptitude.GameController.Instance.spinID && Aptitude.GameController.Instance.spinID != round, 10));
+        // Repeat lays the bets sent at the stop again (LCT's and STW2's Repeat lays seats only, not these even and odd)
+        if (room == "SC1" || room == "STW12_2")
+        {
+            var repeat = h.Find(g + "repeatBtn").GetComponent<Button>();
+            Assert.True(h.Until(() => repeat.interactable, 10));
+            EngineHost.Click(repeat.gameObject);
+            Assert.Equal(stake.ToString(), Text(h, g + "inplayTxt"));
+        }
         // back in the lobby and in again: init brings the result history
         // (the header's close button is off from the last seconds of a round until the next round starts)
         var exit = h.Find(room == "TSTW2" ? g + "exitBtn" : "Canvas/header/closeGameBtn").GetComponent<Button>();

@@ -180,7 +180,7 @@ public class RouletteARoundTests
     /// <summary>
     /// The server draws the seeded result; 100 on that number and 100 on RED go out at stop_betting; the wheel plays
     /// to the win dialog, which shows the server's win, as does the balance; the score card gains the number; reset
-    /// starts the next round; reopened, the game shows the result in its history.
+    /// starts the next round, where Repeat lays the bets again; reopened, the game shows the result in its history.
     /// </summary>
     [Theory]
     [InlineData("RT5", 38)]
@@ -203,6 +203,10 @@ public class RouletteARoundTests
         Assert.True(h.Until(() => h.Find($"Canvas/{scene}balanceTxt").GetComponent<Text>().text == (9800 + win).ToString("F"), 10));
         Assert.True(h.Until(() => h.Find($"Canvas/{scene}ScoreCard/Row0/Number").GetComponent<Text>().text == shown, 10));
         Assert.Equal("100002", h.Find($"Canvas/{scene}txtRoomID").GetComponent<Text>().text);
+        // Repeat lays the bets sent at the stop again in the new round
+        Assert.True(h.Until(() => h.Find($"Canvas/{scene}repeatBtn").GetComponent<Button>().interactable, 15));
+        h.Run($"click Canvas/{scene}repeatBtn");
+        Assert.Equal("200", h.Find($"Canvas/{scene}txtInPlay").GetComponent<Text>().text);
         h.Run("click Canvas/header/closeGameBtn");
         Assert.True(h.Until(() => UIManager.Instance.lobbyState == LobbyState.LOBBY, 5));
         h.Open(room);
