@@ -36,8 +36,9 @@ public class LctTests
     [InlineData("SC1", "GameSC", "Row0\nclick Canvas/GameSC/Row1\nclick Canvas/GameSC/Row2", "Row3", "balanceTxt", 160, 150)]
     public void RoundSendsTheBetsSpinsAndShowsTheServersWin(string room, string scene, string first, string second, string balance, int stake, int win)
     {
-        // 12 s: the client's first lag check (4 s after joining) takes its second off well before its own close at 5
-        using var h = new Harness(12, "1.0", "--seed", "7");
+        // 16 s: the client's first lag check (4 s after joining) takes its second off well before its own close at 5,
+        // and the next round still has its betting seconds after the spin and the result (RK1's take 7)
+        using var h = new Harness(16, "1.0", "--seed", "7");
         h.Login("player1");
         Enter(h, room, scene);
         string g = "Canvas/" + scene + "/", round = Aptitude.GameController.Instance.spinID;

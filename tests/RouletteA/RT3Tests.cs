@@ -86,13 +86,14 @@ public class RT3Tests
     /// <summary>
     /// On a printer terminal Bet saves the bets as a ticket and clears the table; Repeat lays them again, saved as a
     /// second ticket, which the ticket list (opened from the history panel) cancels; after the draw it claims the first.
-    /// Both parts start after the round's "last chance" message, which would hide the answers.
+    /// Both parts start after the round's "last chance" second (its message would hide the answers; a round entered
+    /// a second late skips it).
     /// </summary>
     [Fact]
     public void PrinterBetSavesTicketsRepeatsCancelsAndClaims()
     {
         using var h = Start(16, true);
-        Assert.True(h.Until(() => T(h, "txtMsg") == C.LAST_CHANCE));
+        Assert.True(h.Until(() => int.Parse(T(h, "TimerTxt")) is > 5 and < 15));
         h.Run($"click {G}Chips/Chip100\nclick {G}Table/Cell5/5\nclick {G}betBtn");
         Assert.True(h.Until(() => T(h, "txtMsg").StartsWith(C.TICKET_SAVED)));
         string ticket = T(h, "txtMsg").Substring(C.TICKET_SAVED.Length);
@@ -108,7 +109,7 @@ public class RT3Tests
         Assert.True(h.Until(() => T(h, "txtMsg") == C.TICKET_CANCELED));
         Assert.Equal("9900", T(h, "balanceTxt"));
         string round = T(h, "txtRoomID");
-        Assert.True(h.Until(() => T(h, "txtRoomID") != round && T(h, "txtMsg") == C.LAST_CHANCE, 25));
+        Assert.True(h.Until(() => T(h, "txtRoomID") != round && int.Parse(T(h, "TimerTxt")) is > 5 and < 15, 25));
         h.Run($"click {list}{ticket}R\nclick {G}InfoPanel/claimBtn");
         Assert.True(h.Until(() => T(h, "txtMsg") == C.TICKET_CLAIMED));
         Assert.Empty(EngineHost.Errors);

@@ -141,7 +141,8 @@ public class RouletteATests
     /// <summary>
     /// On the printer terminal (printer1) Bet saves the bets as a ticket and clears the table; Repeat lays them
     /// again, saved as a second ticket, which the info panel's ticket list cancels; after the draw the header's claim
-    /// field claims the first. Both parts start after the round's "last chance" message, which would hide the answers.
+    /// field claims the first. Both parts start after the round's "last chance" second (its message would hide the
+    /// answers; a round entered a second late skips it).
     /// </summary>
     [Theory]
     [InlineData("RT5")]
@@ -150,7 +151,7 @@ public class RouletteATests
     {
         string panel = Game(room, "InfoPanel/");
         using var h = Start(Input(room), 16, "printer1", room);
-        Assert.True(h.Until(() => Text(h, room, "txtMsg") == C.LAST_CHANCE));
+        Assert.True(h.Until(() => int.Parse(Text(h, room, "TimerTxt")) is > 5 and < 15));
         h.Run($"click {Game(room, "Chips/Chip100")}\nclick {Seat(room, "5")}\nclick {Game(room, "betButton")}");
         Assert.True(h.Until(() => Text(h, room, "txtMsg").StartsWith(C.TICKET_SAVED)));
         string ticket = Text(h, room, "txtMsg").Substring(C.TICKET_SAVED.Length);
@@ -166,7 +167,7 @@ public class RouletteATests
         Assert.True(h.Until(() => Text(h, room, "txtMsg") == C.TICKET_CANCELED));
         Assert.Equal("9900.00", Text(h, room, "balanceTxt"));
         string round = GameController.Instance.spinID;
-        Assert.True(h.Until(() => GameController.Instance.spinID != round && Text(h, room, "txtMsg") == C.LAST_CHANCE, 25));
+        Assert.True(h.Until(() => GameController.Instance.spinID != round && int.Parse(Text(h, room, "TimerTxt")) is > 5 and < 15, 25));
         h.Run($"type Canvas/header/claimPopUp/ticketID {ticket}\nclick Canvas/header/claimPopUp/claimBtn");
         Assert.True(h.Until(() => Text(h, room, "txtMsg") == C.TICKET_CLAIMED));
         Assert.Empty(EngineHost.Errors);
